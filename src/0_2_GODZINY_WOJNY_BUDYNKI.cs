@@ -1,0 +1,248 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Sawmill: on start finds the nearest tree within 10 units and removes ilosc resource from it
+/// every few seconds, then looks for the next tree.
+/// </summary>
+[System.Serializable]
+[AddComponentMenu("Budynek/Tartak")]
+public class Tartak : MonoBehaviour
+{
+public int  ilosc;
+[HideInInspector]
+public bool wlasne;
+private Panel panel;
+public Tartak()
+{
+this.ilosc = 10;
+this.wlasne = true;
+}
+public virtual  void  Start ()
+{
+this.panel = ( (Dane)this.GetComponent( typeof( Dane)) ).panel ;
+this.Poszukiwanie () ;
+}
+/// <summary>
+/// Picks the closest collider tagged "Drzewo" in a radius of 10; with no tree in range no harvest
+/// coroutine is started and the search is not retried.
+/// </summary>
+public virtual  void  Poszukiwanie ()
+{
+Vector3 pozycja = this.transform.position ;
+float odl = (float)10;
+Collider[] obiekty = Physics.OverlapSphere( pozycja, (float)10, ( (Gracz)this.panel.GetComponent( typeof( Gracz)) ).maskaPrzeszkody );
+Collider c;
+float d;
+Surowiec surowiec = null;
+{
+Collider[]  aCol3 = (Collider[])obiekty;
+for (int aIndex3 = 0; aIndex3 < aCol3.Length; ++aIndex3)
+{
+	c = aCol3[aIndex3];
+if ( c.tag == "Drzewo" ) {
+// Distance is measured in the XY plane only, so depth differences are ignored.
+d = (float)Vector2.Distance( (Vector2)c.transform.position, (Vector2)pozycja );
+if ( (d < odl) ) {
+surowiec = (Surowiec)c.GetComponent( typeof( Surowiec));
+odl = (float)d;
+}
+}
+}
+}
+if ( surowiec ) {
+// Interval grows with distance: a tree 4 units away gives 4 * 0.75 + 2 = 5 seconds per harvest.
+this.StartCoroutine( this.Wydobycie( surowiec, (float)((float)(odl * 0.75f) + 2) ) ) ;
+}
+}
+public virtual  IEnumerator  Wydobycie ( Surowiec drzewo , float czas )
+{
+Vector3 pozycja = this.transform.position ;
+UnityEngine.Color32 kolor = new UnityEngine.Color32(62, 120, 52, (byte)255);
+while ( (bool)drzewo && (drzewo.surowiec > 0) )
+{
+yield return new WaitForSeconds(czas);
+// While panel.historia is set the wait still runs but nothing is taken from the tree.
+if ( this.panel.historia ) {
+}
+else
+{
+// The tree may be destroyed during the wait, so it is checked again before use.
+if ( !(bool)drzewo )
+{
+break;
+}
+if ( this.wlasne ) {
+this.panel.Surowce( 1, this.ilosc ) ;
+this.panel.misja.RozpocznijWydobycieTekst( "+" + this.ilosc + "W", kolor, (Vector2)pozycja ) ;
+}
+// The tree loses resource even when the sawmill is not the player's; only the income and floating
+// text depend on wlasne.
+drzewo.surowiec = (int)(drzewo.surowiec - this.ilosc) ;
+}
+}
+// Reached when the tree is gone or its resource is zero or below; an existing tree is handed to
+// Misja's "Drzewo" coroutine before a new search starts.
+if ( (bool)drzewo ) this.panel.misja.StartCoroutine( "Drzewo", drzewo.transform ) ;
+yield return new WaitForEndOfFrame();
+this.Poszukiwanie () ;
+}
+public virtual  void  Main ()
+{
+}
+}
+
+[System.Serializable]
+public class Survival : MonoBehaviour
+{
+[HideInInspector]
+public float czas;
+private UnityEngine.UI.Text czasTekst;
+public Survival()
+{
+}
+/// <summary>
+/// Sets up survival mode: near-unlimited trees, a fixed unlock list, halved unit and research
+/// times, fixed start positions, then starts the enemy waves.
+/// </summary>
+public virtual  void  Przygotowanie ()
+{
+{
+Surowiec[]  aCol4 = (Surowiec[])((Surowiec[])UnityEngine.Object.FindObjectsOfType( typeof( Surowiec))) ;
+for (int aIndex4 = 0; aIndex4 < aCol4.Length; ++aIndex4)
+{
+	Surowiec key = aCol4[aIndex4];
+// Close to int.MaxValue so harvesting never exhausts a tree in practice.
+key.surowiec = (int)2147483640;
+}
+}
+Misja misja = this.GetComponent<Misja>() ;
+( (Gracz)misja.panel.GetComponent( typeof( Gracz)) ).dostepnosc = new string[]{"Zloto", "Piechur", "Strzelec", "Ozywianie", "Czarodziejka", "Atak1", "Obrona1", "Atak2", "Obrona2", "Atak3", "Obrona3", "Kanonier", "Twierdza", "WiezaStrzala", "Rycerz", "Helikopter"};
+int[] czasy = (int[])misja.panel.jednostkiCzas ;
+{
+int idC4 = -1;
+int[]  aCol6 = (int[])czasy;
+for (int aIndex6 = 0; aIndex6 < aCol6.Length; ++aIndex6)
+{
+	++ idC4;
+	int c = aCol6[aIndex6];
+// Integer division: odd times round down, e.g. 15 becomes 7.
+czasy[idC4] = (int)(czasy[idC4] / 2) ;
+}
+}
+czasy = (int[])((Rozwoj)misja.panel.GetComponent( typeof( Rozwoj))).czas ;
+{
+int idC5 = -1;
+int[]  aCol7 = (int[])czasy;
+for (int aIndex7 = 0; aIndex7 < aCol7.Length; ++aIndex7)
+{
+	++ idC5;
+	int c = aCol7[aIndex7];
+czasy[idC5] = (int)(czasy[idC5] / 2) ;
+}
+}
+misja.panel.transform.position = new Vector2(9, 5.5f);
+( (Gracz)misja.panel.GetComponent( typeof( Gracz)) ).bohater.position = new Vector2(9, 9);
+this.czasTekst = misja.panel.komunikat ;
+this.StartCoroutine( this.Wrogowie( misja ) ) ;
+}
+public virtual  void  Update ()
+{
+this.czas += (float)Time.deltaTime ;
+string[] minuty = this.PrzeliczanieNaMinuty( this.czas );
+this.czasTekst.text = minuty[1] + ":" + minuty[0] + ":" + minuty[2] ;
+}
+/// <summary>
+/// Splits seconds into [minutes, hours, seconds], each two-digit padded; e.g. 3725.4 gives
+/// {"02","01","05"}, shown as 01:02:05.
+/// </summary>
+public virtual  string[]  PrzeliczanieNaMinuty ( float wartosc )
+{
+int[] czas = new int[3];
+czas[1] = (int)(wartosc / 3600);
+czas[0] = (int)((wartosc - (czas[1] * 3600)) / 60);
+czas[2] = (int)(wartosc - (czas[0] * 60) - (czas[1] * 3600));
+string[] minuty = new string[3];
+{
+int idR3;
+for (idR3 = 0; idR3 < 3; ++idR3)
+{
+string z;
+if ( czas[idR3] < 10 ) z = (string)"0" ;
+else
+{
+z = (string)string.Empty ;
+}
+minuty[idR3] = (string)z + czas[idR3] ;
+}
+}
+return minuty;
+}
+public virtual  IEnumerator  Wrogowie ( Misja m )
+{
+// Grace period of 50 seconds; the game is lost at that point if the player has no buildings.
+yield return new WaitForSeconds(50);
+if ( m.panel.iloscBudynek <= 0 ) {
+m.Przegrana () ;
+}
+m.panel.poziomTrudnosci = (int)1 ;
+string[][] stworzenie = new string[][] {
+new string[]{m.ghul, m.plugastwo},
+new string[]{m.bies, m.zmij},
+new string[]{m.nekromanta, m.wozMiesa}
+};
+int[] limit = new int[] {1, 0, 0} ;
+int petla = (int)0 ;
+Vector2[] pozycja = new Vector2[] {new Vector2(13, 55), new Vector2(51, 56), new Vector2(54, 28)} ;
+Vector2[] kierunek = new Vector2[] {Vector2.@one, new Vector2((float)-1, (float)1), new Vector2((float)1, (float)-1), Vector2.@one, Vector2.@one, -Vector2.one} ;
+int[] warunek = new int[] {12, 20, 15} ;
+int idLimit = (int)0 ;
+while ( true )
+{
+{
+int i;
+for (i = 0; i < 3; ++i)
+{
+List<Transform> oddzial = new List<Transform>();
+int q;
+for (q = 0; q < 3; ++q)
+{
+int p;
+for (p = 0; p < limit[q]; ++p)
+{
+int id;
+// Type 1 (the stronger unit) is used for row p only once the loop count reaches warunek[q] * (p +
+// 1); creature row 1 always uses type 0.
+if ( (q == 1) || (petla < (warunek[q] * (p + 1))) ) id = (int)0 ;
+else
+{
+id = (int)1 ;
+}
+// kierunek holds two vectors per spawn point: index i*2 spreads units within a row, i*2+1 offsets
+// between rows.
+Vector2 droga = (Vector2)((kierunek[i * 2] * p) + (kierunek[(i * 2) + 1] * q)) ;
+Transform obiekt = m.Nowa( stworzenie[q][id], m.wrogie, pozycja[i] + droga ) ;
+( (AI)obiekt.GetComponent( typeof( AI)) ).KomendaRuch( (Vector2)new Vector2(31, 40) + droga ) ;
+oddzial.Add( obiekt ) ;
+}
+}
+( (SI)this.GetComponent( typeof( SI)) ).StartCoroutine( "ZarzadzanieOddzial", new List<Transform>(oddzial) ) ;
+oddzial.Clear() ;
+yield return new WaitForSeconds(20);
+}
+}
+// Every third round one more unit is added to one row in turn, capped at 4 per row.
+if ( ((int)(petla % 3)) == 0 ) {
+limit[idLimit] = (int)(limit[idLimit] + 1) ;
+if ( limit[idLimit] > 4 ) limit[idLimit] = (int)4 ;
+idLimit = (int)((int)Mathf.Repeat( (float)(idLimit + 1), (float)3 )) ;
+}
+petla++;
+yield return new WaitForSeconds(5);
+}
+}
+public virtual  void  Main ()
+{
+}
+}
