@@ -27,7 +27,7 @@ public class MenuGlowne : MonoBehaviour
     bool synchronizacja;
 
     [NonSerialized]
-    public static object pokazano;
+    public static bool pokazano;
 
     [NonSerialized]
     public static bool pokazywanie;
