@@ -87,9 +87,9 @@ public class MenuGlowne : MonoBehaviour
         {
             stareOkno.SetActive(false);
 
-            // A window already on the back stack is not pushed again, so going back to it does not
-            // create a loop of duplicates.
-            if (!ZawieraSie(okno))
+            // Nothing is pushed when going back to a window on the back stack, and a window already
+            // on it is not pushed again, so the stack never loops or holds duplicates.
+            if (!ZawieraSie(okno) && !ZawieraSie(stareOkno))
                 aktywnosc.Add(stareOkno);
         }
 

@@ -317,11 +317,13 @@ namespace UnityEngine
             yield return this;
             foreach (Transform d in dzieci.ToList()) foreach (Transform x in d.Drzewo()) yield return x;
         }
-        IEnumerable<Transform> DrzewoAktywne(bool nieaktywne)
+        // This object and the active ones below it: what lies under the start counts, not whether the
+        // start or its parents are active.
+        IEnumerable<Transform> DrzewoAktywne(bool nieaktywne, bool start = true)
         {
-            if (!nieaktywne && !gameObject.activeInHierarchy) yield break;
+            if (!start && !nieaktywne && !gameObject.activeSelf) yield break;
             yield return this;
-            foreach (Transform d in dzieci.ToList()) foreach (Transform x in d.DrzewoAktywne(nieaktywne)) yield return x;
+            foreach (Transform d in dzieci.ToList()) foreach (Transform x in d.DrzewoAktywne(nieaktywne, false)) yield return x;
         }
         public new T GetComponentInChildren<T>(bool nieaktywne = false) => GetComponentsInChildren<T>(nieaktywne).FirstOrDefault();
         public new Component GetComponentInChildren(Type t) => DrzewoAktywne(false).SelectMany(x => x.gameObject.GetComponents(t)).FirstOrDefault();

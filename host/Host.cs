@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Does Unity's part for the game: registers the assets, builds each scene's objects, runs the frame
+/// loop and turns typed commands into the player's input. Wykonaj returns what changed on screen.
+/// </summary>
+public static class Host
+{
+    /// <summary>The map editor scene's index (after the game's scenes 0, 1, 2).</summary>
+    public const int Edytor = 3;
+    static readonly StringBuilder wyjscie = new StringBuilder();
+    static Dictionary<Text, string> teksty = new Dictionary<Text, string>();
+
+    public static string Folder => AppContext.BaseDirectory;
+
+    /// <summary>Starts the program at scene START: settings, assets, the scene and its first frame.</summary>
+    public static string Uruchom(int start = 0)
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        PlayerPrefs.Plik = Ustawienie("PREFS", "PlayerPrefs.txt");
+        Application.internetReachability = Ustawienie("SIEC", "1") == "0" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+        Silnik.Reset();
+        Silnik.Wypisz = s => wyjscie.AppendLine(s);
+        Silnik.Sceny = new Action[] { Scena0.Buduj, Scena1.Buduj, Scena2.Buduj, ScenaEdytor.Buduj };
+        Silnik.Zasob(() => { Zasoby.Rejestruj(); return 0; });
+        teksty.Clear();
+        Silnik.WczytajScene(start);
+        Silnik.Krok();
+        return Zmiany();
+    }
+
+    public static string Ustawienie(string nazwa, string domyslna) => Environment.GetEnvironmentVariable(nazwa) is string s && s != "" ? s : domyslna;
+
+    public static string Dane(string plik) => File.ReadAllText(Path.Combine(Folder, "Dane", plik));
+
+    /// <summary>Runs one typed command and returns what it printed and what changed.</summary>
+    public static string Wykonaj(string linia)
+    {
+        string[] s = linia.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (s.Length == 0) return "";
+        switch (s[0])
+        {
+            case "call": Wywolaj(s[1], s.Length > 2 ? string.Join(" ", s.Skip(2)) : null); Silnik.Krok(); break;
+            case "key": Input.Klawisz(Enum.Parse<KeyCode>(s[1])); Silnik.Krok(); break;
+            case "mouse": Input.mousePosition = Punkt(s, 1); Silnik.Krok(); break;
+            case "click": Klik(0, Punkt(s, 1)); break;
+            case "rclick": Klik(1, Punkt(s, 1)); break;
+            case "drag":
+                Vector3 a = Punkt(s, 1), b = Punkt(s, 3);
+                Input.mousePosition = a; Input.Wcisnij(0); Silnik.Krok();
+                for (int i = 1; i <= 5; i++) { Input.mousePosition = Vector3.Lerp(a, b, i / 5f); Silnik.Krok(); }
+                Input.Pusc(0); Silnik.Krok(); Silnik.Krok();
+                break;
+            case "wait": Silnik.Czekaj(float.Parse(s[1])); break;
+            case "show": return Pokaz();
+            case "quit": Silnik.Zakonczono = true; break;
+            default: return "Unknown command: " + s[0] + "\n";
+        }
+        return Zmiany();
+    }
+
+    static void Klik(int przycisk, Vector3 p)
+    {
+        Input.mousePosition = p;
+        Input.Wcisnij(przycisk);
+        Silnik.Krok();
+        Input.Pusc(przycisk);
+        Silnik.Krok();
+    }
+
+    // X Y as a world point, or the name of an object: its position.
+    static Vector3 Punkt(string[] s, int i)
+    {
+        if (s.Length > i + 1 && float.TryParse(s[i], out float x) && float.TryParse(s[i + 1], out float y)) return new Vector3(x, y, 0);
+        GameObject g = Znajdz(s[i]);
+        if (!g) throw new ArgumentException("No object named " + s[i]);
+        return g.transform.position;
+    }
+
+    /// <summary>An object of the scene by name, active first, then inactive ones too; "A/B" is the A that holds a B.</summary>
+    public static GameObject Znajdz(string nazwa)
+    {
+        string[] s = nazwa.Split('/');
+        if (s.Length == 2) return Korzenie().SelectMany(Drzewo).FirstOrDefault(t => t.name == s[0] && t.Find(s[1]))?.gameObject;
+        return GameObject.Find(nazwa) ?? Korzenie().SelectMany(Drzewo).FirstOrDefault(t => t.name == nazwa)?.gameObject;
+    }
+
+    static IEnumerable<Transform> Korzenie() =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct();
+    static IEnumerable<Transform> Drzewo(Transform t) =>
+        new[] { t }.Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Drzewo(t.GetChild(i))));
+
+    // What a button of the scene does: METHOD on the scene's script, with ARG as the button passes it.
+    static void Wywolaj(string metoda, string arg)
+    {
+        GameObject kamera = GameObject.FindGameObjectWithTag("MainCamera");
+        foreach (MonoBehaviour mb in kamera.GetComponents<MonoBehaviour>())
+        {
+            MethodInfo m = mb.GetType().GetMethods().FirstOrDefault(x => x.Name == metoda && x.GetParameters().Length == (arg == null ? 0 : 1))
+                ?? mb.GetType().GetMethods().FirstOrDefault(x => x.Name == metoda);
+            if (m == null) continue;
+            object[] args = m.GetParameters().Select(p => Argument(p.ParameterType, arg)).ToArray();
+            try { m.Invoke(mb, args); }
+            catch (TargetInvocationException e) { Silnik.Wyjatki.Add(e.InnerException); Silnik.Wypisz(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace); }
+            return;
+        }
+        wyjscie.AppendLine("No method " + metoda + " on the scene's scripts");
+    }
+
+    static object Argument(Type t, string arg)
+    {
+        if (t == typeof(string)) return arg;
+        if (t == typeof(int)) return int.Parse(arg);
+        if (t == typeof(float)) return float.Parse(arg);
+        if (t == typeof(bool)) return bool.Parse(arg);
+        // A name no object has stands for a button of that name, as a mission button is named by its number.
+        GameObject g = Znajdz(arg) ?? new GameObject(arg);
+        if (t == typeof(GameObject)) return g;
+        if (t == typeof(Transform)) return g?.transform;
+        return g?.GetComponent(t);
+    }
+
+    // Printed log lines and the texts that changed since the last command.
+    static string Zmiany()
+    {
+        var teraz = UnityEngine.Object.FindObjectsOfType<Text>().ToDictionary(t => t, t => t.text);
+        foreach (var p in teraz)
+            if (!string.IsNullOrEmpty(p.Value) && (!teksty.TryGetValue(p.Key, out string stary) || stary != p.Value))
+                wyjscie.AppendLine("[" + p.Key.name + "] " + p.Value.Replace("\n", " | "));
+        teksty = teraz;
+        string w = wyjscie.ToString();
+        wyjscie.Clear();
+        return w;
+    }
+
+    /// <summary>What the screen shows: the scene, open windows, texts, and in play resources and units.</summary>
+    public static string Pokaz()
+    {
+        var s = new StringBuilder(Zmiany());
+        s.AppendLine("scene " + SceneManager.GetActiveScene().buildIndex + ", time " + Time.time.ToString("0.00") + ", timeScale " + Time.timeScale);
+        GameObject canvas = GameObject.Find("Canvas");
+        if (canvas) s.AppendLine("windows: " + string.Join(", ", Enumerable.Range(0, canvas.transform.childCount).Select(canvas.transform.GetChild).Where(t => t.gameObject.activeSelf).Select(t => t.name)));
+        foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.text != ""))
+            s.AppendLine("  [" + t.name + "] " + t.text.Replace("\n", " | ") + (t.color.a < 1 ? " (alpha " + t.color.a + ")" : ""));
+        foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.color.a < 1 && i.transform.parent && i.transform.parent.name == "WyborMisja"))
+            s.AppendLine("  locked: " + i.name + (i.raycastTarget ? "" : " (not clickable)"));
+        Scena1.Pokaz(s);
+        return s.ToString();
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static partial class Zasoby
+{
+    static void RejestrujGre() { }
+}

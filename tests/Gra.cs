@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine and the game keep static state, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the host as a user does, in a fresh folder with its own PlayerPrefs, and drives it with typed commands.</summary>
+public abstract class Gra : IDisposable
+{
+    protected readonly string folder = Directory.CreateTempSubdirectory("gra").FullName;
+    protected string wyjscie = "";
+
+    protected Gra()
+    {
+        Environment.SetEnvironmentVariable("PREFS", Path.Combine(folder, "prefs.txt"));
+        Environment.SetEnvironmentVariable("SIEC", "0");
+        Directory.SetCurrentDirectory(folder);
+    }
+
+    /// <summary>A new start of the program at scene START (PlayerPrefs stay).</summary>
+    protected string Start(int start = 0) => wyjscie = Host.Uruchom(start);
+
+    protected string Wpisz(params string[] komendy)
+    {
+        foreach (string k in komendy) wyjscie += Host.Wykonaj(k);
+        return wyjscie;
+    }
+
+    protected static T Skrypt<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    /// <summary>A job's normal path throws nothing.</summary>
+    protected static void BezBledow() => Assert.Empty(Silnik.Wyjatki);
+
+    public void Dispose() => Directory.SetCurrentDirectory(Path.GetTempPath());
+}
