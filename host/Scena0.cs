@@ -34,7 +34,7 @@ public static class Scena0
         var komunikat = Obiekt.Ui("Komunikat", canvas, false);
         Obiekt.Tekst("Tresc", komunikat.transform, "");
 
-        var stonka = Obiekt.Nowy("MarudnaStonka", null);
+        var stonka = Obiekt.Nowy("MarudnaStonka", null, typeof(UslugaReklam));
         stonka.tag = "MegaStonka";
 
         var menu = kamera.AddComponent<MenuGlowne>();

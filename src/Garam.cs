@@ -166,7 +166,7 @@ public class Garam : MonoBehaviour
         kometaPrefab.transform.rotation = Quaternion.Euler(180, 0, 0);
         ParticleSystem.ShapeModule psm = kometaPrefab.GetComponent<ParticleSystem>().shape;
         psm.shapeType = ParticleSystemShapeType.Hemisphere;
-        int wartosc = 150 + (gracz.bohaterZaklecie[0] * 50);
+        int wartosc = 150 + (gracz.bohaterZaklecie[2] * 50);
         foreach (Transform wrog in panel.wrogieJednostki)
         {
             // Buildings are never hit. The radius is 5.5 in 2D.

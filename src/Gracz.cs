@@ -812,7 +812,7 @@ public class Gracz : MonoBehaviour
 			{
 				panel.paskiWidocznosc = false;
 				obiekt.GetComponentInChildren<Text>().text = "UI: Off";
-				wartosc2 = 0;
+				wartosc2 = 1;
 			}
 			panel.paskiObiekt.gameObject.SetActive(panel.paskiWidocznosc);
 			oznaczenieObraz.gameObject.SetActive(panel.paskiWidocznosc);
@@ -837,7 +837,8 @@ public class Gracz : MonoBehaviour
 		if (config >= 0)
 		{
 			string wartoscZapisu = PlayerPrefs.GetString("Ustawienia");
-			// Overwrites one character at index config; the "UI" toggle always stores 0.
+			// Overwrites one character at index config with 1 where the toggle left the scene's
+			// starting state (UI off, shadows on), else 0.
 			wartoscZapisu = wartoscZapisu.Remove(config, 1);
 			wartoscZapisu = wartoscZapisu.Insert(config, string.Empty + wartosc2);
 			PlayerPrefs.SetString("Ustawienia", wartoscZapisu);

@@ -64,7 +64,7 @@ public class Historia_009 : MonoBehaviour
 		yield return new WaitForSeconds(this.m.Tekst(this.m.lizusKapitan, "Your Highness!", this.postac[1]));
 		this.m.kamera.position = new Vector3(11.5f, 84.5f, -3.79f);
 		this.postac.Add(this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa[1], this.jednostkaMaterial[1], this.m.wlasne, new Vector2(8f, 87f)));
-		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Stupid people. You walk straight into my trap. It's time to active our small present.", this.postac[3]));
+		yield return new WaitForSeconds(this.m.Tekst(this.m.garam, "Stupid people. You walk straight into my trap. It's time to active our small present.", this.postac[3]));
 		this.m.kamera.position = new Vector3(37.5f, 56.5f, -3.79f);
 		this.m.panel.Obrot((Transform)this.postac[0], this.postac[1].position);
 		this.m.panel.Obrot((Transform)this.postac[1], this.postac[0].position);

@@ -89,7 +89,7 @@ public class Historia_014 : MonoBehaviour
         // Refreshes the panel's enemy lists after the new allied units exist, so they are
         // included.
         m.panel.WyszukiwanieWrogowie();
-        m.Tekst(m.arcio, "For The Prince!", obiekt);
+        m.Tekst(m.footman, "For The Prince!", obiekt);
         yield return new WaitForSeconds(4f);
         m.StartCoroutine("KoliderBox", new float[4] { 16f, 94f, 6f, 85f });
         m.KoniecHistoria();

@@ -200,14 +200,15 @@ public class Historia_026 : MonoBehaviour {
 				}
 			}
 			id = (p % 3);
-			if (warunek[id] <= 4) {
+			// A row grows only up to the names it holds; the wait is outside the cap.
+			if (warunek[id] < rodzaj[id].Length) {
 				if ((aktualnie[id] = (aktualnie[id] + 1)) >= wymagania[id]) {
 					aktualnie[id] = 0;
 					wymagania[id] = (wymagania[id] + 3);
 					warunek[id] = (warunek[id] + 1);
 				}
-				yield return new WaitForSeconds(35);
 			}
+			yield return new WaitForSeconds(35);
 		}
 	}
 	/// <summary>
@@ -265,14 +266,15 @@ public class Historia_026 : MonoBehaviour {
 				}
 			}
 			id = (p % 3);
-			if (warunek[id] <= 4) {
+			// A row grows only up to the names it holds; the wait is outside the cap.
+			if (warunek[id] < rodzaj[id].Length) {
 				if ((aktualnie[id] = (aktualnie[id] + 1)) >= wymagania[id]) {
 					aktualnie[id] = 0;
 					wymagania[id] = (wymagania[id] + 3);
 					warunek[id] = (warunek[id] + 1);
 				}
-				yield return new WaitForSeconds(35);
 			}
+			yield return new WaitForSeconds(35);
 		}
 	}
 	/// <summary>

@@ -133,9 +133,8 @@ public class Jasia : MonoBehaviour {
 				yield break;
 			}
 			
-			// Damage is measured from the hero's position, not from the chosen point, within 4
-			// units.
-			Vector3 pozycja = transform.position;
+			// Damage is measured from the chosen point, where the wave stands, within 4 units.
+			Vector3 pozycja = efektGlobalna.transform.position;
 			foreach (Transform wrog in panel.wrogieJednostki) {
 				if (Vector2.Distance (wrog.position, pozycja) < 4)
                     panel.Atak (wrog, wartosc, true);

@@ -194,7 +194,7 @@ public class Misja : MonoBehaviour
         if (id == MenuGlowne.mapaId) PlayerPrefs.SetInt("Misja", id + 1);
         MenuGlowne.mapaId++;
         int scena = 0;
-        if (id < iloscMap) scena = 1;
+        if (MenuGlowne.mapaId < iloscMap) scena = 1;
         // Past mission 10, and only if the show flag is set and not yet shown, scene 2 is loaded
         // first and the real target is stored in MenuGlowne.scena.
         if (id > 10 && MenuGlowne.pokazywanie && !MenuGlowne.pokazano)

@@ -117,8 +117,9 @@ if ( this.OutOfRange( cel ) ) return cel - id;
 return kierunek * i;
 }
 /// <summary>
-/// Greedy depth-first walk by Manhattan distance over a copy of the grid, backtracking at dead
-/// ends, then shortened with line-of-sight checks. Returns waypoints without the start, or null
+/// Greedy depth-first walk by Manhattan distance over a copy of the grid; a dead end is dropped
+/// and the walk resumes from the cell before it. The route is then shortened with line-of-sight
+/// checks. Returns waypoints without the start, or null
 /// when none is found.
 /// </summary>
 public virtual  Vector2[]  Trasa ( Vector2 id , Vector2 cel , int idZestaw )
@@ -169,8 +170,8 @@ if ( aktWstawienie == 0 ) {
 Debug.Log( (object)"Nic nie znaleziono!" ) ;
 return null;
 }
-id = (Vector2)droga[aktWstawienie] ;
 droga.RemoveAt( aktWstawienie ) ;
+id = (Vector2)droga[aktWstawienie - 1] ;
 }
 else
 {
@@ -265,8 +266,8 @@ plytkaSiatka[(int)id.x, (int)id.y] = (bool)true ;
 if ( (int)idNajblizszePole < 0 ) {
 aktWstawienie--;
 if ( aktWstawienie == 0 ) return (bool)false;
-id = (Vector2)sciezka[aktWstawienie] ;
 sciezka.RemoveAt( aktWstawienie ) ;
+id = (Vector2)sciezka[aktWstawienie - 1] ;
 }
 else
 {

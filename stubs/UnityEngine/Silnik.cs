@@ -102,7 +102,12 @@ namespace UnityEngine
             Sceny[i]();
         }
 
-        internal static IEnumerable<GameObject> Aktywne() => obiekty.Where(g => g.Zyje && g.activeInHierarchy).ToList();
+        // By index, so objects made while a caller walks the list are met too.
+        internal static IEnumerable<GameObject> Aktywne()
+        {
+            for (int i = 0; i < obiekty.Count; i++)
+                if (obiekty[i].Zyje && obiekty[i].activeInHierarchy) yield return obiekty[i];
+        }
 
         internal static void Blad(Exception e)
         {
@@ -262,7 +267,7 @@ namespace UnityEngine
 
         static void Wywolaj(string nazwa)
         {
-            foreach (GameObject g in Aktywne())
+            foreach (GameObject g in Aktywne().ToList())
                 foreach (Component k in g.skladniki.ToList())
                     if (k is MonoBehaviour mb && mb.enabled && mb.Zyje && mb.wystartowany && g.activeInHierarchy) Zdarzenie(k, nazwa);
         }
