@@ -155,6 +155,7 @@ public static class Host
         foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.color.a < 1 && i.transform.parent && i.transform.parent.name == "WyborMisja"))
             s.AppendLine("  locked: " + i.name + (i.raycastTarget ? "" : " (not clickable)"));
         Scena1.Pokaz(s);
+        ScenaEdytor.Pokaz(s);
         return s.ToString();
     }
 }

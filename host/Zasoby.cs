@@ -13,10 +13,11 @@ public static partial class Zasoby
     public static void Rejestruj()
     {
         // Terrain: ordinary ground, paved ground (refused for building) and corrupted ground.
-        foreach (string pole in new[] { "Z", "Kafelki", "SplugawionaZiemia", "Woda" })
+        foreach (string pole in new[] { "Z", "Kafelki", "SplugawionaZiemia" })
             Resources.Dodaj("Pola/" + pole, new GameObject(pole));
         Resources.Dodaj("Otoczenie/Drzewo", Drzewo());
         Resources.Dodaj("Otoczenie/Kopalnia", Kopalnia());
+        Resources.Dodaj("Otoczenie/Woda", new GameObject("Woda", typeof(BoxCollider)) { layer = Warstwy.Przeszkody });
         RejestrujGre();
     }
 

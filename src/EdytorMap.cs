@@ -63,15 +63,15 @@ public class EdytorMap : MonoBehaviour
 
 	public virtual void Update()
 	{
-		// The mouse point is snapped to whole units, so every placed object sits on the integer
-		// grid. Walidacja and Usuwanie rely on this when they compare positions exactly.
+		// The mouse point is snapped to whole units, and the brush itself is never rotated (each
+		// piece carries the angle obrot, set in WybranyObiekt), so every placed object sits on the
+		// integer grid at the chosen angle. Walidacja and Usuwanie rely on this when they compare
+		// positions exactly.
 		pozycja = Camera.main.ScreenToWorldPoint(Input.mousePosition - new Vector3(0, 0, 10));
 
 		pozycja = new Vector2(Mathf.Round(pozycja.x), Mathf.Round(pozycja.y));
 
 		rodzic.position = pozycja;
-
-		rodzic.rotation = Quaternion.Euler(0, 0, obrot);
 
 		if (Input.GetMouseButton(0))
 		{
