@@ -18,7 +18,7 @@ public static class Host
     /// <summary>The map editor scene's index (after the game's scenes 0, 1, 2).</summary>
     public const int Edytor = 3;
     static readonly StringBuilder wyjscie = new StringBuilder();
-    static Dictionary<Text, string> teksty = new Dictionary<Text, string>();
+    static readonly Dictionary<Text, string> teksty = new Dictionary<Text, string>();
 
     public static string Folder => AppContext.BaseDirectory;
 
@@ -34,6 +34,7 @@ public static class Host
         Silnik.Sceny = new Action[] { Scena0.Buduj, Scena1.Buduj, Scena2.Buduj, ScenaEdytor.Buduj };
         Silnik.Zasob(() => { Zasoby.Rejestruj(); return 0; });
         teksty.Clear();
+        Silnik.ZmianaTekstu = Tekst;
         Silnik.WczytajScene(start);
         Silnik.Krok();
         return Zmiany();
@@ -130,14 +131,17 @@ public static class Host
         return g?.GetComponent(t);
     }
 
-    // Printed log lines and the texts that changed since the last command.
+    // A text of the scene that now reads otherwise is printed as it changes.
+    static void Tekst(Text t)
+    {
+        if (t.text == "" || (teksty.TryGetValue(t, out string stary) && stary == t.text)) return;
+        teksty[t] = t.text;
+        wyjscie.AppendLine("[" + t.name + "] " + t.text.Replace("\n", " | "));
+    }
+
+    // Printed log lines and texts since the last command.
     static string Zmiany()
     {
-        var teraz = UnityEngine.Object.FindObjectsOfType<Text>().ToDictionary(t => t, t => t.text);
-        foreach (var p in teraz)
-            if (!string.IsNullOrEmpty(p.Value) && (!teksty.TryGetValue(p.Key, out string stary) || stary != p.Value))
-                wyjscie.AppendLine("[" + p.Key.name + "] " + p.Value.Replace("\n", " | "));
-        teksty = teraz;
         string w = wyjscie.ToString();
         wyjscie.Clear();
         return w;

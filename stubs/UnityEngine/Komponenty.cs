@@ -158,7 +158,8 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public string text = "";
+        [SerializeField] string tresc = "";
+        public string text { get => tresc; set { tresc = value; if (!gameObject.zasob) Silnik.ZmianaTekstu?.Invoke(this); } }
         public int fontSize = 14;
     }
 

@@ -59,8 +59,12 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type t)
         {
-            if (t == typeof(GameObject)) return Silnik.Aktywne().ToArray();
-            return Silnik.Aktywne().SelectMany(g => g.skladniki).Where(k => t.IsInstanceOfType(k) && (!(k is Behaviour b) || b.enabled)).ToArray();
+            Object[] w = t == typeof(GameObject) ? Silnik.Aktywne().ToArray()
+                : Silnik.Aktywne().SelectMany(g => g.skladniki).Where(k => t.IsInstanceOfType(k) && (!(k is Behaviour b) || b.enabled)).ToArray();
+            // As in Unity the array's element type is T, so a script may cast it to T[].
+            Array a = Array.CreateInstance(t, w.Length);
+            Array.Copy(w, a, w.Length);
+            return (Object[])a;
         }
     }
 

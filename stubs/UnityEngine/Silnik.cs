@@ -64,6 +64,8 @@ namespace UnityEngine
         internal static bool budowanieZasobow;
         internal static readonly List<GameObject> obiekty = new List<GameObject>();
         internal static readonly List<Coroutine> korutyny = new List<Coroutine>();
+        // Awake scripts in the order they woke: the frame's messages go to these, not to every object.
+        static readonly List<MonoBehaviour> skrypty = new List<MonoBehaviour>();
         static readonly List<Component> doStartu = new List<Component>();
         static readonly List<Object> doZniszczenia = new List<Object>();
         static readonly List<(Object o, float czas)> zniszczeniaCzas = new List<(Object, float)>();
@@ -74,6 +76,8 @@ namespace UnityEngine
         public static readonly List<Exception> Wyjatki = new List<Exception>();
         /// <summary>Where the engine prints logs, errors and what Application does.</summary>
         public static Action<string> Wypisz = Console.WriteLine;
+        /// <summary>Told each time a scene's UI text is set, so the host can print what the screen shows as it changes.</summary>
+        public static Action<UI.Text> ZmianaTekstu;
         /// <summary>The host's scenes by build index: each builds the objects its scene holds.</summary>
         public static Action[] Sceny = Array.Empty<Action>();
         public static bool Zakonczono;
@@ -90,7 +94,7 @@ namespace UnityEngine
         /// <summary>Forgets everything: the state a new start of the program has (PlayerPrefs stay on disk).</summary>
         public static void Reset()
         {
-            obiekty.Clear(); korutyny.Clear(); Fizyka.kolidery.Clear(); doStartu.Clear(); doZniszczenia.Clear(); zniszczeniaCzas.Clear();
+            obiekty.Clear(); skrypty.Clear(); korutyny.Clear(); Fizyka.kolidery.Clear(); doStartu.Clear(); doZniszczenia.Clear(); zniszczeniaCzas.Clear();
             Wyjatki.Clear(); Resources.zasoby.Clear();
             Time.time = 0; Time.timeScale = 1; czasStaly = 0; Klatka = 0; Time.frameCount = 0;
             scenaDoWczytania = null; Zakonczono = false; Input.Wyczysc(); PlayerPrefs.Wczytaj();
@@ -133,13 +137,13 @@ namespace UnityEngine
 
         internal static void Obudz(Component k)
         {
-            if (!k.obudzony) { k.obudzony = true; Zdarzenie(k, "Awake"); }
+            if (!k.obudzony) { k.obudzony = true; if (k is MonoBehaviour m) skrypty.Add(m); Zdarzenie(k, "Awake"); }
             if (k.Zyje && (!(k is Behaviour b) || b.enabled) && k.gameObject.activeInHierarchy && !k.wlaczonyStan)
             {
                 k.wlaczonyStan = true;
                 if (k is Collider kol) Fizyka.kolidery.Add(kol);
                 Zdarzenie(k, "OnEnable");
-                if (!k.wystartowany && !doStartu.Contains(k)) doStartu.Add(k);
+                if (k is MonoBehaviour && !k.wystartowany && !doStartu.Contains(k)) doStartu.Add(k);
             }
         }
 
@@ -244,7 +248,6 @@ namespace UnityEngine
                     t.gameObject.zniszczony = true;
                 }
                 g.transform.rodzic?.dzieci.Remove(g.transform);
-                obiekty.RemoveAll(x => x.zniszczony);
             }
             else if (o is Component k && !(k is Transform))
             {
@@ -267,9 +270,8 @@ namespace UnityEngine
 
         static void Wywolaj(string nazwa)
         {
-            foreach (GameObject g in Aktywne().ToList())
-                foreach (Component k in g.skladniki.ToList())
-                    if (k is MonoBehaviour mb && mb.enabled && mb.Zyje && mb.wystartowany && g.activeInHierarchy) Zdarzenie(k, nazwa);
+            foreach (MonoBehaviour mb in skrypty.ToList())
+                if (mb.enabled && mb.Zyje && mb.wystartowany && mb.gameObject.activeInHierarchy) Zdarzenie(mb, nazwa);
         }
 
         static void Starty()
@@ -314,11 +316,14 @@ namespace UnityEngine
                 doZniszczenia.RemoveAt(0);
                 Zniszcz(o);
             }
+            obiekty.RemoveAll(x => x.zniszczony);
+            skrypty.RemoveAll(m => m.zniszczony);
             Input.PoKlatce();
             if (scenaDoWczytania is int s)
             {
                 scenaDoWczytania = null;
                 foreach (GameObject g in obiekty.Where(g => g.transform.parent == null && !g.trwaly).ToList()) Zniszcz(g);
+                obiekty.RemoveAll(x => x.zniszczony);
                 korutyny.RemoveAll(c => c.koniec);
                 WczytajScene(s);
             }
