@@ -19,6 +19,7 @@ public static class Host
     public const int Edytor = 3;
     static readonly StringBuilder wyjscie = new StringBuilder();
     static readonly Dictionary<Text, string> teksty = new Dictionary<Text, string>();
+    static Dictionary<FieldInfo, object> statyczne;
 
     public static string Folder => AppContext.BaseDirectory;
 
@@ -30,6 +31,12 @@ public static class Host
         PlayerPrefs.Plik = Ustawienie("PREFS", "PlayerPrefs.txt");
         Application.internetReachability = Ustawienie("SIEC", "1") == "0" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         Silnik.Reset();
+        // A new start of the program: the scripts' static fields as a new process has them.
+        statyczne ??= typeof(MenuGlowne).Assembly.GetTypes().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly && !f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute))).ToDictionary(f => f, f => f.GetValue(null));
+        foreach (var p in statyczne) p.Key.SetValue(null, p.Value is System.Collections.IList l && !l.IsFixedSize ? Activator.CreateInstance(l.GetType()) : p.Value);
+        // The project's physics setting: Panel.PoszukiwanieWrogowie makes a target a trigger to see past it.
+        Physics.queriesHitTriggers = false;
         Silnik.Wypisz = s => wyjscie.AppendLine(s);
         Silnik.Sceny = new Action[] { Scena0.Buduj, Scena1.Buduj, Scena2.Buduj, ScenaEdytor.Buduj };
         Silnik.Zasob(() => { Zasoby.Rejestruj(); return 0; });
@@ -79,13 +86,13 @@ public static class Host
         Silnik.Krok();
     }
 
-    // X Y as a world point, or the name of an object: its position.
+    // X Y as a world point, or the name of an object: its position, or its collider's centre.
     static Vector3 Punkt(string[] s, int i)
     {
         if (s.Length > i + 1 && float.TryParse(s[i], out float x) && float.TryParse(s[i + 1], out float y)) return new Vector3(x, y, 0);
         GameObject g = Znajdz(s[i]);
         if (!g) throw new ArgumentException("No object named " + s[i]);
-        return g.transform.position;
+        return g.GetComponent<BoxCollider>() is BoxCollider k ? g.transform.TransformPoint(k.center) : g.transform.position;
     }
 
     /// <summary>An object of the scene by name, active first, then inactive ones too; "A/B" is the A that holds a B.</summary>

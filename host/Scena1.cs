@@ -57,7 +57,7 @@ public static class Scena1
 
         GameObject pauza = Obiekt.Ui("Pauza", ui, false);
         string[] opcje = { "Kontynuacja", "Restart", "Wyjscie", "UI", "Cien" };
-        string[] napisy = { "Continue", "Restart", "Exit", "UI: On", "Shadow: On" };
+        string[] napisy = { "Continue", "Restart", "Exit", "UI: On", "Shadow: Off" };
         for (int i = 0; i < opcje.Length; i++) Obiekt.Tekst("Tekst", Przycisk(opcje[i], pauza.transform, 0, 2 - i, true, 3, 0.8f).transform, napisy[i]);
 
         // World-space layers: health bars, selection markers, floating texts, the building cells.
@@ -69,7 +69,7 @@ public static class Scena1
         var podloze = Obiekt.Nowy("podloze", null, typeof(BoxCollider));
         podloze.layer = Warstwy.Teren;
         podloze.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0.5f);
-        Obiekt.Nowy("Directional Light", null, typeof(Light));
+        Obiekt.Nowy("Directional Light", null, typeof(Light)).GetComponent<Light>().shadows = LightShadows.None;
 
         panel = kamera.AddComponent<Panel>();
         panel.skala = 1;
@@ -164,10 +164,13 @@ public static class Scena1
     {
         if (!panel || !panel.misja) return;
         Gracz gracz = panel.GetComponent<Gracz>();
-        s.AppendLine((panel.historia ? "cutscene" : "play") + ", gold " + panel.surowce[0] + ", wood " + panel.surowce[1] + ", food " + panel.surowce[2] + "/" + Mathf.Clamp(panel.surowce[3], 0, 70));
+        s.AppendLine("camera (" + panel.transform.position.x.ToString("0.#") + "," + panel.transform.position.y.ToString("0.#") + ")" + (panel.miniMapaSkala ? ", minimap enlarged" : "") + (GameObject.Find("Baner") ? ", banner" : ""));
+        s.AppendLine((panel.historia ? "cutscene" : panel.pauza ? "paused" : panel.interfejs.Find("Porazka").gameObject.activeSelf ? "defeat (Porazka)" : "play") + ", gold " + panel.surowce[0] + ", wood " + panel.surowce[1] + ", food " + panel.surowce[2] + "/" + Mathf.Clamp(panel.surowce[3], 0, 70));
         foreach (var (strona, lista) in new[] { ("own", panel.wlasneJednostki), ("allied", panel.sojuszniczeJednostki), ("enemy", panel.wrogieJednostki) })
             s.AppendLine(strona + ": " + string.Join(", ", lista.Where(t => t).Select(t => t.name + " " + Mathf.Round(t.GetComponent<Dane>().zdrowie) + " (" + t.position.x.ToString("0.#") + "," + t.position.y.ToString("0.#") + ")")));
-        s.AppendLine("selected: " + string.Join(", ", gracz.zaznaczanieJednostki.Where(t => t).Select(t => t.name)));
+        s.AppendLine("selected: " + string.Join(", ", gracz.zaznaczanieJednostki.Where(t => t).Select(t => t.name)) + "; markers " + gracz.zaznaczanieObraz.Count(t => t && t.gameObject.activeSelf));
         if (gracz.bohater) s.AppendLine("hero " + gracz.bohater.name + ": mana " + Mathf.Round(gracz.bohaterMana[0]) + "/" + gracz.bohaterMana[1]);
+        Image[] pola = gracz.budynekWymagania.GetComponentsInChildren<Image>();
+        if (gracz.modelBudynek) s.AppendLine("placing " + gracz.modelBudynek.name + " at (" + gracz.modelBudynek.position.x + "," + gracz.modelBudynek.position.y + "): " + pola.Count(i => i.color.r == 1) + " of " + pola.Length + " cells red");
     }
 }

@@ -79,6 +79,7 @@ public static partial class Zasoby
         Czasy = t.Select(k => int.Parse(k[4])).ToArray();
         Materialy = t.SelectMany(k => new[] { "Wrogie", "Sojusznicze", "Wlasne" }.Select(s => new Material { name = k[0] + s })).ToArray();
         foreach (GameObject j in Jednostki) Resources.Dodaj("Jednostki/" + j.name, j);
+        foreach (GameObject j in Jednostki.Where(j => "Bies WozMiesa Nekromanta Plugastwo Zmij Szkielet Ghul".Split(' ').Contains(j.name))) j.GetComponent<Dane>().rasa = 1;
 
         foreach (var (rasa, budynki) in rasy)
         {
@@ -86,6 +87,9 @@ public static partial class Zasoby
             {
                 GameObject b = Jednostka(k);
                 b.tag = "Wlasne";
+                Component skrypt = b.GetComponent(typeof(Panel).Assembly.GetType(k[0]));
+                foreach (var f in skrypt.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                    Efekt((GameObject)f.GetValue(skrypt), f.Name);
                 if (b.GetComponent<Jasia>() is Jasia jasia)
                 {
                     jasia.zywiolak = Jednostki.First(j => j.name == "Zywiolak").transform;
@@ -111,6 +115,17 @@ public static partial class Zasoby
     }
 
     static float F(string s) => float.Parse(s);
+
+    // A hero's spell effect: particles, the wave's animation, the swarm's damage trigger.
+    static void Efekt(GameObject e, string nazwa)
+    {
+        e.AddComponent<ParticleSystem>();
+        if (nazwa == "falaObiekt") e.AddComponent<Animation>().Dodaj("Spell", 1);
+        if (nazwa != "rojObiekt") return;
+        e.AddComponent<Obrazenia>();
+        var box = e.AddComponent<BoxCollider>();
+        (box.isTrigger, box.size) = (true, new Vector3(2, 2, 2));
+    }
 
     // A unit (layer 9: Dane, AI, Rigidbody) or a building (layer 10: Dane, Budynek, and AI for a tower),
     // with a box spanning z = 0 and a "Model" child.
@@ -170,44 +185,15 @@ public static partial class Zasoby
             else if (f.FieldType == typeof(Material)) f.SetValue(skrypt, new Material { name = f.Name });
     }
 
-    // race hero level gold wood buildings [children the story turns into units: Name:tag:x:y,...],
-    // one a story mission in order (Historia_001..028).
-    static readonly string[] misjeTab =
-    {
-        "Ludzie Arcio 1 0 0 0 Piechur:Sojusznicze:15:46,Strzelec:Sojusznicze:16:45,Kapitan:Sojusznicze:45:9,Piechur:Sojusznicze:43:8,Piechur:Sojusznicze:47:8,Strzelec:Sojusznicze:44:7,Strzelec:Sojusznicze:46:7,BandytaHerszt:Wrogie:150:95,Bandyta:Wrogie:21:19,Bandyta:Wrogie:23:20,Bandyta:Wrogie:25:19,Bandyta:Wrogie:26:17,Bandyta:Wrogie:21:16",
-        "Ludzie Arcio 2 600 300 3", "Ludzie Arcio 2 600 300 4", "Ludzie Arcio 3 600 300 4", "Ludzie Arcio 3 600 300 5",
-        "Ludzie Arcio 4 600 300 5", "Ludzie Arcio 4 600 300 6", "Ludzie Arcio 5 600 300 6", "Ludzie Arcio 5 600 300 6",
-        "Ludzie Arcio 6 600 300 6", "Ludzie Arcio 6 600 300 6", "Ludzie Arcio 7 600 300 6", "Ludzie Arcio 7 600 300 6",
-        "Ludzie Arcio 8 600 300 6", "Nieumarli ZlyArcio 8 600 300 3", "Nieumarli ZlyArcio 8 600 300 4",
-        "Nieumarli ZlyArcio 9 600 300 5", "Nieumarli ZlyArcio 9 600 300 5", "Nieumarli ZlyArcio 9 600 300 6",
-        "Nieumarli ZlyArcio 10 600 300 6", "Nieumarli ZlyArcio 10 600 300 7", "Nieumarli ZlyArcio 10 600 300 7",
-        "Nieumarli ZlyArcio 10 600 300 7", "Nieumarli ZlyArcio 10 600 300 7", "Nieumarli ZlyArcio 10 600 300 7",
-        "Nieumarli ZlyArcio 10 600 300 7", "Nieumarli ZlyArcio 10 600 300 7", "Nieumarli ZlyArcio 10 600 300 7",
-    };
     public static GameObject[] Misje;
     public static GameObject Survival;
 
     static void RejestrujMisje()
     {
         Misje = misjeTab.Select((m, i) => MisjaPrefab(m.Split(' '), "Historia_" + (i + 1).ToString("000"))).ToArray();
-        Survival = MisjaPrefab("Ludzie Arcio 5 1000 600 6".Split(' '), "Survival");
-    }
-
-    static GameObject MisjaPrefab(string[] k, string skrypt)
-    {
-        var g = new GameObject(skrypt, typeof(Misja));
-        Wypelnij((MonoBehaviour)g.AddComponent(typeof(Panel).Assembly.GetType(skrypt)));
-        var m = g.GetComponent<Misja>();
-        m.enabled = false;
-        (m.nazwaRasa, m.nazwaBohater, m.poziomBohater, m.ograniczenieBudynek) = (k[0], k[1], int.Parse(k[2]), int.Parse(k[5]));
-        m.surowce = new Vector2(F(k[3]), F(k[4]));
-        m.misja = Mapa;
-        foreach (string[] d in (k.Length > 6 ? k[6].Split(',') : new string[0]).Select(d => d.Split(':')))
-        {
-            var postac = Obiekt.Nowy(d[0], g.transform);
-            postac.tag = d[1];
-            postac.transform.position = new Vector2(F(d[2]), F(d[3]));
-        }
-        return g;
+        Survival = MisjaPrefab("Ludzie Arcio 6 1000 600 6".Split(' '), "Survival");
+        // The survival map: the shared one with the player's town hall as its one unit row.
+        int k = Mapa.text.LastIndexOf('\n') + 1;
+        Survival.GetComponent<Misja>().misja = new TextAsset(Mapa.text[..k] + (int.Parse(Mapa.text[k..]) + 1) + "\nRatusz;Wlasne;13;12;0") { name = "Survival" };
     }
 }

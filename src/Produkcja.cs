@@ -82,8 +82,11 @@ public class Produkcja : UnityEngine.MonoBehaviour {
 				obiekt.GetComponent<Dane>().PasekOdswiez();
 				if(GetComponent<Ratusz>()) obiekt.GetComponent<Ratusz>().poziom = GetComponent<Ratusz>().poziom;
 				// The old hall is destroyed here, so the coroutine stops and the rest of the queue
-				// is not processed.
+				// is not processed; the finished upgrade leaves the queue first so OnDestroy does
+				// not refund it.
 				panel.iloscBudynek -= 1;
+				id.RemoveAt(0);
+				rodzaj.RemoveAt(0);
 				UnityEngine.Object.Destroy(this.gameObject);
 				yield break;
 			}

@@ -107,9 +107,11 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = ~0;
+        /// <summary>The project's "Queries Hit Triggers" setting: false leaves triggers out of every query.</summary>
+        public static bool queriesHitTriggers = true;
 
         static IEnumerable<(Collider k, Vector3 min, Vector3 max)> Kolidery(int maska) =>
-            Fizyka.kolidery.Where(k => k.enabled && k.Zyje && (maska & (1 << k.gameObject.layer)) != 0)
+            Fizyka.kolidery.Where(k => k.enabled && k.Zyje && (maska & (1 << k.gameObject.layer)) != 0 && (queriesHitTriggers || !k.isTrigger))
                 .Select(k => { var (a, b) = k.Granice(); return (k, a, b); }).ToList();
 
         public static bool Raycast(Ray r, out RaycastHit hit, float dystans = Mathf.Infinity, int maska = DefaultRaycastLayers)

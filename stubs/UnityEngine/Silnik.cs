@@ -244,7 +244,12 @@ namespace UnityEngine
             {
                 foreach (Transform t in g.transform.Drzewo().Reverse().ToList())
                 {
-                    foreach (Component k in t.gameObject.skladniki.ToList()) ZniszczSkladnik(k);
+                    // As in Unity, every component of the object is disabled before any is destroyed, and
+                    // all can still be got in OnDisable and OnDestroy.
+                    List<Component> skladniki = t.gameObject.skladniki.Where(k => !k.zniszczony).ToList();
+                    skladniki.ForEach(Wylacz);
+                    foreach (Component k in skladniki) if (k.obudzony) Zdarzenie(k, "OnDestroy");
+                    foreach (Component k in skladniki) { k.zniszczony = true; if (k is MonoBehaviour mb) Zatrzymaj(mb); }
                     t.gameObject.zniszczony = true;
                 }
                 g.transform.rodzic?.dzieci.Remove(g.transform);

@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>The story missions' prefabs: Misja's values, the story script with its prefab fields, and the children its story turns into units.</summary>
+public static partial class Zasoby
+{
+    // race hero level gold wood buildings [children (or -): Name:tag:x:y[:n, a row of n one step apart],...
+    // [the map's unit rows, the same way]], one a story mission in order (Historia_001..028).
+    static readonly string[] misjeTab =
+    {
+        "Ludzie Arcio 1 0 0 0 Piechur:Sojusznicze:15:46,Strzelec:Sojusznicze:16:45,Kapitan:Sojusznicze:45:9,Piechur:Sojusznicze:43:8,Piechur:Sojusznicze:47:8,Strzelec:Sojusznicze:44:7,Strzelec:Sojusznicze:46:7,BandytaHerszt:Wrogie:150:95,Bandyta:Wrogie:21:19,Bandyta:Wrogie:23:20,Bandyta:Wrogie:25:19,Bandyta:Wrogie:26:17,Bandyta:Wrogie:21:16",
+        "Ludzie Arcio 2 600 300 3 BandytaHerszt:Wrogie:5:52,Bandyta:Wrogie:15:56:7,Bandyta:Wrogie:15:59:7",
+        "Ludzie Arcio 2 600 300 4 BandytaHerszt:Sojusznicze:11:55,Bandyta:Sojusznicze:6:58:8,WiezaStrzala:Wrogie:35:15,Piechur:Wrogie:33:12:7,Strzelec:Wrogie:33:18:7,Koszary:Wrogie:61:4",
+        "Ludzie Arcio 3 600 300 4 Tartak:Wrogie:44:86,Tartak:Wrogie:60:70,Tartak:Wrogie:75:60,Tartak:Wrogie:90:45,Tartak:Wrogie:100:30,Piechur:Wrogie:60:67:2,Koszary:Wrogie:69:4,Koszary:Wrogie:80:15",
+        "Ludzie Arcio 3 600 300 5",
+        "Ludzie Arcio 4 600 300 5",
+        "Ludzie Arcio 4 600 300 6",
+        "Ludzie Arcio 5 600 300 6",
+        "Ludzie Arcio 5 600 300 6 - Ratusz:Wlasne:15:75",
+        "Ludzie Arcio 6 600 300 6",
+        "Ludzie Arcio 6 600 300 6",
+        "Ludzie Arcio 7 600 300 6",
+        "Ludzie Arcio 7 600 300 6 - Ratusz:Wlasne:8:13",
+        "Ludzie Arcio 8 600 300 6",
+        "Nieumarli ZlyArcio 8 600 300 3",
+        "Nieumarli ZlyArcio 8 600 300 4",
+        "Nieumarli ZlyArcio 9 600 300 5 - Piechur:Wrogie:60:30:6",
+        "Nieumarli ZlyArcio 9 600 300 5",
+        "Nieumarli ZlyArcio 9 600 300 6 - Krypta:Sojusznicze:32:8,Krypta:Sojusznicze:28:21,Nekropolia:Sojusznicze:27:16",
+        "Nieumarli ZlyArcio 10 600 300 6 - Twierdza:Wrogie:120:50,Piechur:Wrogie:110:40:6",
+        "Nieumarli ZlyArcio 10 600 300 7",
+        "Nieumarli ZlyArcio 10 600 300 7",
+        "Nieumarli ZlyArcio 10 600 300 7 - Koszary:Wrogie:9:64,Koszary:Wrogie:9:37,Koszary:Wrogie:38:51,Koszary:Wrogie:90:46,Koszary:Wrogie:76:15",
+        "Nieumarli ZlyArcio 10 600 300 7 - Nekropolia:Sojusznicze:84:4,Krypta:Sojusznicze:94:11,Farma:Sojusznicze:88:14,Krypta:Sojusznicze:75:10",
+        "Nieumarli ZlyArcio 10 600 300 7",
+        "Nieumarli ZlyArcio 10 600 300 7",
+        "Nieumarli ZlyArcio 10 600 300 7",
+        "Nieumarli ZlyArcio 10 600 300 7",
+    };
+
+    static GameObject MisjaPrefab(string[] k, string skrypt)
+    {
+        var g = new GameObject(skrypt, typeof(Misja));
+        Wyposaz((MonoBehaviour)g.AddComponent(typeof(Panel).Assembly.GetType(skrypt)));
+        var m = g.GetComponent<Misja>();
+        m.enabled = false;
+        (m.nazwaRasa, m.nazwaBohater, m.poziomBohater, m.ograniczenieBudynek) = (k[0], k[1], int.Parse(k[2]), int.Parse(k[5]));
+        m.surowce = new Vector2(F(k[3]), F(k[4]));
+        foreach (var (nazwa, etykieta, p) in Postacie(k, 6))
+        {
+            var postac = Obiekt.Nowy(nazwa, g.transform);
+            postac.tag = etykieta;
+            postac.transform.position = p;
+        }
+        var mapa = Postacie(k, 7).Select(d => d.nazwa + ";" + d.etykieta + ";" + d.p.x + ";" + d.p.y + ";0").ToArray();
+        int n = Mapa.text.LastIndexOf('\n') + 1;
+        m.misja = mapa.Length == 0 ? Mapa : new TextAsset(Mapa.text[..n] + (int.Parse(Mapa.text[n..]) + mapa.Length) + "\n" + string.Join("\n", mapa)) { name = skrypt };
+        return g;
+    }
+
+    static IEnumerable<(string nazwa, string etykieta, Vector2 p)> Postacie(string[] k, int i) =>
+        from d in (k.Length > i && k[i] != "-" ? k[i].Split(',') : new string[0]).Select(d => d.Split(':'))
+        from q in Enumerable.Range(0, d.Length > 4 ? int.Parse(d[4]) : 1)
+        select (d[0], d[1], new Vector2(F(d[2]) + q, F(d[3])));
+
+    // A story's custom units (and the arrays of them) are units in their own look; its effects are blanks.
+    static void Wyposaz(MonoBehaviour s)
+    {
+        foreach (var f in s.GetType().GetFields())
+            if (f.FieldType == typeof(GameObject[])) f.SetValue(s, Enumerable.Range(0, 4).Select(i => Postac()).ToArray());
+            else if (f.FieldType == typeof(Material[])) f.SetValue(s, Enumerable.Range(0, 4).Select(i => new Material { name = f.Name + i }).ToArray());
+            else if (f.FieldType == typeof(LayerMask[])) f.SetValue(s, new LayerMask[2]);
+            else if (f.Name is "jednostkaNiestandardowa" or "lisz" or "uber") f.SetValue(s, Postac());
+            else if (f.Name.StartsWith("wieza")) f.SetValue(s, Postac("WiezaStrzala"));
+            else if (f.FieldType == typeof(GameObject)) f.SetValue(s, Model(new GameObject(f.Name, typeof(ParticleSystem))));
+        Wypelnij(s);
+    }
+
+    static GameObject Postac(string nazwa = "Kapitan") => Jednostka(jednostkiTab.First(r => r.StartsWith(nazwa + " ")).Split(' '));
+}
