@@ -95,7 +95,7 @@ namespace UnityEngine
         public static void Reset()
         {
             obiekty.Clear(); skrypty.Clear(); korutyny.Clear(); Fizyka.kolidery.Clear(); doStartu.Clear(); doZniszczenia.Clear(); zniszczeniaCzas.Clear();
-            Wyjatki.Clear(); Resources.zasoby.Clear();
+            Wyjatki.Clear(); Resources.zasoby.Clear(); Random.InitState(1);
             Time.time = 0; Time.timeScale = 1; czasStaly = 0; Klatka = 0; Time.frameCount = 0;
             scenaDoWczytania = null; Zakonczono = false; Input.Wyczysc(); PlayerPrefs.Wczytaj();
         }
