@@ -3,7 +3,6 @@ using Xunit;
 
 public class BohaterowieTesty : Gra
 {
-    static Panel Panel => Skrypt<Panel>();
     static Gracz Gracz => Skrypt<Gracz>();
 
     // Survival with the chosen hero (level 6), the hero selected.

@@ -5,9 +5,6 @@ using Xunit;
 
 public class BudowaTesty : Gra
 {
-    static Panel Panel => Skrypt<Panel>();
-
-    static Transform Wlasny(string nazwa) => Panel.wlasneJednostki.FirstOrDefault(t => t && t.name == nazwa);
     static bool Zablokowane(int x, int y) => ((bool[,])typeof(Siatka).GetField("siatka", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Skrypt<Siatka>()))[x, y];
 
     [Fact]

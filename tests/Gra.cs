@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,8 @@ public abstract class Gra : IDisposable
     }
 
     protected static T Skrypt<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+    protected static Panel Panel => Skrypt<Panel>();
+    protected static Transform Wlasny(string nazwa) => Panel.wlasneJednostki.FirstOrDefault(t => t && t.name == nazwa);
 
     /// <summary>A job's normal path throws nothing.</summary>
     protected static void BezBledow() => Assert.Empty(Silnik.Wyjatki);

@@ -4,8 +4,6 @@ using Xunit;
 
 public class ProdukcjaTesty : Gra
 {
-    static Panel Panel => Skrypt<Panel>();
-    static Transform Wlasny(string nazwa) => Panel.wlasneJednostki.FirstOrDefault(t => t && t.name == nazwa);
 
     // A survival start with the given buildings placed at their points and built.
     void Osada(params string[] budynki)

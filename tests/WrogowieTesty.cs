@@ -5,7 +5,6 @@ using Xunit;
 
 public class WrogowieTesty : Gra
 {
-    static Panel Panel => Skrypt<Panel>();
 
     [Fact]
     public void J13_AnEnemySquadAttacksTheNearestOwnUnitAndANecromancerRaisesASkeletonFromACorpse()
