@@ -47,6 +47,8 @@ public static partial class Zasoby
         m.enabled = false;
         (m.nazwaRasa, m.nazwaBohater, m.poziomBohater, m.ograniczenieBudynek) = (k[0], k[1], int.Parse(k[2]), int.Parse(k[5]));
         m.surowce = new Vector2(F(k[3]), F(k[4]));
+        // Where nothing may be built, the hero's death loses the mission.
+        m.smiercKoniec = m.ograniczenieBudynek == 0;
         foreach (var (nazwa, etykieta, p) in Postacie(k, 6))
         {
             var postac = Obiekt.Nowy(nazwa, g.transform);

@@ -88,6 +88,17 @@ public class WrogowieTesty : Gra
     }
 
     [Fact]
+    public void WhereNothingMayBeBuiltTheHerosDeathLoses()
+    {
+        Start();
+        Wpisz("call Gra 0", "wait 8", "key Escape", "wait 10");
+        Panel.Atak(Skrypt<Gracz>().bohater, 100000, true);
+        Wpisz("wait 0.5");
+        Assert.Contains("defeat (Porazka)", Host.Wykonaj("show"));
+        BezBledow();
+    }
+
+    [Fact]
     public void J17_PastMissionTenTheSupportScreenComesFirstAndOdmowaRemembersTheChoice()
     {
         System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "prefs.txt"), "Misja=27");
