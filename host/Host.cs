@@ -118,8 +118,7 @@ public static class Host
                 ?? mb.GetType().GetMethods().FirstOrDefault(x => x.Name == metoda);
             if (m == null) continue;
             object[] args = m.GetParameters().Select(p => Argument(p.ParameterType, arg)).ToArray();
-            try { m.Invoke(mb, args); }
-            catch (TargetInvocationException e) { Silnik.Wyjatki.Add(e.InnerException); Silnik.Wypisz(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace); }
+            Silnik.Wywolaj(mb, m, args);
             return;
         }
         wyjscie.AppendLine("No method " + metoda + " on the scene's scripts");
@@ -134,8 +133,8 @@ public static class Host
         // A name no object has stands for a button of that name, as a mission button is named by its number.
         GameObject g = Znajdz(arg) ?? new GameObject(arg);
         if (t == typeof(GameObject)) return g;
-        if (t == typeof(Transform)) return g?.transform;
-        return g?.GetComponent(t);
+        if (t == typeof(Transform)) return g.transform;
+        return g.GetComponent(t);
     }
 
     // A text of the scene that now reads otherwise is printed as it changes.

@@ -191,9 +191,7 @@ public static partial class Zasoby
     static void RejestrujMisje()
     {
         Misje = misjeTab.Select((m, i) => MisjaPrefab(m.Split(' '), "Historia_" + (i + 1).ToString("000"))).ToArray();
-        Survival = MisjaPrefab("Ludzie Arcio 6 1000 600 6".Split(' '), "Survival");
         // The survival map: the shared one with the player's town hall as its one unit row.
-        int k = Mapa.text.LastIndexOf('\n') + 1;
-        Survival.GetComponent<Misja>().misja = new TextAsset(Mapa.text[..k] + (int.Parse(Mapa.text[k..]) + 1) + "\nRatusz;Wlasne;13;12;0") { name = "Survival" };
+        Survival = MisjaPrefab("Ludzie Arcio 6 1000 600 6 - Ratusz:Wlasne:13:12".Split(' '), "Survival");
     }
 }

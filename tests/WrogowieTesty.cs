@@ -63,18 +63,12 @@ public class WrogowieTesty : Gra
     [Fact]
     public void J15_AWinRaisesProgressOnlyOnTheNewestMissionAndLosingTheLastBuildingShowsPorazka()
     {
-        Start();
-        Wpisz("call Gra 0", "wait 0.1");
-        Skrypt<Misja>().Wygrana();
-        Wpisz("wait 0.1");
+        Wygrana(0);
         Assert.Equal(1, PlayerPrefs.GetInt("Misja"));
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.NotNull(Skrypt<Historia_002>());
 
-        Start();
-        Wpisz("call Gra 27", "wait 0.1");
-        Skrypt<Misja>().Wygrana();
-        Wpisz("wait 0.1");
+        Wygrana(27);
         Assert.Equal(1, PlayerPrefs.GetInt("Misja"));
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
 
@@ -92,9 +86,7 @@ public class WrogowieTesty : Gra
     {
         Start();
         Wpisz("call Gra 0", "wait 8", "key Escape", "wait 10");
-        Panel.Atak(Skrypt<Gracz>().bohater, 100000, true);
-        Wpisz("wait 0.5");
-        Assert.Contains("defeat (Porazka)", Host.Wykonaj("show"));
+        Przegrana(Skrypt<Gracz>().bohater);
         BezBledow();
     }
 
@@ -102,10 +94,7 @@ public class WrogowieTesty : Gra
     public void J17_PastMissionTenTheSupportScreenComesFirstAndOdmowaRemembersTheChoice()
     {
         System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "prefs.txt"), "Misja=27");
-        Start();
-        Wpisz("call Gra 27", "wait 0.1");
-        Skrypt<Misja>().Wygrana();
-        Wpisz("wait 0.1");
+        Wygrana(27);
         Assert.Equal(28, PlayerPrefs.GetInt("Misja"));
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
         Assert.Contains("LoadScene: 0", Host.Wykonaj("call Odmowa"));
@@ -116,10 +105,21 @@ public class WrogowieTesty : Gra
 
     static float Zdrowie() => Panel.wlasneJednostki.Sum(t => t.GetComponent<Dane>().zdrowie);
 
-    // The last own building falls: the defeat window, then the scene Przegrana names.
-    void Przegrana()
+    // A new start, mission N and its win as its story ends it.
+    void Wygrana(int n)
     {
-        Panel.Atak(Panel.wlasneJednostki.First(t => t.GetComponent<Budynek>()), 100000, true);
+        Start();
+        Wpisz("call Gra " + n, "wait 0.1");
+        Skrypt<Misja>().Wygrana();
+        Wpisz("wait 0.1");
+    }
+
+    // The last own building falls (or the one whose loss ends the mission): the defeat window, then
+    // the scene Przegrana names.
+    void Przegrana() => Przegrana(Panel.wlasneJednostki.First(t => t.GetComponent<Budynek>()));
+    void Przegrana(Transform ostatni)
+    {
+        Panel.Atak(ostatni, 100000, true);
         Wpisz("wait 0.5");
         Assert.Contains("defeat (Porazka)", Host.Wykonaj("show"));
         Wpisz("wait 2");

@@ -56,7 +56,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
         public static Object[] FindObjectsOfType(Type t)
         {
             Object[] w = t == typeof(GameObject) ? Silnik.Aktywne().ToArray()

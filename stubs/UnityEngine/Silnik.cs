@@ -35,10 +35,7 @@ namespace UnityEngine
         {
             MethodInfo m = Wiadomosci.Znajdz(GetType(), nazwa, arg, arg != null);
             if (m == null) { Debug.LogError("Coroutine '" + nazwa + "' couldn't be started!"); return null; }
-            object wynik;
-            try { wynik = m.Invoke(this, Wiadomosci.Argumenty(m, arg)); }
-            catch (TargetInvocationException e) { Silnik.Blad(e.InnerException); return null; }
-            return wynik is IEnumerator ie ? Silnik.StartKorutyna(this, ie, nazwa) : null;
+            return Silnik.Wywolaj(this, m, Wiadomosci.Argumenty(m, arg));
         }
         public void StopCoroutine(string nazwa) { foreach (Coroutine c in Silnik.korutyny.Where(c => c.wlasciciel == this && c.nazwa == nazwa)) c.koniec = true; }
         public void StopCoroutine(Coroutine c) { if (c != null) c.koniec = true; }
@@ -120,12 +117,13 @@ namespace UnityEngine
             Wypisz(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 
-        internal static void Wywolaj(MonoBehaviour mb, MethodInfo m, object[] args)
+        /// <summary>Calls a script's method as Unity does a message: a thrown exception is printed and kept, a returned IEnumerator runs as a coroutine.</summary>
+        public static Coroutine Wywolaj(MonoBehaviour mb, MethodInfo m, object[] args)
         {
             object wynik;
             try { wynik = m.Invoke(mb, args); }
-            catch (TargetInvocationException e) { Blad(e.InnerException); return; }
-            if (wynik is IEnumerator ie) StartKorutyna(mb, ie, m.Name);
+            catch (TargetInvocationException e) { Blad(e.InnerException); return null; }
+            return wynik is IEnumerator ie ? StartKorutyna(mb, ie, m.Name) : null;
         }
 
         static void Zdarzenie(Component k, string nazwa)
