@@ -60,6 +60,8 @@ public static class Host
         {
             case "call": Wywolaj(s[1], s.Length > 2 ? string.Join(" ", s.Skip(2)) : null); Silnik.Krok(); break;
             case "key": Input.Klawisz(Enum.Parse<KeyCode>(s[1])); Silnik.Krok(); break;
+            case "hold": Trzymaj(s[1], float.Parse(s[2])); break;
+            case "scroll": Input.mouseScrollDelta = new Vector2(0, float.Parse(s[1])); Silnik.Krok(); break;
             case "mouse": Input.mousePosition = Punkt(s, 1); Silnik.Krok(); break;
             case "click": Klik(0, Punkt(s, 1)); break;
             case "rclick": Klik(1, Punkt(s, 1)); break;
@@ -84,6 +86,17 @@ public static class Host
         Silnik.Krok();
         Input.Pusc(przycisk);
         Silnik.Krok();
+    }
+
+    // An arrow key held for SECONDS: the Horizontal or Vertical axis at -1 or 1.
+    static void Trzymaj(string strzalka, float sekundy)
+    {
+        int i = Array.IndexOf(new[] { "Left", "Right", "Down", "Up" }, strzalka);
+        if (i < 0) throw new ArgumentException("No arrow key " + strzalka);
+        string os = i < 2 ? "Horizontal" : "Vertical";
+        Input.Os(os, i % 2 * 2 - 1);
+        Silnik.Czekaj(sekundy);
+        Input.Os(os, 0);
     }
 
     // X Y as a world point, or the name of an object: its position, or its collider's centre.
@@ -130,8 +143,9 @@ public static class Host
         if (t == typeof(int)) return int.Parse(arg);
         if (t == typeof(float)) return float.Parse(arg);
         if (t == typeof(bool)) return bool.Parse(arg);
-        // A name no object has stands for a button of that name, as a mission button is named by its number.
-        GameObject g = Znajdz(arg) ?? new GameObject(arg);
+        // A button is pressed only where the player sees it and it takes clicks.
+        GameObject g = Znajdz(arg) ?? throw new ArgumentException("No object named " + arg);
+        if (g.GetComponent<Graphic>() is Graphic b && (!b.raycastTarget || !g.activeInHierarchy)) throw new ArgumentException(arg + " can't be pressed");
         if (t == typeof(GameObject)) return g;
         if (t == typeof(Transform)) return g.transform;
         return g.GetComponent(t);

@@ -29,7 +29,7 @@ public static class Scena1
         foreach (string pasek in new[] { "Zdrowie", "Mana" }) Obiekt.Tekst(pasek, Obiekt.Ui("Pasek" + pasek, bohater, typeof(Image)).transform, "");
         Transform czary = Obiekt.Ui("Czary", bohater, false).transform;
         for (int i = 0; i < 4; i++) Obiekt.Tekst("Czas", Przycisk("Czar" + i, czary, 2 + 1.5f * i, 0).transform, "").enabled = false;
-        GameObject mapa = Przycisk("Mapa", glowna, -10.2675f, -5.7825f, true, 1.925f);
+        GameObject mapa = Przycisk("Mapa", glowna, -10.2675f, -5.7825f, true, 1.925f, 1.925f);
         mapa.GetComponent<BoxCollider>().center = new Vector3(0.9625f, 0.9625f, 0);
         Obiekt.Ui("Znacznik", mapa.transform, false, typeof(Image));
 

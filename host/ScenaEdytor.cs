@@ -39,7 +39,8 @@ public static class ScenaEdytor
     {
         EdytorMap e = Object.FindObjectOfType<EdytorMap>();
         if (!e) return;
-        s.AppendLine("map " + e.rozmiarMapy.x + "x" + e.rozmiarMapy.y + ", brush size " + e.rozmiarPola + ", angle " + e.obrot);
+        Camera k = Camera.main;
+        s.AppendLine("map " + e.rozmiarMapy.x + "x" + e.rozmiarMapy.y + ", brush size " + e.rozmiarPola + ", angle " + e.obrot + ", camera (" + k.transform.position.x + "," + k.transform.position.y + ") size " + k.orthographicSize);
         foreach (var (nazwa, lista) in new[] { ("terrain", EdytorMap.mapa), ("decorations", EdytorMap.obiekty), ("units", EdytorMap.jednostkiGotowe) })
             s.AppendLine(nazwa + ": " + string.Join(", ", lista.Select(t => t.name + (nazwa == "units" ? " " + t.tag : "") + " (" + t.position.x + ", " + t.position.y + ")" + (t.eulerAngles.z != 0 ? " " + Mathf.Round(t.eulerAngles.z) + "°" : ""))));
     }

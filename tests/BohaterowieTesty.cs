@@ -8,8 +8,8 @@ public class BohaterowieTesty : Gra
     // Survival with the chosen hero (level 6), the hero selected.
     AI Bohater(string nazwa)
     {
-        Start();
-        Wpisz("call Gra Survival/" + nazwa, "wait 1", "drag 8 8 10 10");
+        Survival(nazwa);
+        Wpisz("wait 1", "drag 8 8 10 10");
         return Gracz.bohater.GetComponent<AI>();
     }
 

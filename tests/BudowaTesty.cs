@@ -10,8 +10,8 @@ public class BudowaTesty : Gra
     [Fact]
     public void J9_AFarmChosenPlacedAndPaidRisesAndBlocksItsCells()
     {
-        Start();
-        Wpisz("call Gra Survival/Arcio", "wait 1");
+        Survival("Arcio");
+        Wpisz("wait 1");
         Assert.Contains("[Zloto] 80\n[Drewno] 60", Wpisz("click Budowa"));
         Assert.Contains("placing Farma at (6,6): 0 of 25 cells red", Wpisz("click Farma", "mouse 6 6", "show"));
         Assert.False(Zablokowane(6, 6));
@@ -30,8 +30,8 @@ public class BudowaTesty : Gra
     [Fact]
     public void PlacementIsRefusedOnABlockedOrPavedCellAndWithoutGoldOrWood()
     {
-        Start();
-        Assert.Contains("placing Farma at (13,9): 3 of 25 cells red", Wpisz("call Gra Survival/Arcio", "wait 1", "click Budowa", "click Farma", "mouse 13 9", "show"));
+        Survival("Arcio");
+        Assert.Contains("placing Farma at (13,9): 3 of 25 cells red", Wpisz("wait 1", "click Budowa", "click Farma", "mouse 13 9", "show"));
         Assert.Contains("[Komunikat] Can't build here", Wpisz("click StartBudowa"));
         Siatka.siatkaPola[30, 30].name = "Kafelki";
         Assert.Contains("(31,31): 1 of 25 cells red", Wpisz("mouse 31 31", "show"));
@@ -50,8 +50,8 @@ public class BudowaTesty : Gra
     [Fact]
     public void UndeadBuildOnlyOnCorruptedGroundButTheNecropolisAnywhereButPavement()
     {
-        Start();
-        Wpisz("call Gra Survival/Arcio", "wait 1");
+        Survival("Arcio");
+        Wpisz("wait 1");
         Siatka siatka = Skrypt<Siatka>();
         siatka.idRasa = 1;
         Transform krypta = new GameObject("Krypta").transform, nekropolia = new GameObject("Nekropolia").transform;
@@ -68,8 +68,8 @@ public class BudowaTesty : Gra
     [Fact]
     public void J10_AHallTakesGoldFromAMineASawmillWoodFromTreesAndAFarmRaisesTheFoodLimit()
     {
-        Start();
-        Wpisz("call Gra Survival/Arcio", "wait 1", "click Budowa", "click Tartak", "mouse 6 10", "click StartBudowa",
+        Survival("Arcio");
+        Wpisz("wait 1", "click Budowa", "click Tartak", "mouse 6 10", "click StartBudowa",
             "click Budowa", "click Farma", "mouse 6 4", "click StartBudowa", "wait 12.5");
         Assert.Contains("food 0/10", Wpisz("show"));
         Transform drzewo = GameObject.FindGameObjectsWithTag("Drzewo").Single(d => d.transform.position == new Vector3(5, 13, 0)).transform;

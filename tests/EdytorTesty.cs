@@ -33,6 +33,8 @@ public class EdytorTesty : Gra
             "Drzewo Drzewo 5,5 270; Kopalnia Kopalnia 12,12 0; Woda Untagged 10,10 0",
             j + " Wrogie 5,5 0; " + j + " Wlasne 6,6 90" }, mapa);
         Assert.Equal("Wlasne", GameObject.Find("Etykieta").GetComponent<Text>().text);
+        Assert.Contains("camera (16,21) size 4", Wpisz("hold Up 0.1", "scroll 2", "show"));
+        Assert.Contains("camera (16,21) size 6", Wpisz("scroll -4", "show"));
         string[] plik = File.ReadAllLines("Mapa.txt");
         Assert.Equal(new[] { "32;32", "4", "Z;4;5" }, plik.Take(3));
         Assert.Equal(j + ";Wlasne;6;6;90", plik.Last());

@@ -23,6 +23,22 @@ public abstract class Gra : IDisposable
     /// <summary>A new start of the program at scene START (PlayerPrefs stay).</summary>
     protected string Start(int start = 0) => wyjscie = Host.Uruchom(start);
 
+    /// <summary>A new start at the menu with the saved progress at mission N or past it, then mission N from its chapter's list.</summary>
+    protected string Misja(int n)
+    {
+        Start();
+        if (PlayerPrefs.GetInt("Misja") < n) { PlayerPrefs.SetInt("Misja", n); Start(); }
+        return Wpisz("call UstawianieOkna " + (n < 14 ? "0014" : "1428"), "call Gra " + n);
+    }
+
+    /// <summary>A new start at the menu, then survival with HERO from the Survival window (offline, it reads the record on disk).</summary>
+    protected string Survival(string bohater)
+    {
+        Start();
+        File.WriteAllText("Wynik.txt", "00:00:00");
+        return Wpisz("call NoweOkno Survival", "call Gra Survival/" + bohater);
+    }
+
     protected string Wpisz(params string[] komendy)
     {
         foreach (string k in komendy) wyjscie += Host.Wykonaj(k);

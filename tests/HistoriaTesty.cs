@@ -9,8 +9,8 @@ public class HistoriaTesty : Gra
     [Theory, MemberData(nameof(Misje))]
     public void J6_EachStoryOpeningPlaysItsDialogueToItsEnd(int n)
     {
-        Start();
-        Wpisz("call Gra " + n, "wait 1");
+        Misja(n);
+        Wpisz("wait 1");
         Misja m = Skrypt<Misja>();
         if (m.panel.historia) Wpisz("key Escape");
         for (int i = 0; i < 60 && m && m.historiaId == 0; i++) Wpisz("wait 5");
@@ -24,8 +24,8 @@ public class HistoriaTesty : Gra
     // Mission 14's opening hands control back at once, so its triggers can be armed in plain play.
     Misja Gra14()
     {
-        Start();
-        Wpisz("call Gra 13", "wait 0.1");
+        Misja(13);
+        Wpisz("wait 0.1");
         Misja m = Skrypt<Misja>();
         Assert.False(m.panel.historia);
         return m;

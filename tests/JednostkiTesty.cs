@@ -10,8 +10,8 @@ public class JednostkiTesty : Gra
     // Mission 1 after its opening, skipped with Escape.
     void Misja()
     {
-        Start();
-        Wpisz("call Gra 0", "wait 8", "key Escape", "wait 10");
+        Misja(0);
+        Wpisz("wait 8", "key Escape", "wait 10");
         panel = Skrypt<Panel>();
         Assert.False(panel.historia);
     }

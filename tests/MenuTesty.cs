@@ -58,6 +58,11 @@ public class MenuTesty : Gra
             Assert.Equal(zablokowana ? 0.5f : 1f, p.GetComponent<Image>().color.a);
             Assert.Equal(!zablokowana, p.GetComponent<Image>().raycastTarget);
         }
+        // A locked button and a name the list doesn't hold are refused; an open one starts its mission.
+        Assert.Contains("5 can't be pressed", Assert.Throws<System.ArgumentException>(() => Host.Wykonaj("call Gra 5")).Message);
+        Assert.Contains("No object named 10", Assert.Throws<System.ArgumentException>(() => Host.Wykonaj("call Gra 10")).Message);
+        Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+        Assert.Contains("LoadScene: 1", Wpisz("call Gra 4"));
         BezBledow();
     }
 

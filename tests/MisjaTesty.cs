@@ -8,8 +8,7 @@ public class MisjaTesty : Gra
     [Fact]
     public void J5_MissionOneOpeningPlaysItsDialogueAndGivesControlBack()
     {
-        Start();
-        Wpisz("call Gra 0");
+        Misja(0);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Wpisz("wait 8");
         Misja m = Skrypt<Misja>();
@@ -44,8 +43,8 @@ public class MisjaTesty : Gra
         var skale = new float[4][];
         for (int i = 0; i < 4; i++)
         {
-            Start();
-            Wpisz("call Gra 0", "wait 0.1");
+            Misja(0);
+            Wpisz("wait 0.1");
             Panel panel = Skrypt<Misja>().panel;
             int id = panel.IdJednostka("Bandyta");
             Transform wrog = panel.TworzenieJednostka(id, "Wrogie", new Vector2(30, 30));

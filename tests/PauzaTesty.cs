@@ -7,8 +7,8 @@ public class PauzaTesty : Gra
     [Fact]
     public void J16_EscapePausesTheOptionsAreKeptAndTheMinimapMovesTheCamera()
     {
-        Start();
-        Wpisz("call Gra 0", "wait 3", "key Escape", "wait 40", "key Escape");
+        Misja(0);
+        Wpisz("wait 3", "key Escape", "wait 40", "key Escape");
         Panel panel = Skrypt<Panel>();
         Gracz gracz = panel.GetComponent<Gracz>();
         float czas = Time.time;
@@ -25,17 +25,18 @@ public class PauzaTesty : Gra
 
         Wpisz("click Mapa", "key Escape");
         Assert.False(panel.miniMapaSkala);
-        Wpisz("click Mapa", "click 10 4");
-        Assert.False(panel.miniMapaSkala);
-        Assert.Equal(new Vector2(80, 46.25f), (Vector2)panel.transform.position);
-        Wpisz("click Mapa", "click 84.7 48");
-        Assert.Contains("camera (155,64.4)", Wpisz("show"));
+        // A click in the top quarter of the enlarged minimap.
+        Assert.Contains("camera (80,87.8)\n", Wpisz("click Mapa", "click 10 8", "show"));
+        Wpisz("click Mapa", "click 84.7 89.55");
+        Assert.Contains("camera (155,64.3)", Wpisz("show"));
         Transform znacznik = panel.obiektMiniMapa[panel.paskiWlasciciel.IndexOf(gracz.bohater)];
         Vector2 p = gracz.bohater.position;
         Assert.True(Vector2.Distance(new Vector2(p.x / 160, p.y / 100) * 1.925f, znacznik.localPosition) < 0.001f);
+        // The arrow keys move the camera a unit a frame, and it stays in the map.
+        Assert.Contains("camera (130,0)", Wpisz("hold Left 0.5", "hold Down 10", "show"));
 
-        Start();
-        Wpisz("call Gra 0", "wait 1");
+        Misja(0);
+        Wpisz("wait 1");
         panel = Skrypt<Misja>().panel;
         Assert.False(panel.paskiWidocznosc);
         Assert.False(panel.paskiObiekt.gameObject.activeSelf);
@@ -47,7 +48,7 @@ public class PauzaTesty : Gra
     public void J18_AfterFiveMinutesABannerShowsOfflineOrAnAdIsRequestedOnline()
     {
         Start();
-        Wpisz("wait 290", "call Gra 0", "wait 20");
+        Wpisz("wait 290", "call UstawianieOkna 0014", "call Gra 0", "wait 20");
         Panel panel = Skrypt<Misja>().panel;
         Assert.True(panel.historia);
         Assert.Null(GameObject.Find("Baner"));
@@ -62,8 +63,8 @@ public class PauzaTesty : Gra
         Assert.False(panel.blokada);
 
         Environment.SetEnvironmentVariable("SIEC", "1");
-        Start();
-        Wpisz("call Gra 0", "wait 300");
+        Misja(0);
+        Wpisz("wait 300");
         Assert.Contains("Ad requested (1)", wyjscie);
         BezBledow();
     }

@@ -8,8 +8,8 @@ public class ProdukcjaTesty : Gra
     // A survival start with the given buildings placed at their points and built.
     void Osada(params string[] budynki)
     {
-        Start();
-        Wpisz("call Gra Survival/Arcio", "wait 1");
+        Survival("Arcio");
+        Wpisz("wait 1");
         foreach (string b in budynki)
         {
             string[] s = b.Split(' ');
@@ -96,8 +96,8 @@ public class ProdukcjaTesty : Gra
     [Fact]
     public void AnUpgradedHallKeepsItsDamageAndGoldLevelAndRefundsNothing()
     {
-        Start();
-        Wpisz("call Gra Survival/Arcio", "wait 1");
+        Survival("Arcio");
+        Wpisz("wait 1");
         Wlasny("Ratusz").GetComponent<Dane>().Zaatakowano(500, true);
         Wpisz("click 13 12", "click Zloto0", "click Twierdza", "wait 45.5");
         Assert.Null(Wlasny("Ratusz"));

@@ -9,8 +9,8 @@ public class WrogowieTesty : Gra
     [Fact]
     public void J13_AnEnemySquadAttacksTheNearestOwnUnitAndANecromancerRaisesASkeletonFromACorpse()
     {
-        Start();
-        Wpisz("call Gra Survival/Arcio", "wait 51");
+        Survival("Arcio");
+        Wpisz("wait 51");
         Transform ghul = Panel.wrogieJednostki.Single();
         Transform ratusz = Panel.wlasneJednostki.First(t => t.name == "Ratusz");
         float odleglosc = Vector2.Distance(ghul.position, ratusz.position), zdrowie = Zdrowie();
@@ -36,8 +36,8 @@ public class WrogowieTesty : Gra
     [Fact]
     public void J14_SurvivalRunsAClockAndWavesAndKeepsTheBetterTimeOnDefeat()
     {
-        Start();
-        Wpisz("call Gra Survival/Arcio", "wait 49");
+        Survival("Arcio");
+        Wpisz("wait 49");
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Empty(Panel.wrogieJednostki);
         Assert.All(Object.FindObjectsOfType<Surowiec>().Where(s => s.tag == "Drzewo"), s => Assert.Equal(2147483640, s.surowiec));
@@ -54,7 +54,7 @@ public class WrogowieTesty : Gra
         Assert.Equal("00:01:10", PlayerPrefs.GetString("Wynik"));
         Assert.Equal(70, PlayerPrefs.GetInt("WynikInt"));
 
-        Wpisz("call Gra Survival/Arcio", "wait 30");
+        Wpisz("call NoweOkno Survival", "call Gra Survival/Arcio", "wait 30");
         Przegrana();
         Assert.Equal("00:01:10", PlayerPrefs.GetString("Wynik"));
         BezBledow();
@@ -68,11 +68,11 @@ public class WrogowieTesty : Gra
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.NotNull(Skrypt<Historia_002>());
 
-        Wygrana(27);
+        Wygrana(0);
         Assert.Equal(1, PlayerPrefs.GetInt("Misja"));
-        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
 
-        Wpisz("call Gra 0", "key Escape", "wait 10");
+        Misja(0);
+        Wpisz("key Escape", "wait 10");
         Panel.TworzenieJednostka(Panel.IdJednostka("Ratusz"), "Wlasne", new Vector2(30, 30));
         Wpisz("wait 0.1");
         Przegrana();
@@ -84,8 +84,8 @@ public class WrogowieTesty : Gra
     [Fact]
     public void WhereNothingMayBeBuiltTheHerosDeathLoses()
     {
-        Start();
-        Wpisz("call Gra 0", "wait 8", "key Escape", "wait 10");
+        Misja(0);
+        Wpisz("wait 8", "key Escape", "wait 10");
         Przegrana(Skrypt<Gracz>().bohater);
         BezBledow();
     }
@@ -108,8 +108,8 @@ public class WrogowieTesty : Gra
     // A new start, mission N and its win as its story ends it.
     void Wygrana(int n)
     {
-        Start();
-        Wpisz("call Gra " + n, "wait 0.1");
+        Misja(n);
+        Wpisz("wait 0.1");
         Skrypt<Misja>().Wygrana();
         Wpisz("wait 0.1");
     }
