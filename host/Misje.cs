@@ -1,12 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>The story missions' prefabs: Misja's values, the story script with its prefab fields, and the children its story turns into units.</summary>
 public static partial class Zasoby
 {
     // race hero level gold wood buildings [children (or -): Name:tag:x:y[:n, a row of n one step apart],...
-    // [the map's unit rows, the same way]], one a story mission in order (Historia_001..028).
+    // [the map's unit rows, the same way (or -) [values: field=value,...]]], one a story mission in order
+    // (Historia_001..028).
     static readonly string[] misjeTab =
     {
         "Ludzie Arcio 1 0 0 0 Piechur:Sojusznicze:15:46,Strzelec:Sojusznicze:16:45,Kapitan:Sojusznicze:45:9,Piechur:Sojusznicze:43:8,Piechur:Sojusznicze:47:8,Strzelec:Sojusznicze:44:7,Strzelec:Sojusznicze:46:7,BandytaHerszt:Wrogie:150:95,Bandyta:Wrogie:21:19,Bandyta:Wrogie:23:20,Bandyta:Wrogie:25:19,Bandyta:Wrogie:26:17,Bandyta:Wrogie:21:16",
@@ -49,6 +52,7 @@ public static partial class Zasoby
         m.surowce = new Vector2(F(k[3]), F(k[4]));
         // Where nothing may be built, the hero's death loses the mission.
         m.smiercKoniec = m.ograniczenieBudynek == 0;
+        if (k.Length > 8) Ustaw(g, k[8]);
         foreach (var (nazwa, etykieta, p) in Postacie(k, 6))
         {
             var postac = Obiekt.Nowy(nazwa, g.transform);
@@ -77,6 +81,24 @@ public static partial class Zasoby
             else if (f.Name.StartsWith("wieza")) f.SetValue(s, Postac("WiezaStrzala"));
             else if (f.FieldType == typeof(GameObject)) f.SetValue(s, Model(new GameObject(f.Name, typeof(ParticleSystem))));
         Wypelnij(s);
+    }
+
+    // Fields of the story script or of Misja as its prefab sets them: a GameObject's value is a unit of
+    // the table, or an engine component that a blank effect holds; an array's values are split by '/'.
+    static void Ustaw(GameObject g, string wartosci)
+    {
+        foreach (string[] u in wartosci.Split(',').Select(u => u.Split('=')))
+        {
+            Component c = g.GetComponents<Component>().First(c => c.GetType().GetField(u[0]) != null);
+            FieldInfo f = c.GetType().GetField(u[0]);
+            object Wartosc(Type t, string v) => t != typeof(GameObject) ? Convert.ChangeType(v, t)
+                : jednostkiTab.Any(r => r.StartsWith(v + " ")) ? Postac(v) : Model(new GameObject(f.Name, typeof(Light).Assembly.GetType("UnityEngine." + v)));
+            if (!f.FieldType.IsArray) { f.SetValue(c, Wartosc(f.FieldType, u[1])); continue; }
+            string[] v = u[1].Split('/');
+            Array a = Array.CreateInstance(f.FieldType.GetElementType(), v.Length);
+            for (int i = 0; i < v.Length; i++) a.SetValue(Wartosc(a.GetType().GetElementType(), v[i]), i);
+            f.SetValue(c, a);
+        }
     }
 
     static GameObject Postac(string nazwa = "Kapitan") => Jednostka(jednostkiTab.First(r => r.StartsWith(nazwa + " ")).Split(' '));

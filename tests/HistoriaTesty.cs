@@ -7,17 +7,20 @@ public class HistoriaTesty : Gra
     public static TheoryData<int> Misje => new TheoryData<int>(Enumerable.Range(0, 28));
 
     [Theory, MemberData(nameof(Misje))]
-    public void J6_EachStoryOpeningPlaysItsDialogueToItsEnd(int n)
+    public void J6_EachStoryOpeningPlaysItsDialogueToItsEndAndTheMissionWaitsForThePlayer(int n)
     {
         Misja(n);
         Wpisz("wait 1");
         Misja m = Skrypt<Misja>();
         if (m.panel.historia) Wpisz("key Escape");
         for (int i = 0; i < 60 && m && m.historiaId == 0; i++) Wpisz("wait 5");
-        Assert.True(!m || m.historiaId >= 1, "the opening did not end");
+        Assert.True(m && m.historiaId >= 1, "the opening did not end");
         // Mission 14 opens without words: its first lines come when the hero crosses its box.
         if (n == 13) { m.gracz.bohater.position = new Vector2(21, 22.5f); Wpisz("wait 2"); }
         Assert.Matches(@"\[Mowca\] \S+\r?\n\[Tekst\] \S", wyjscie);
+        // Left alone, the mission is neither won nor lost.
+        Wpisz("wait 40");
+        Assert.True(m && !m.panel.koniec, "the mission ended before the player acted");
         BezBledow();
     }
 
