@@ -8,14 +8,14 @@ using UnityEngine;
 public static partial class Zasoby
 {
     // race hero level gold wood buildings [children (or -): Name:tag:x:y[:n, a row of n one step apart],...
-    // [the map's unit rows, the same way (or -) [values: field=value,...]]], one a story mission in order
-    // (Historia_001..028).
+    // [the map's rows, the same way, trees and mines tagged Otoczenie (or -) [values: field=value,...]]],
+    // one a story mission in order (Historia_001..028).
     static readonly string[] misjeTab =
     {
         "Ludzie Arcio 1 0 0 0 Piechur:Sojusznicze:15:46,Strzelec:Sojusznicze:16:45,Kapitan:Sojusznicze:45:9,Piechur:Sojusznicze:43:8,Piechur:Sojusznicze:47:8,Strzelec:Sojusznicze:44:7,Strzelec:Sojusznicze:46:7,BandytaHerszt:Wrogie:150:95,Bandyta:Wrogie:21:19,Bandyta:Wrogie:23:20,Bandyta:Wrogie:25:19,Bandyta:Wrogie:26:17,Bandyta:Wrogie:21:16",
         "Ludzie Arcio 2 600 300 3 BandytaHerszt:Wrogie:5:52,Bandyta:Wrogie:15:56:7,Bandyta:Wrogie:15:59:7",
         "Ludzie Arcio 2 600 300 4 BandytaHerszt:Sojusznicze:11:55,Bandyta:Sojusznicze:6:58:8,WiezaStrzala:Wrogie:35:15,Piechur:Wrogie:33:12:7,Strzelec:Wrogie:33:18:7,Koszary:Wrogie:61:4",
-        "Ludzie Arcio 3 600 300 4 Tartak:Wrogie:44:86,Tartak:Wrogie:60:70,Tartak:Wrogie:75:60,Tartak:Wrogie:90:45,Tartak:Wrogie:100:30,Piechur:Wrogie:60:67:2,Koszary:Wrogie:69:4,Koszary:Wrogie:80:15",
+        "Ludzie Arcio 3 600 300 4 Tartak:Wrogie:44:86,Tartak:Wrogie:60:70,Tartak:Wrogie:75:60,Tartak:Wrogie:90:45,Tartak:Wrogie:100:30,Piechur:Wrogie:60:67:2,Koszary:Wrogie:69:4,Koszary:Wrogie:80:15 Drzewo:Otoczenie:10:91:10,Drzewo:Otoczenie:10:93:10",
         "Ludzie Arcio 3 600 300 5",
         "Ludzie Arcio 4 600 300 5",
         "Ludzie Arcio 4 600 300 6",
@@ -59,9 +59,15 @@ public static partial class Zasoby
             postac.tag = etykieta;
             postac.transform.position = p;
         }
-        var mapa = Postacie(k, 7).Select(d => d.nazwa + ";" + d.etykieta + ";" + d.p.x + ";" + d.p.y + ";0").ToArray();
-        int n = Mapa.text.LastIndexOf('\n') + 1;
-        m.misja = mapa.Length == 0 ? Mapa : new TextAsset(Mapa.text[..n] + (int.Parse(Mapa.text[n..]) + mapa.Length) + "\n" + string.Join("\n", mapa)) { name = skrypt };
+        // A map row tagged Otoczenie (a tree, a mine) joins the map's scenery, the others its units.
+        var rzedy = Postacie(k, 7).ToLookup(d => d.etykieta == "Otoczenie");
+        string[] otoczenie = rzedy[true].Select(d => d.nazwa + ";" + d.p.x + ";" + d.p.y + ";0").ToArray();
+        string[] mapa = rzedy[false].Select(d => d.nazwa + ";" + d.etykieta + ";" + d.p.x + ";" + d.p.y + ";0").ToArray();
+        List<string> l = Mapa.text.Split('\n').ToList();
+        int o = int.Parse(l[1]) + 2;
+        (l[o], l[^1]) = (int.Parse(l[o]) + otoczenie.Length + "", int.Parse(l[^1]) + otoczenie.Length + mapa.Length + "");
+        l.InsertRange(o + 1, otoczenie);
+        m.misja = otoczenie.Length + mapa.Length == 0 ? Mapa : new TextAsset(string.Join("\n", l.Concat(mapa))) { name = skrypt };
         return g;
     }
 
