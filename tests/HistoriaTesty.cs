@@ -18,9 +18,9 @@ public class HistoriaTesty : Gra
         // Mission 14 opens without words: its first lines come when the hero crosses its box.
         if (n == 13) { m.gracz.bohater.position = new Vector2(21, 22.5f); Wpisz("wait 2"); }
         Assert.Matches(@"\[Mowca\] \S+\r?\n\[Tekst\] \S", wyjscie);
-        // Left alone, the mission is neither won nor lost.
+        // Left alone, the mission is in play, neither won nor lost nor on to its next story part.
         Wpisz("wait 40");
-        Assert.True(m && !m.panel.koniec, "the mission ended before the player acted");
+        Assert.True(m && !m.panel.koniec && !m.panel.historia, "the mission went on before the player acted");
         BezBledow();
     }
 
