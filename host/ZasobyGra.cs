@@ -41,10 +41,11 @@ public static partial class Zasoby
         "Rzeznia 150 100 0 40 900 15 0 0 0 0 - 1 Produkcja WozMiesa,Nekromanta",
         "Obelisk 100 100 0 30 700 20 0 0 0 0 - 1 Produkcja WiezaDuchow",
         "WiezaDuchow 150 100 0 30 1000 25 15 1.5 7 0 Pocisk#Zwykly 1 Produkcja",
-        // The stories' own characters: the civilians, the demon Garam, the vampire.
+        // The stories' own characters: the civilians, the demon Garam, the vampire, the wraith that stands and kills.
         "Chlop 0 0 0 10 100 0 0 .04 1 0 -",
         "Demon 0 0 0 10 800 15 20 .05 1 0 -",
         "Wampir 0 0 0 10 2000 25 35 .05 1 0 -",
+        "Upior 0 0 0 10 1000 20 10 0 1 0 -",
     };
     static readonly string[] bohaterowieTab =
     {
@@ -57,7 +58,7 @@ public static partial class Zasoby
     /// <summary>Each race's build window, in order.</summary>
     static readonly (string rasa, string budynki)[] rasy =
     {
-        ("Ludzie", "Ratusz Farma Tartak Koszary Kuznia Wieza"),
+        ("Ludzie", "Ratusz Farma Koszary Tartak Kuznia Wieza"),
         ("Nieumarli", "Nekropolia Farma Tartak Krypta Cmentarz Rzeznia Obelisk"),
     };
     /// <summary>Rozwoj's research: name gold wood time. Slot 2 is the hero's icon, which also names the revive.</summary>
