@@ -43,8 +43,8 @@ public static partial class Zasoby
         "WiezaDuchow 150 100 0 30 1000 25 15 1.5 7 0 Pocisk#Zwykly 1 Produkcja",
         // The stories' own characters: the civilians, the demon Garam, the vampire, the wraith that stands and kills.
         "Chlop 0 0 0 10 100 0 0 .04 1 0 -",
-        "Demon 0 0 0 10 800 15 20 .05 1 0 -",
-        "Wampir 0 0 0 10 2000 25 35 .05 1 0 -",
+        "Demon 0 0 0 10 600 10 18 .05 1 0 -",
+        "Wampir 0 0 0 10 1200 20 20 .05 1 0 -",
         "Upior 0 0 0 10 1000 20 10 0 1 0 -",
     };
     static readonly string[] bohaterowieTab =
