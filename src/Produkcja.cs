@@ -123,16 +123,18 @@ public class Produkcja : UnityEngine.MonoBehaviour {
 		}
 		Rozwoj rozwoj = panel.GetComponent<Rozwoj>();
 		if(pasek) UnityEngine.Object.Destroy(pasek.transform.parent.gameObject);
-		// Every queued entry, including the one in progress, is refunded; units also give back
-		// their food usage.
+		// Every queued entry, including the one in progress, is refunded at its price; units also
+		// give back their food usage.
 		for(int i=0; i<id.Count; i++) {
 			UnityEngine.Vector3 cena;
-			if(rodzaj[i] == 0) { //jednostka
+			if(rodzaj[i] != 1) { //jednostka, ratusz
 				cena = panel.jednostkiCena[panel.IdJednostka(produkt[id[i]])];
 				panel.Zywnosc(2, -(int)cena.z);
 			}
 			else { //rozwoj
-				cena = rozwoj.ceny[rozwoj.IdRozwoj(produkt[id[i]])];
+				// As in Rozwijanie, a gold research name gets the player's race id before lookup.
+				string dodatek = produkt[id[i]].Contains("Zloto") ? panel.GetComponent<Gracz>().idRasa.ToString() : string.Empty;
+				cena = rozwoj.ceny[rozwoj.IdRozwoj(produkt[id[i]] + dodatek)];
 			}
 			panel.Surowce(0, (int)cena.x);
 			panel.Surowce(1, (int)cena.y);

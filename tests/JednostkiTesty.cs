@@ -47,7 +47,7 @@ public class JednostkiTesty : Gra
         Transform bandyta = Nowa("Bandyta", "Wrogie", 90, 50);
         Dane wrog = bandyta.GetComponent<Dane>();
         float pelne = wrog.zdrowie;
-        while (wrog.zdrowie == pelne) Wpisz("wait 0.1");
+        for (int i = 0; i < 300 && wrog.zdrowie == pelne; i++) Wpisz("wait 0.1");
         Assert.Equal(9 * (1 - 5 / 105f), pelne - wrog.zdrowie, 3);
         Assert.True(Vector2.Distance(strzelec.position, bandyta.position) < 10);
 

@@ -78,7 +78,7 @@ public class ProdukcjaTesty : Gra
     }
 
     [Fact]
-    public void ADestroyedBarracksRefundsItsQueue()
+    public void ADestroyedBuildingRefundsItsQueueAtItsPrices()
     {
         Osada("Koszary 6 10", "Farma 6 4");
         Wpisz("click 6 10");
@@ -90,6 +90,14 @@ public class ProdukcjaTesty : Gra
         Wpisz("wait 0.1");
         Assert.Equal(drewno, Panel.surowce[1]);
         Assert.Equal(0, Panel.surowce[2]);
+
+        // The hall's gold level and its upgrade to a fortress.
+        int[] przed = Panel.surowce[..2];
+        Wpisz("key Escape", "click 13 12", "click Zloto0", "click Twierdza");
+        Assert.Equal(new[] { przed[0] - 150 - 300, przed[1] - 200 }, Panel.surowce[..2]);
+        Panel.misja.Usmiercenie(Wlasny("Ratusz"));
+        Wpisz("wait 0.1");
+        Assert.Equal(przed, Panel.surowce[..2]);
         BezBledow();
     }
 
