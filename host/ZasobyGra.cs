@@ -139,7 +139,7 @@ public static partial class Zasoby
         dane.pancerz = F(k[6]);
         var box = g.GetComponent<BoxCollider>();
         box.size = budynek ? new Vector3(2 * r + 1, 2 * r + 1, 3) : new Vector3(1, 1, 2.2f);
-        box.center = new Vector3(0, 0, budynek ? -1.5f : -1);
+        box.center = new Vector3(0, 0, budynek ? -1.5f : -1.1f);
         if (budynek) g.AddComponent<Budynek>().rozmiar = new Vector2(-r, r);
         if (!budynek || F(k[7]) > 0)
         {

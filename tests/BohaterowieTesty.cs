@@ -57,6 +57,21 @@ public class BohaterowieTesty : Gra
     }
 
     [Fact]
+    public void AHeroThatWalkedIntoTheHallIsMovedOutWalksOnAndCasts()
+    {
+        Transform bohater = Bohater("Garam").transform;
+        bohater.position = new Vector2(13, 11);
+        Wpisz("rclick 20 20", "wait 10");
+        Assert.True(Vector2.Distance(new Vector2(20, 20), bohater.position) < 0.1f);
+        // The swarm's walk into range from the hall's box.
+        bohater.position = new Vector2(13, 11);
+        Wpisz("click Czar0", "click 13 25");
+        Czekaj(() => Gracz.bohaterCzasCzar[0].enabled);
+        Assert.True(Gracz.bohaterCzasCzar[0].enabled);
+        BezBledow();
+    }
+
+    [Fact]
     public void ArcioRefusesToHealHimselfOrAUnitAtFullHealth()
     {
         Bohater("Arcio");

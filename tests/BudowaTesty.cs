@@ -82,7 +82,7 @@ public class BudowaTesty : Gra
         Assert.InRange(Panel.surowce[0] - przed[0], 3 * 40, 4 * 40);
         Assert.InRange(Panel.surowce[1] - przed[1], 2 * 10, 3 * 10);
         Assert.False(drzewo);
-        Assert.NotNull(GameObject.Find("pien"));
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "pien");
 
         Panel.misja.Usmiercenie(Wlasny("Farma"));
         Assert.Contains("food 0/0", Wpisz("wait 0.1", "show"));

@@ -21,6 +21,7 @@ public class HistoriaTesty : Gra
         // Left alone, the mission is neither won nor lost.
         Wpisz("wait 40");
         Assert.True(m && !m.panel.koniec, "the mission ended before the player acted");
+        Assert.DoesNotContain("Error:", wyjscie);
         BezBledow();
     }
 

@@ -73,6 +73,20 @@ public class JednostkiTesty : Gra
     }
 
     [Fact]
+    public void AUnitStuckAtABuildingPutInItsWayReroutesRoundIt()
+    {
+        Misja();
+        Transform piechur = Nowa("Piechur", "Wlasne", 60, 40);
+        Wpisz("drag 59 39 61 41", "rclick 70 40", "wait 0.1");
+        Nowa("Farma", "Wlasne", 65, 40);
+        Wpisz("wait 3");
+        Assert.True(piechur.position.x < 63.6f);
+        Wpisz("wait 10");
+        Assert.True(Vector2.Distance(new Vector2(70, 40), piechur.position) < 0.1f);
+        BezBledow();
+    }
+
+    [Fact]
     public void TheSearchTakesTheNearestMortalTargetAndFlyersOnlyForUnitsThatHitAir()
     {
         Misja();

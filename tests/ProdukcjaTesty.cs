@@ -33,7 +33,8 @@ public class ProdukcjaTesty : Gra
         Assert.Null(Wlasny("Strzelec"));
         Wpisz("wait 1");
         AI strzelec = Wlasny("Strzelec").GetComponent<AI>();
-        Assert.Equal(new Vector2(6, 8.5f), (Vector2)strzelec.transform.position);
+        // Made at the barracks' edge, then moved out of its box.
+        Assert.Equal(new Vector2(6, 8), (Vector2)strzelec.transform.position);
 
         Wpisz("key Escape", "click 20 6", "click Atak1", "wait 15.5");
         Assert.Equal(9 + 2, strzelec.obrazenia);

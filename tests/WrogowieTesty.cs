@@ -14,7 +14,7 @@ public class WrogowieTesty : Gra
         Transform ghul = Panel.wrogieJednostki.Single();
         Transform ratusz = Panel.wlasneJednostki.First(t => t.name == "Ratusz");
         float odleglosc = Vector2.Distance(ghul.position, ratusz.position), zdrowie = Zdrowie();
-        Wpisz("wait 22");
+        Wpisz("wait 25");
         Assert.True(Vector2.Distance(ghul.position, ratusz.position) < odleglosc - 20);
         Assert.Contains(ghul.GetComponent<AI>().wrog, Panel.wlasneJednostki);
         Assert.True(Zdrowie() < zdrowie);
@@ -25,7 +25,12 @@ public class WrogowieTesty : Gra
         CircleCollider2D zwloki = Object.FindObjectsOfType<CircleCollider2D>().Single();
         Assert.True(Vector2.Distance(zwloki.transform.position, miejsce) < 2);
         miejsce = zwloki.transform.position;
-        Panel.misja.Nowa("Nekromanta", "Wrogie", miejsce + new Vector2(3, 0));
+        // Disabled as a story disables it, it raises nothing until it is enabled.
+        Nekromanta nekromanta = Panel.misja.Nowa("Nekromanta", "Wrogie", miejsce + new Vector2(3, 0)).GetComponent<Nekromanta>();
+        nekromanta.enabled = false;
+        Wpisz("wait 1.5");
+        Assert.DoesNotContain(Panel.wrogieJednostki, t => t && t.name == "Szkielet");
+        nekromanta.enabled = true;
         Wpisz("wait 1.5");
         Transform szkielet = Panel.wrogieJednostki.Single(t => t && t.name == "Szkielet");
         Assert.True(Vector2.Distance(szkielet.position, miejsce) < 1.5f);

@@ -1,6 +1,7 @@
 // A plain stand-in for the Unity engine: colliders as boxes in world space, the physics queries the
-// scripts call (Raycast, Linecast, OverlapSphere, OverlapBox, CheckBox, the 2D ones), Rigidbody and
-// trigger messages. No forces are simulated.
+// scripts call (Raycast, Linecast, OverlapSphere, OverlapBox, CheckBox, the 2D ones), Rigidbody, a
+// contact step that keeps bodies out of what stands still, collision and trigger messages. No forces
+// are simulated.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -118,7 +119,8 @@ namespace UnityEngine
         {
             hit = new RaycastHit();
             float najblizej = float.MaxValue;
-            foreach (var (k, a, b) in Kolidery(maska))
+            // As in Unity, a collider that holds the ray's start is not reported.
+            foreach (var (k, a, b) in Kolidery(maska).Where(k => OdlegloscKw(r.origin, k.min, k.max) > 0))
                 if (Odcinek(r.origin, r.direction, dystans, a, b, out float t) && t < najblizej)
                 {
                     najblizej = t;
@@ -191,11 +193,59 @@ namespace UnityEngine
         }
     }
 
-    // Keeps the enabled colliders of the scene and sends OnTriggerEnter when one starts to overlap a trigger.
+    // Keeps the enabled colliders of the scene, keeps bodies out of what stands still and sends
+    // OnCollisionEnter and OnTriggerEnter when one starts to touch another or a trigger.
     static class Fizyka
     {
         internal static readonly List<Collider> kolidery = new List<Collider>();
-        static readonly HashSet<(Collider, Collider)> styki = new HashSet<(Collider, Collider)>();
+        static readonly HashSet<(Collider, Collider)> styki = new HashSet<(Collider, Collider)>(), zderzenia = new HashSet<(Collider, Collider)>();
+
+        // The contact step after a fixed step: a non-kinematic Rigidbody's solid collider is moved out
+        // of the solid colliders of objects that have none, the shortest way; two solid colliders, one
+        // on such a body, that begin to touch are both sent OnCollisionEnter. No forces.
+        internal static void Styki()
+        {
+            var stale = new List<(Collider k, Vector3 a, Vector3 b)>();
+            var ruchome = new List<(Collider k, Vector3 a, Vector3 b)>();
+            foreach (Collider k in kolidery)
+                if (k.Zyje && !k.isTrigger && k.enabled && k.gameObject.activeInHierarchy)
+                {
+                    var (a, b) = k.Granice();
+                    (k.attachedRigidbody is Rigidbody r && !r.isKinematic ? ruchome : stale).Add((k, a, b));
+                }
+            for (int i = 0; i < ruchome.Count; i++)
+                foreach (var (_, c, d) in stale)
+                {
+                    var (k, a, b) = ruchome[i];
+                    if (!Physics.Nachodzi(a, b, c, d)) continue;
+                    Vector3 w = Wyjscie(a, b, c, d);
+                    k.attachedRigidbody.transform.position += w;
+                    ruchome[i] = (k, a + w, b + w);
+                }
+            var teraz = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < ruchome.Count; i++)
+            {
+                var (r, a, b) = ruchome[i];
+                foreach (var (k, c, d) in stale.Concat(ruchome.Skip(i + 1)))
+                {
+                    if (!Physics.Nachodzi(a, b, c, d)) continue;
+                    teraz.Add((r, k));
+                    if (zderzenia.Contains((r, k))) continue;
+                    if (r.Zyje) r.SendMessage("OnCollisionEnter", new Collision { collider = k }, SendMessageOptions.DontRequireReceiver);
+                    if (k.Zyje) k.SendMessage("OnCollisionEnter", new Collision { collider = r }, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            zderzenia.Clear();
+            zderzenia.UnionWith(teraz);
+        }
+
+        // The shortest move that takes box a..b out of box c..d.
+        static Vector3 Wyjscie(Vector3 a, Vector3 b, Vector3 c, Vector3 d)
+        {
+            float[] ruch = { c.x - b.x, d.x - a.x, c.y - b.y, d.y - a.y, c.z - b.z, d.z - a.z };
+            int i = Array.IndexOf(ruch, ruch.OrderBy(Math.Abs).First());
+            return new Vector3(i / 2 == 0 ? ruch[i] : 0, i / 2 == 1 ? ruch[i] : 0, i / 2 == 2 ? ruch[i] : 0);
+        }
 
         internal static void Zdarzenia()
         {

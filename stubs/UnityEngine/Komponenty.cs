@@ -14,7 +14,8 @@ namespace UnityEngine
         public Color backgroundColor;
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
         public static Camera[] allCameras => FindObjectsOfType<Camera>();
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(new Vector3(p.x, p.y, transform.position.z), Vector3.forward);
+        // From behind the camera, so what turns with a tilted camera (its UI) is met as on screen.
+        public Ray ScreenPointToRay(Vector3 p) => new Ray(new Vector3(p.x, p.y, transform.position.z - 100), Vector3.forward);
         public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x, p.y, transform.position.z + p.z);
         public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x, p.y, p.z - transform.position.z);
     }

@@ -283,7 +283,8 @@ namespace UnityEngine
             {
                 Component k = doStartu[0];
                 doStartu.RemoveAt(0);
-                if (!k.Zyje || k.wystartowany) continue;
+                // A script disabled since it was made starts once it is enabled again (Obudz queues it).
+                if (!k.Zyje || k.wystartowany || k is Behaviour b && !b.isActiveAndEnabled) continue;
                 k.wystartowany = true;
                 Zdarzenie(k, "Start");
             }
@@ -303,6 +304,7 @@ namespace UnityEngine
                 float dt = Time.deltaTime;
                 Time.deltaTime = KrokCzasu;
                 Wywolaj("FixedUpdate");
+                Fizyka.Styki();
                 Fizyka.Zdarzenia();
                 Korutyny(c => c.czekanie is WaitForFixedUpdate && c.klatka <= Klatka);
                 Time.deltaTime = dt;
@@ -311,14 +313,11 @@ namespace UnityEngine
             Wywolaj("Update");
             Korutyny(PoKlatce);
             Wywolaj("LateUpdate");
+            // Objects go after the frame's update, before its WaitForEndOfFrame coroutines run; what
+            // those destroy goes after them.
+            Zniszczenia();
             Korutyny(c => c.czekanie is WaitForEndOfFrame);
-            foreach (var z in zniszczeniaCzas.Where(z => Time.time >= z.czas).ToList()) { zniszczeniaCzas.Remove(z); DoZniszczenia(z.o); }
-            while (doZniszczenia.Count > 0)
-            {
-                Object o = doZniszczenia[0];
-                doZniszczenia.RemoveAt(0);
-                Zniszcz(o);
-            }
+            Zniszczenia();
             obiekty.RemoveAll(x => x.zniszczony);
             skrypty.RemoveAll(m => m.zniszczony);
             Input.PoKlatce();
@@ -329,6 +328,17 @@ namespace UnityEngine
                 obiekty.RemoveAll(x => x.zniszczony);
                 korutyny.RemoveAll(c => c.koniec);
                 WczytajScene(s);
+            }
+        }
+
+        static void Zniszczenia()
+        {
+            foreach (var z in zniszczeniaCzas.Where(z => Time.time >= z.czas).ToList()) { zniszczeniaCzas.Remove(z); DoZniszczenia(z.o); }
+            while (doZniszczenia.Count > 0)
+            {
+                Object o = doZniszczenia[0];
+                doZniszczenia.RemoveAt(0);
+                Zniszcz(o);
             }
         }
 
