@@ -17,7 +17,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform => collider ? collider.transform : null;
     }
@@ -26,7 +25,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public class Collider : Behaviour
@@ -60,49 +58,27 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
         public float mass = 1, sleepThreshold, maxAngularVelocity = 7;
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public void MovePosition(Vector3 p) => transform.position = p;
     }
 
-    public class Collider2D : Behaviour
+    public abstract class Collider2D : Behaviour
     {
-        public Vector2 offset;
-        public bool isTrigger;
-        internal virtual bool WKole(Vector2 p, float r) => Vector2.Distance((Vector2)transform.position + offset, p) <= r;
-        internal virtual (Vector2 min, Vector2 max) Granice() { Vector2 p = (Vector2)transform.position + offset; return (p, p); }
-    }
-
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size = Vector2.one;
-        internal override (Vector2 min, Vector2 max) Granice()
-        {
-            var (a, b) = Collider.Pudelko(transform, offset, new Vector3(size.x, size.y, 0));
-            return (a, b);
-        }
-        internal override bool WKole(Vector2 p, float r)
-        {
-            var (a, b) = Granice();
-            float dx = Math.Max(Math.Max(a.x - p.x, 0), p.x - b.x), dy = Math.Max(Math.Max(a.y - p.y, 0), p.y - b.y);
-            return dx * dx + dy * dy <= r * r;
-        }
+        internal abstract bool WKole(Vector2 p, float r);
+        internal abstract (Vector2 min, Vector2 max) Granice();
     }
 
     public class CircleCollider2D : Collider2D
     {
         public float radius = 0.5f;
-        internal override bool WKole(Vector2 p, float r) => Vector2.Distance((Vector2)transform.position + offset, p) <= r + radius * transform.lossyScale.x;
+        internal override bool WKole(Vector2 p, float r) => Vector2.Distance(transform.position, p) <= r + radius * transform.lossyScale.x;
         internal override (Vector2 min, Vector2 max) Granice()
         {
-            Vector2 s = (Vector2)transform.position + offset, d = Vector2.one * radius * transform.lossyScale.x;
+            Vector2 s = transform.position, d = Vector2.one * radius * transform.lossyScale.x;
             return (s - d, s + d);
         }
     }
-
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public static class Physics
     {
@@ -124,11 +100,10 @@ namespace UnityEngine
                 if (Odcinek(r.origin, r.direction, dystans, a, b, out float t) && t < najblizej)
                 {
                     najblizej = t;
-                    hit = new RaycastHit { collider = k, distance = t, point = r.origin + r.direction * t };
+                    hit = new RaycastHit { collider = k, point = r.origin + r.direction * t };
                 }
             return hit.collider != null;
         }
-        public static bool Raycast(Ray r, float dystans = Mathf.Infinity, int maska = DefaultRaycastLayers) => Raycast(r, out _, dystans, maska);
         public static bool Raycast(Vector3 p, Vector3 kierunek, float dystans = Mathf.Infinity, int maska = DefaultRaycastLayers) => Raycast(new Ray(p, kierunek), out _, dystans, maska);
 
         public static bool Linecast(Vector3 a, Vector3 b, int maska = DefaultRaycastLayers)
@@ -143,7 +118,6 @@ namespace UnityEngine
 
         public static Collider[] OverlapBox(Vector3 srodek, Vector3 polowa, Quaternion obrot, int maska = AllLayers) =>
             Kolidery(maska).Where(k => Nachodzi(srodek - polowa, srodek + polowa, k.min, k.max)).Select(k => k.k).ToArray();
-        public static Collider[] OverlapBox(Vector3 srodek, Vector3 polowa) => OverlapBox(srodek, polowa, Quaternion.identity);
 
         public static bool CheckBox(Vector3 srodek, Vector3 polowa, Quaternion obrot, int maska = DefaultRaycastLayers) =>
             OverlapBox(srodek, polowa, obrot, maska).Length > 0;

@@ -28,7 +28,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object u ? this == u : o == null && zniszczony;
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().Name + ")";
-        public int GetInstanceID() => GetHashCode();
 
         public static void Destroy(Object o) => Destroy(o, 0);
         public static void Destroy(Object o, float t)
@@ -37,7 +36,6 @@ namespace UnityEngine
             if (t <= 0) Silnik.DoZniszczenia(o);
             else Silnik.ZniszczPo(o, t);
         }
-        public static void DestroyImmediate(Object o) { if (o) Silnik.Zniszcz(o); }
 
         public static void DontDestroyOnLoad(Object o)
         {
@@ -46,13 +44,10 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T o) where T : Object => (T)Kopia.Klonuj(o, null, null, null);
-        public static T Instantiate<T>(T o, Transform rodzic) where T : Object => (T)Kopia.Klonuj(o, null, null, rodzic);
         public static T Instantiate<T>(T o, Vector3 p, Quaternion r) where T : Object => (T)Kopia.Klonuj(o, p, r, null);
         public static T Instantiate<T>(T o, Vector3 p, Quaternion r, Transform rodzic) where T : Object => (T)Kopia.Klonuj(o, p, r, rodzic);
         public static Object Instantiate(Object o) => Kopia.Klonuj(o, null, null, null);
-        public static Object Instantiate(Object o, Transform rodzic) => Kopia.Klonuj(o, null, null, rodzic);
         public static Object Instantiate(Object o, Vector3 p, Quaternion r) => Kopia.Klonuj(o, p, r, null);
-        public static Object Instantiate(Object o, Vector3 p, Quaternion r, Transform rodzic) => Kopia.Klonuj(o, p, r, rodzic);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
@@ -69,7 +64,6 @@ namespace UnityEngine
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum PrimitiveType { Cube, Quad }
 
     public sealed class GameObject : Object
     {
@@ -95,8 +89,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => aktywny;
         public bool activeInHierarchy => aktywny && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool wartosc)
         {
@@ -118,47 +110,16 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type t) => skladniki.FirstOrDefault(k => t.IsInstanceOfType(k) && k.Zyje);
-        public Component GetComponent(string t) => skladniki.FirstOrDefault(k => k.GetType().Name == t && k.Zyje);
         public T[] GetComponents<T>() => skladniki.Where(k => k is T && k.Zyje).Cast<T>().ToArray();
-        public Component[] GetComponents(Type t) => skladniki.Where(k => t.IsInstanceOfType(k) && k.Zyje).ToArray();
         public T GetComponentInChildren<T>(bool nieaktywne = false) => transform.GetComponentInChildren<T>(nieaktywne);
-        public Component GetComponentInChildren(Type t) => transform.GetComponentInChildren(t);
         public T[] GetComponentsInChildren<T>(bool nieaktywne = false) => transform.GetComponentsInChildren<T>(nieaktywne);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
 
         public void SendMessage(string nazwa, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => Wiadomosci.Wyslij(this, nazwa, arg, o == SendMessageOptions.RequireReceiver);
-        public void SendMessage(string nazwa, SendMessageOptions o) => Wiadomosci.Wyslij(this, nazwa, null, o == SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string nazwa, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
-        {
-            foreach (Transform t in transform.Drzewo().ToList()) if (t.gameObject.activeInHierarchy) Wiadomosci.Wyslij(t.gameObject, nazwa, arg, false);
-        }
 
-        public static GameObject Find(string nazwa)
-        {
-            if (nazwa.Contains('/'))
-            {
-                string[] czesci = nazwa.Trim('/').Split('/');
-                foreach (GameObject g in Silnik.Aktywne().Where(g => g.name == czesci[0] && g.transform.parent == null))
-                {
-                    Transform t = g.transform.Find(string.Join("/", czesci.Skip(1)));
-                    if (czesci.Length == 1) return g;
-                    if (t && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            return Silnik.Aktywne().FirstOrDefault(g => g.name == nazwa);
-        }
+        public static GameObject Find(string nazwa) => Silnik.Aktywne().FirstOrDefault(g => g.name == nazwa);
         public static GameObject FindGameObjectWithTag(string t) => Silnik.Aktywne().FirstOrDefault(g => g.tag == t);
-        public static GameObject FindWithTag(string t) => FindGameObjectWithTag(t);
         public static GameObject[] FindGameObjectsWithTag(string t) => Silnik.Aktywne().Where(g => g.tag == t).ToArray();
-
-        public static GameObject CreatePrimitive(PrimitiveType t)
-        {
-            GameObject g = new GameObject(t.ToString());
-            g.AddComponent<BoxCollider>();
-            g.AddComponent<MeshRenderer>();
-            return g;
-        }
     }
 
     public class Component : Object
@@ -168,18 +129,13 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-        public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type t) => gameObject.GetComponent(t);
-        public Component GetComponent(string t) => gameObject.GetComponent(t);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool nieaktywne = false) => transform.GetComponentInChildren<T>(nieaktywne);
-        public Component GetComponentInChildren(Type t) => transform.GetComponentInChildren(t);
         public T[] GetComponentsInChildren<T>(bool nieaktywne = false) => transform.GetComponentsInChildren<T>(nieaktywne);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
         public void SendMessage(string nazwa, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(nazwa, arg, o);
-        public void SendMessage(string nazwa, SendMessageOptions o) => gameObject.SendMessage(nazwa, null, o);
-        public void BroadcastMessage(string nazwa, object arg = null) => gameObject.BroadcastMessage(nazwa, arg);
     }
 
     public class Behaviour : Component
@@ -199,9 +155,7 @@ namespace UnityEngine
         internal void WlaczBezZdarzen(bool w) => wlaczony = w;
     }
 
-    public enum Space { World, Self }
-
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform rodzic;
         internal readonly List<Transform> dzieci = new List<Transform>();
@@ -213,9 +167,6 @@ namespace UnityEngine
         public Transform root => rodzic == null ? this : rodzic.root;
         public int childCount => dzieci.Count;
         public Transform GetChild(int i) => dzieci[i];
-        public int GetSiblingIndex() => rodzic == null ? 0 : rodzic.dzieci.IndexOf(this);
-        public void SetAsLastSibling() { if (rodzic != null) { rodzic.dzieci.Remove(this); rodzic.dzieci.Add(this); } }
-        public IEnumerator GetEnumerator() => dzieci.ToList().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool zachowaj)
@@ -247,7 +198,6 @@ namespace UnityEngine
             v = Quaternion.Inverse(localRotation) * (v - localPosition);
             return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public Vector3 position
         {
@@ -262,8 +212,8 @@ namespace UnityEngine
         public Vector3 lossyScale => rodzic == null ? localScale : Vector3.Scale(rodzic.lossyScale, localScale);
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = ZKierunku(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = ZKierunku(Vector3.up, value); }
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
 
         static Quaternion ZKierunku(Vector3 z, Vector3 na)
@@ -275,17 +225,13 @@ namespace UnityEngine
             return Quaternion.AngleAxis(kat, os);
         }
 
-        public void Translate(Vector3 v, Space s = Space.Self) => position += s == Space.Self ? rotation * v : v;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Rotate(Vector3 e, Space s = Space.Self) => rotation = s == Space.Self ? rotation * Quaternion.Euler(e) : Quaternion.Euler(e) * rotation;
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+        public void Translate(Vector3 v) => position += rotation * v;
         public void RotateAround(Vector3 punkt, Vector3 os, float kat)
         {
             Quaternion q = Quaternion.AngleAxis(kat, os);
             position = punkt + q * (position - punkt);
             rotation = q * rotation;
         }
-        public void LookAt(Transform cel) => LookAt(cel.position);
         public void LookAt(Vector3 cel)
         {
             Vector3 f = (cel - position).normalized;
@@ -313,8 +259,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
-        public bool IsChildOf(Transform t) => this == t || (rodzic != null && rodzic.IsChildOf(t));
 
         internal IEnumerable<Transform> Drzewo()
         {
@@ -330,7 +274,6 @@ namespace UnityEngine
             foreach (Transform d in dzieci.ToList()) foreach (Transform x in d.DrzewoAktywne(nieaktywne, false)) yield return x;
         }
         public new T GetComponentInChildren<T>(bool nieaktywne = false) => GetComponentsInChildren<T>(nieaktywne).FirstOrDefault();
-        public new Component GetComponentInChildren(Type t) => DrzewoAktywne(false).SelectMany(x => x.gameObject.GetComponents(t)).FirstOrDefault();
         public new T[] GetComponentsInChildren<T>(bool nieaktywne = false) => DrzewoAktywne(nieaktywne).SelectMany(x => x.gameObject.GetComponents<T>()).ToArray();
         public new T GetComponentInParent<T>()
         {
@@ -346,16 +289,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector2 anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-    }
-
-    public struct Rect
-    {
-        public float x, y, width, height;
-        public Rect(float x, float y, float w, float h) { this.x = x; this.y = y; width = w; height = h; }
-        public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
     }
 
     // Finds and calls a script's method by name: the most derived one, private ones too, as Unity does

@@ -28,8 +28,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator e) => Silnik.StartKorutyna(this, e, null);
         public Coroutine StartCoroutine(string nazwa, object arg = null)
         {
@@ -38,12 +36,8 @@ namespace UnityEngine
             return Silnik.Wywolaj(this, m, Wiadomosci.Argumenty(m, arg));
         }
         public void StopCoroutine(string nazwa) { foreach (Coroutine c in Silnik.korutyny.Where(c => c.wlasciciel == this && c.nazwa == nazwa)) c.koniec = true; }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.koniec = true; }
-        public void StopAllCoroutines() { foreach (Coroutine c in Silnik.korutyny.Where(c => c.wlasciciel == this)) c.koniec = true; }
 
         public void Invoke(string nazwa, float czas) => Silnik.StartKorutyna(this, Wywolanie(nazwa, czas), "#Invoke " + nazwa);
-        public void CancelInvoke(string nazwa) => StopCoroutine("#Invoke " + nazwa);
-        public bool IsInvoking(string nazwa) => Silnik.korutyny.Any(c => c.wlasciciel == this && c.nazwa == "#Invoke " + nazwa && !c.koniec);
         IEnumerator Wywolanie(string nazwa, float czas)
         {
             yield return new WaitForSeconds(czas);
@@ -51,8 +45,6 @@ namespace UnityEngine
             if (m == null) Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + nazwa + " couldn't be called.");
             else Silnik.Wywolaj(this, m, Array.Empty<object>());
         }
-
-        public static void print(object o) => Debug.Log(o);
     }
 
     public static class Silnik
@@ -93,7 +85,7 @@ namespace UnityEngine
         {
             obiekty.Clear(); skrypty.Clear(); korutyny.Clear(); Fizyka.kolidery.Clear(); doStartu.Clear(); doZniszczenia.Clear(); zniszczeniaCzas.Clear();
             Wyjatki.Clear(); Resources.zasoby.Clear(); Random.InitState(1);
-            Time.time = 0; Time.timeScale = 1; czasStaly = 0; Klatka = 0; Time.frameCount = 0;
+            Time.time = 0; Time.timeScale = 1; czasStaly = 0; Klatka = 0;
             scenaDoWczytania = null; Zakonczono = false; Input.Wyczysc(); PlayerPrefs.Wczytaj();
         }
 
@@ -294,7 +286,6 @@ namespace UnityEngine
         public static void Krok()
         {
             Klatka++;
-            Time.frameCount = Klatka;
             Time.deltaTime = KrokCzasu * Time.timeScale;
             Time.time += Time.deltaTime;
             Starty();

@@ -10,27 +10,21 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
 
     public static class Time
     {
         public static float time, deltaTime, timeScale = 1;
-        public static int frameCount;
-        public static float fixedDeltaTime = Silnik.KrokCzasu;
+
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9 }
+    public enum KeyCode { Escape, Alpha2, Alpha3, E, F, H, Q, R, Keypad0, Keypad4, Keypad5, Keypad7, Keypad8 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
     public struct Touch
     {
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
-        public int fingerId;
         public float deltaTime;
     }
 
@@ -38,7 +32,7 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition;
         public static Vector2 mouseScrollDelta;
-        static readonly HashSet<int> trzymane = new HashSet<int>(), wcisniete = new HashSet<int>(), puszczone = new HashSet<int>();
+        static readonly HashSet<int> trzymane = new HashSet<int>(), wcisniete = new HashSet<int>();
         static readonly HashSet<KeyCode> klawisze = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> osie = new Dictionary<string, float>();
 
@@ -46,29 +40,25 @@ namespace UnityEngine
         public static Touch GetTouch(int i) => new Touch();
         public static bool GetMouseButton(int b) => trzymane.Contains(b);
         public static bool GetMouseButtonDown(int b) => wcisniete.Contains(b);
-        public static bool GetMouseButtonUp(int b) => puszczone.Contains(b);
         public static bool GetKeyDown(KeyCode k) => klawisze.Contains(k);
         public static float GetAxis(string nazwa) => osie.TryGetValue(nazwa, out float v) ? v : 0;
 
         // Set by the host before a frame; one-frame states clear after it.
         public static void Wcisnij(int przycisk) { trzymane.Add(przycisk); wcisniete.Add(przycisk); }
-        public static void Pusc(int przycisk) { if (trzymane.Remove(przycisk)) puszczone.Add(przycisk); }
+        public static void Pusc(int przycisk) => trzymane.Remove(przycisk);
         public static void Klawisz(KeyCode k) => klawisze.Add(k);
         public static void Os(string nazwa, float v) => osie[nazwa] = v;
-        internal static void PoKlatce() { wcisniete.Clear(); puszczone.Clear(); klawisze.Clear(); mouseScrollDelta = Vector2.zero; }
+        internal static void PoKlatce() { wcisniete.Clear(); klawisze.Clear(); mouseScrollDelta = Vector2.zero; }
         internal static void Wyczysc() { PoKlatce(); trzymane.Clear(); osie.Clear(); mousePosition = Vector3.zero; }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { WindowsEditor, LinuxEditor, Android }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static bool isEditor => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxEditor;
         /// <summary>From the setting SIEC (0 = offline), read by the host.</summary>
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string persistentDataPath => Directory.GetCurrentDirectory();
         public static void OpenURL(string url) => Silnik.Wypisz("OpenURL: " + url);
         public static void Quit() { Silnik.Wypisz("Application.Quit"); Silnik.Zakonczono = true; }
     }
@@ -76,16 +66,12 @@ namespace UnityEngine
     public static class Screen
     {
         public static float dpi => 0;
-        public static int width = 1280, height = 720;
     }
 
     public static class Debug
     {
         public static void Log(object o) => Silnik.Wypisz(o?.ToString());
-        public static void LogWarning(object o) => Silnik.Wypisz("Warning: " + o);
         public static void LogError(object o) => Silnik.Wypisz("Error: " + o);
-        public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float t = 0) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c = default, float t = 0) { }
     }
 
     public static class PlayerPrefs
@@ -110,7 +96,6 @@ namespace UnityEngine
         public static string GetString(string k, string d = "") => wartosci.TryGetValue(k, out string v) ? v : d;
         public static void SetInt(string k, int v) { wartosci[k] = v.ToString(); Save(); }
         public static void SetString(string k, string v) { wartosci[k] = v; Save(); }
-        public static void DeleteAll() { wartosci.Clear(); Save(); }
     }
 
     public static class Resources
@@ -127,26 +112,25 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 
-    public class AsyncOperation : YieldInstruction { public bool isDone => true; }
+    public class AsyncOperation : YieldInstruction { }
 
-    public enum LightShadows { None, Hard, Soft }
+    public enum LightShadows { None, Hard }
     public static class RenderSettings
     {
         public static Rendering.AmbientMode ambientMode;
         public static Color ambientLight = Color.white;
     }
-    public static class QualitySettings { public static int shadowDistance; }
 }
 
-namespace UnityEngine.Rendering { public enum AmbientMode { Skybox, Trilight, Flat } }
+namespace UnityEngine.Rendering { public enum AmbientMode { Skybox, Flat } }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene { public int buildIndex; public string name; }
+    public struct Scene { public int buildIndex; }
     public static class SceneManager
     {
         internal static int aktualna;
         public static void LoadScene(int i) { Silnik.Wypisz("LoadScene: " + i); Silnik.Wczytaj(i); }
-        public static Scene GetActiveScene() => new Scene { buildIndex = aktualna, name = aktualna.ToString() };
+        public static Scene GetActiveScene() => new Scene { buildIndex = aktualna };
     }
 }

@@ -17,8 +17,6 @@ namespace Boo.Lang.Runtime
             return Convert.ChangeType(o, t);
         }
         public static int UnboxInt32(object o) => Convert.ToInt32(o);
-        public static float UnboxSingle(object o) => Convert.ToSingle(o);
-        public static bool ToBool(object o) => o is bool b ? b : o != null;
     }
 }
 
