@@ -21,6 +21,7 @@ public class HistoriaTesty : Gra
         // Left alone, the mission is in play, neither won nor lost nor on to its next story part.
         Wpisz("wait 40");
         Assert.True(m && !m.panel.koniec && !m.panel.historia, "the mission went on before the player acted");
+        Assert.DoesNotContain("Error:", wyjscie);
         BezBledow();
     }
 

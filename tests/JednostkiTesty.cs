@@ -47,7 +47,7 @@ public class JednostkiTesty : Gra
         Transform bandyta = Nowa("Bandyta", "Wrogie", 90, 50);
         Dane wrog = bandyta.GetComponent<Dane>();
         float pelne = wrog.zdrowie;
-        while (wrog.zdrowie == pelne) Wpisz("wait 0.1");
+        for (int i = 0; i < 300 && wrog.zdrowie == pelne; i++) Wpisz("wait 0.1");
         Assert.Equal(9 * (1 - 5 / 105f), pelne - wrog.zdrowie, 3);
         Assert.True(Vector2.Distance(strzelec.position, bandyta.position) < 10);
 
@@ -69,6 +69,20 @@ public class JednostkiTesty : Gra
         Wpisz("wait 0.1");
         Assert.False(farma);
         Assert.Equal(Vector2.zero, siatka.TrasaCel(new Vector2(95, 70), new Vector2(100, 70)));
+        BezBledow();
+    }
+
+    [Fact]
+    public void AUnitStuckAtABuildingPutInItsWayReroutesRoundIt()
+    {
+        Misja();
+        Transform piechur = Nowa("Piechur", "Wlasne", 60, 40);
+        Wpisz("drag 59 39 61 41", "rclick 70 40", "wait 0.1");
+        Nowa("Farma", "Wlasne", 65, 40);
+        Wpisz("wait 3");
+        Assert.True(piechur.position.x < 63.6f);
+        Wpisz("wait 10");
+        Assert.True(Vector2.Distance(new Vector2(70, 40), piechur.position) < 0.1f);
         BezBledow();
     }
 

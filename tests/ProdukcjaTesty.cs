@@ -33,7 +33,8 @@ public class ProdukcjaTesty : Gra
         Assert.Null(Wlasny("Strzelec"));
         Wpisz("wait 1");
         AI strzelec = Wlasny("Strzelec").GetComponent<AI>();
-        Assert.Equal(new Vector2(6, 8.5f), (Vector2)strzelec.transform.position);
+        // Made at the barracks' edge, then moved out of its box.
+        Assert.Equal(new Vector2(6, 8), (Vector2)strzelec.transform.position);
 
         Wpisz("key Escape", "click 20 6", "click Atak1", "wait 15.5");
         Assert.Equal(9 + 2, strzelec.obrazenia);
@@ -78,7 +79,7 @@ public class ProdukcjaTesty : Gra
     }
 
     [Fact]
-    public void ADestroyedBarracksRefundsItsQueue()
+    public void ADestroyedBuildingRefundsItsQueueAtItsPrices()
     {
         Osada("Koszary 6 10", "Farma 6 4");
         Wpisz("click 6 10");
@@ -90,6 +91,14 @@ public class ProdukcjaTesty : Gra
         Wpisz("wait 0.1");
         Assert.Equal(drewno, Panel.surowce[1]);
         Assert.Equal(0, Panel.surowce[2]);
+
+        // The hall's gold level and its upgrade to a fortress.
+        int[] przed = Panel.surowce[..2];
+        Wpisz("key Escape", "click 13 12", "click Zloto0", "click Twierdza");
+        Assert.Equal(new[] { przed[0] - 150 - 300, przed[1] - 200 }, Panel.surowce[..2]);
+        Panel.misja.Usmiercenie(Wlasny("Ratusz"));
+        Wpisz("wait 0.1");
+        Assert.Equal(przed, Panel.surowce[..2]);
         BezBledow();
     }
 

@@ -1,6 +1,7 @@
 // A plain stand-in for the Unity engine: colliders as boxes in world space, the physics queries the
-// scripts call (Raycast, Linecast, OverlapSphere, OverlapBox, CheckBox, the 2D ones), Rigidbody and
-// trigger messages. No forces are simulated.
+// scripts call (Raycast, Linecast, OverlapSphere, OverlapBox, CheckBox, the 2D ones), Rigidbody, a
+// contact step that keeps bodies out of what stands still, collision and trigger messages. No forces
+// are simulated.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +17,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform => collider ? collider.transform : null;
     }
@@ -25,7 +25,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public class Collider : Behaviour
@@ -59,49 +58,27 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
         public float mass = 1, sleepThreshold, maxAngularVelocity = 7;
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public void MovePosition(Vector3 p) => transform.position = p;
     }
 
-    public class Collider2D : Behaviour
+    public abstract class Collider2D : Behaviour
     {
-        public Vector2 offset;
-        public bool isTrigger;
-        internal virtual bool WKole(Vector2 p, float r) => Vector2.Distance((Vector2)transform.position + offset, p) <= r;
-        internal virtual (Vector2 min, Vector2 max) Granice() { Vector2 p = (Vector2)transform.position + offset; return (p, p); }
-    }
-
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size = Vector2.one;
-        internal override (Vector2 min, Vector2 max) Granice()
-        {
-            var (a, b) = Collider.Pudelko(transform, offset, new Vector3(size.x, size.y, 0));
-            return (a, b);
-        }
-        internal override bool WKole(Vector2 p, float r)
-        {
-            var (a, b) = Granice();
-            float dx = Math.Max(Math.Max(a.x - p.x, 0), p.x - b.x), dy = Math.Max(Math.Max(a.y - p.y, 0), p.y - b.y);
-            return dx * dx + dy * dy <= r * r;
-        }
+        internal abstract bool WKole(Vector2 p, float r);
+        internal abstract (Vector2 min, Vector2 max) Granice();
     }
 
     public class CircleCollider2D : Collider2D
     {
         public float radius = 0.5f;
-        internal override bool WKole(Vector2 p, float r) => Vector2.Distance((Vector2)transform.position + offset, p) <= r + radius * transform.lossyScale.x;
+        internal override bool WKole(Vector2 p, float r) => Vector2.Distance(transform.position, p) <= r + radius * transform.lossyScale.x;
         internal override (Vector2 min, Vector2 max) Granice()
         {
-            Vector2 s = (Vector2)transform.position + offset, d = Vector2.one * radius * transform.lossyScale.x;
+            Vector2 s = transform.position, d = Vector2.one * radius * transform.lossyScale.x;
             return (s - d, s + d);
         }
     }
-
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public static class Physics
     {
@@ -118,15 +95,15 @@ namespace UnityEngine
         {
             hit = new RaycastHit();
             float najblizej = float.MaxValue;
-            foreach (var (k, a, b) in Kolidery(maska))
+            // As in Unity, a collider that holds the ray's start is not reported.
+            foreach (var (k, a, b) in Kolidery(maska).Where(k => OdlegloscKw(r.origin, k.min, k.max) > 0))
                 if (Odcinek(r.origin, r.direction, dystans, a, b, out float t) && t < najblizej)
                 {
                     najblizej = t;
-                    hit = new RaycastHit { collider = k, distance = t, point = r.origin + r.direction * t };
+                    hit = new RaycastHit { collider = k, point = r.origin + r.direction * t };
                 }
             return hit.collider != null;
         }
-        public static bool Raycast(Ray r, float dystans = Mathf.Infinity, int maska = DefaultRaycastLayers) => Raycast(r, out _, dystans, maska);
         public static bool Raycast(Vector3 p, Vector3 kierunek, float dystans = Mathf.Infinity, int maska = DefaultRaycastLayers) => Raycast(new Ray(p, kierunek), out _, dystans, maska);
 
         public static bool Linecast(Vector3 a, Vector3 b, int maska = DefaultRaycastLayers)
@@ -141,7 +118,6 @@ namespace UnityEngine
 
         public static Collider[] OverlapBox(Vector3 srodek, Vector3 polowa, Quaternion obrot, int maska = AllLayers) =>
             Kolidery(maska).Where(k => Nachodzi(srodek - polowa, srodek + polowa, k.min, k.max)).Select(k => k.k).ToArray();
-        public static Collider[] OverlapBox(Vector3 srodek, Vector3 polowa) => OverlapBox(srodek, polowa, Quaternion.identity);
 
         public static bool CheckBox(Vector3 srodek, Vector3 polowa, Quaternion obrot, int maska = DefaultRaycastLayers) =>
             OverlapBox(srodek, polowa, obrot, maska).Length > 0;
@@ -191,11 +167,59 @@ namespace UnityEngine
         }
     }
 
-    // Keeps the enabled colliders of the scene and sends OnTriggerEnter when one starts to overlap a trigger.
+    // Keeps the enabled colliders of the scene, keeps bodies out of what stands still and sends
+    // OnCollisionEnter and OnTriggerEnter when one starts to touch another or a trigger.
     static class Fizyka
     {
         internal static readonly List<Collider> kolidery = new List<Collider>();
-        static readonly HashSet<(Collider, Collider)> styki = new HashSet<(Collider, Collider)>();
+        static readonly HashSet<(Collider, Collider)> styki = new HashSet<(Collider, Collider)>(), zderzenia = new HashSet<(Collider, Collider)>();
+
+        // The contact step after a fixed step: a non-kinematic Rigidbody's solid collider is moved out
+        // of the solid colliders of objects that have none, the shortest way; two solid colliders, one
+        // on such a body, that begin to touch are both sent OnCollisionEnter. No forces.
+        internal static void Styki()
+        {
+            var stale = new List<(Collider k, Vector3 a, Vector3 b)>();
+            var ruchome = new List<(Collider k, Vector3 a, Vector3 b)>();
+            foreach (Collider k in kolidery)
+                if (k.Zyje && !k.isTrigger && k.enabled && k.gameObject.activeInHierarchy)
+                {
+                    var (a, b) = k.Granice();
+                    (k.attachedRigidbody is Rigidbody r && !r.isKinematic ? ruchome : stale).Add((k, a, b));
+                }
+            for (int i = 0; i < ruchome.Count; i++)
+                foreach (var (_, c, d) in stale)
+                {
+                    var (k, a, b) = ruchome[i];
+                    if (!Physics.Nachodzi(a, b, c, d)) continue;
+                    Vector3 w = Wyjscie(a, b, c, d);
+                    k.attachedRigidbody.transform.position += w;
+                    ruchome[i] = (k, a + w, b + w);
+                }
+            var teraz = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < ruchome.Count; i++)
+            {
+                var (r, a, b) = ruchome[i];
+                foreach (var (k, c, d) in stale.Concat(ruchome.Skip(i + 1)))
+                {
+                    if (!Physics.Nachodzi(a, b, c, d)) continue;
+                    teraz.Add((r, k));
+                    if (zderzenia.Contains((r, k))) continue;
+                    if (r.Zyje) r.SendMessage("OnCollisionEnter", new Collision { collider = k }, SendMessageOptions.DontRequireReceiver);
+                    if (k.Zyje) k.SendMessage("OnCollisionEnter", new Collision { collider = r }, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            zderzenia.Clear();
+            zderzenia.UnionWith(teraz);
+        }
+
+        // The shortest move that takes box a..b out of box c..d.
+        static Vector3 Wyjscie(Vector3 a, Vector3 b, Vector3 c, Vector3 d)
+        {
+            float[] ruch = { c.x - b.x, d.x - a.x, c.y - b.y, d.y - a.y, c.z - b.z, d.z - a.z };
+            int i = Array.IndexOf(ruch, ruch.OrderBy(Math.Abs).First());
+            return new Vector3(i / 2 == 0 ? ruch[i] : 0, i / 2 == 1 ? ruch[i] : 0, i / 2 == 2 ? ruch[i] : 0);
+        }
 
         internal static void Zdarzenia()
         {

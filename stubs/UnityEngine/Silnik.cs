@@ -28,8 +28,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator e) => Silnik.StartKorutyna(this, e, null);
         public Coroutine StartCoroutine(string nazwa, object arg = null)
         {
@@ -38,12 +36,8 @@ namespace UnityEngine
             return Silnik.Wywolaj(this, m, Wiadomosci.Argumenty(m, arg));
         }
         public void StopCoroutine(string nazwa) { foreach (Coroutine c in Silnik.korutyny.Where(c => c.wlasciciel == this && c.nazwa == nazwa)) c.koniec = true; }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.koniec = true; }
-        public void StopAllCoroutines() { foreach (Coroutine c in Silnik.korutyny.Where(c => c.wlasciciel == this)) c.koniec = true; }
 
         public void Invoke(string nazwa, float czas) => Silnik.StartKorutyna(this, Wywolanie(nazwa, czas), "#Invoke " + nazwa);
-        public void CancelInvoke(string nazwa) => StopCoroutine("#Invoke " + nazwa);
-        public bool IsInvoking(string nazwa) => Silnik.korutyny.Any(c => c.wlasciciel == this && c.nazwa == "#Invoke " + nazwa && !c.koniec);
         IEnumerator Wywolanie(string nazwa, float czas)
         {
             yield return new WaitForSeconds(czas);
@@ -51,8 +45,6 @@ namespace UnityEngine
             if (m == null) Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + nazwa + " couldn't be called.");
             else Silnik.Wywolaj(this, m, Array.Empty<object>());
         }
-
-        public static void print(object o) => Debug.Log(o);
     }
 
     public static class Silnik
@@ -93,7 +85,7 @@ namespace UnityEngine
         {
             obiekty.Clear(); skrypty.Clear(); korutyny.Clear(); Fizyka.kolidery.Clear(); doStartu.Clear(); doZniszczenia.Clear(); zniszczeniaCzas.Clear();
             Wyjatki.Clear(); Resources.zasoby.Clear(); Random.InitState(1);
-            Time.time = 0; Time.timeScale = 1; czasStaly = 0; Klatka = 0; Time.frameCount = 0;
+            Time.time = 0; Time.timeScale = 1; czasStaly = 0; Klatka = 0;
             scenaDoWczytania = null; Zakonczono = false; Input.Wyczysc(); PlayerPrefs.Wczytaj();
         }
 
@@ -283,7 +275,8 @@ namespace UnityEngine
             {
                 Component k = doStartu[0];
                 doStartu.RemoveAt(0);
-                if (!k.Zyje || k.wystartowany) continue;
+                // A script disabled since it was made starts once it is enabled again (Obudz queues it).
+                if (!k.Zyje || k.wystartowany || k is Behaviour b && !b.isActiveAndEnabled) continue;
                 k.wystartowany = true;
                 Zdarzenie(k, "Start");
             }
@@ -293,7 +286,6 @@ namespace UnityEngine
         public static void Krok()
         {
             Klatka++;
-            Time.frameCount = Klatka;
             Time.deltaTime = KrokCzasu * Time.timeScale;
             Time.time += Time.deltaTime;
             Starty();
@@ -303,6 +295,7 @@ namespace UnityEngine
                 float dt = Time.deltaTime;
                 Time.deltaTime = KrokCzasu;
                 Wywolaj("FixedUpdate");
+                Fizyka.Styki();
                 Fizyka.Zdarzenia();
                 Korutyny(c => c.czekanie is WaitForFixedUpdate && c.klatka <= Klatka);
                 Time.deltaTime = dt;
@@ -311,14 +304,11 @@ namespace UnityEngine
             Wywolaj("Update");
             Korutyny(PoKlatce);
             Wywolaj("LateUpdate");
+            // Objects go after the frame's update, before its WaitForEndOfFrame coroutines run; what
+            // those destroy goes after them.
+            Zniszczenia();
             Korutyny(c => c.czekanie is WaitForEndOfFrame);
-            foreach (var z in zniszczeniaCzas.Where(z => Time.time >= z.czas).ToList()) { zniszczeniaCzas.Remove(z); DoZniszczenia(z.o); }
-            while (doZniszczenia.Count > 0)
-            {
-                Object o = doZniszczenia[0];
-                doZniszczenia.RemoveAt(0);
-                Zniszcz(o);
-            }
+            Zniszczenia();
             obiekty.RemoveAll(x => x.zniszczony);
             skrypty.RemoveAll(m => m.zniszczony);
             Input.PoKlatce();
@@ -329,6 +319,17 @@ namespace UnityEngine
                 obiekty.RemoveAll(x => x.zniszczony);
                 korutyny.RemoveAll(c => c.koniec);
                 WczytajScene(s);
+            }
+        }
+
+        static void Zniszczenia()
+        {
+            foreach (var z in zniszczeniaCzas.Where(z => Time.time >= z.czas).ToList()) { zniszczeniaCzas.Remove(z); DoZniszczenia(z.o); }
+            while (doZniszczenia.Count > 0)
+            {
+                Object o = doZniszczenia[0];
+                doZniszczenia.RemoveAt(0);
+                Zniszcz(o);
             }
         }
 
