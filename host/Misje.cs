@@ -16,7 +16,7 @@ public static partial class Zasoby
         "Ludzie Arcio 2 600 300 3 BandytaHerszt:Wrogie:5:52,Bandyta:Wrogie:15:56:7,Bandyta:Wrogie:15:59:7",
         "Ludzie Arcio 2 600 300 4 BandytaHerszt:Sojusznicze:11:55,Bandyta:Sojusznicze:6:58:8,WiezaStrzala:Wrogie:35:15,Piechur:Wrogie:33:12:7,Strzelec:Wrogie:33:18:7,Koszary:Wrogie:61:4",
         "Ludzie Arcio 3 600 300 4 Tartak:Wrogie:44:86,Tartak:Wrogie:60:70,Tartak:Wrogie:75:60,Tartak:Wrogie:90:45,Tartak:Wrogie:100:30,Piechur:Wrogie:60:67:2,Koszary:Wrogie:69:4,Koszary:Wrogie:80:15 Drzewo:Otoczenie:10:91:10,Drzewo:Otoczenie:10:93:10",
-        "Ludzie Arcio 3 600 300 5 - Ratusz:Wlasne:26:24,Strzelec:Wlasne:24:28:3 jednostkaNiestandardowa=Rycerz",
+        "Ludzie Arcio 3 600 300 5 - Ratusz:Wlasne:26:24,WiezaStrzala:Wlasne:21:14,WiezaStrzala:Wlasne:37:13,WiezaStrzala:Wlasne:37:33,Strzelec:Wlasne:24:28:3 jednostkaNiestandardowa=Rycerz",
         "Ludzie Arcio 4 600 300 5 - - jednostkaNiestandardowa=Rycerz/Demon,swiatlo=Light",
         "Ludzie Arcio 4 600 300 6 - Ratusz:Wlasne:68:18,Koszary:Wlasne:68:24,Farma:Wlasne:73:20,Kopalnia:Otoczenie:70:12,Piechur:Wlasne:60:22:4 jednostkaNiestandardowa=Demon/Chlop",
         "Ludzie Arcio 5 600 300 6 - Ratusz:Wlasne:84:8,Koszary:Wlasne:78:4,Farma:Wlasne:89:12,Kopalnia:Otoczenie:90:4,Krypta:Wrogie:10:6,Krypta:Wrogie:18:10,Krypta:Wrogie:24:4,Ghul:Wrogie:14:8:3,Bies:Wrogie:20:6:2",
