@@ -99,11 +99,12 @@ public static class Host
         Input.Os(os, 0);
     }
 
-    // X Y as a world point, or the name of an object: its position, or its collider's centre.
+    // X Y as a world point, or the name of an object (a shown button of that name first): its position,
+    // or its collider's centre.
     static Vector3 Punkt(string[] s, int i)
     {
         if (s.Length > i + 1 && float.TryParse(s[i], out float x) && float.TryParse(s[i + 1], out float y)) return new Vector3(x, y, 0);
-        GameObject g = Znajdz(s[i]);
+        GameObject g = UnityEngine.Object.FindObjectsOfType<BoxCollider>().FirstOrDefault(k => k.name == s[i] && k.gameObject.layer == Warstwy.UI)?.gameObject ?? Znajdz(s[i]);
         if (!g) throw new ArgumentException("No object named " + s[i]);
         return g.GetComponent<BoxCollider>() is BoxCollider k ? g.transform.TransformPoint(k.center) : g.transform.position;
     }

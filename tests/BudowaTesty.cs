@@ -28,6 +28,16 @@ public class BudowaTesty : Gra
     }
 
     [Fact]
+    public void AClickByNamePressesTheWindowsButtonNotABuildingOfThatName()
+    {
+        // Mission 7's base holds a farm from its start.
+        Misja(6);
+        Wpisz("wait 1", "key Escape", "wait 20");
+        Assert.Contains("placing Farma", Wpisz("click Budowa", "click Farma", "mouse 60 40", "show"));
+        BezBledow();
+    }
+
+    [Fact]
     public void PlacementIsRefusedOnABlockedOrPavedCellAndWithoutGoldOrWood()
     {
         Survival("Arcio");
