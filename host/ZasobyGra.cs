@@ -41,6 +41,7 @@ public static partial class Zasoby
         "Rzeznia 150 100 0 40 900 15 0 0 0 0 - 1 Produkcja WozMiesa,Nekromanta",
         "Obelisk 100 100 0 30 700 20 0 0 0 0 - 1 Produkcja WiezaDuchow",
         "WiezaDuchow 150 100 0 30 1000 25 15 1.5 7 0 Pocisk#Zwykly 1 Produkcja",
+        "Lisz 0 0 0 10 8000 50 150 0 8 0 Pocisk#Zwykly",
     };
     static readonly string[] bohaterowieTab =
     {
