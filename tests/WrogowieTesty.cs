@@ -63,13 +63,15 @@ public class WrogowieTesty : Gra
     [Fact]
     public void J15_AWinRaisesProgressOnlyOnTheNewestMissionAndLosingTheLastBuildingShowsPorazka()
     {
-        Wygrana(0);
-        Assert.Equal(1, PlayerPrefs.GetInt("Misja"));
+        // The support screen was refused before, so a win goes straight to the next mission.
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "prefs.txt"), "Pokazywanie=1");
+        Wygrana();
+        Assert.Equal(16, PlayerPrefs.GetInt("Misja"));
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-        Assert.NotNull(Skrypt<Historia_002>());
+        Assert.NotNull(Skrypt<Historia_017>());
 
-        Wygrana(0);
-        Assert.Equal(1, PlayerPrefs.GetInt("Misja"));
+        Wygrana();
+        Assert.Equal(16, PlayerPrefs.GetInt("Misja"));
 
         Misja(0);
         Wpisz("key Escape", "wait 10");
@@ -93,25 +95,24 @@ public class WrogowieTesty : Gra
     [Fact]
     public void J17_PastMissionTenTheSupportScreenComesFirstAndOdmowaRemembersTheChoice()
     {
-        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "prefs.txt"), "Misja=27");
-        Wygrana(27);
-        Assert.Equal(28, PlayerPrefs.GetInt("Misja"));
+        Wygrana();
+        Assert.Equal(16, PlayerPrefs.GetInt("Misja"));
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
-        Assert.Contains("LoadScene: 0", Host.Wykonaj("call Odmowa"));
+        Assert.Contains("LoadScene: 1", Host.Wykonaj("call Odmowa"));
         Assert.Equal(1, PlayerPrefs.GetInt("Pokazywanie"));
-        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         BezBledow();
     }
 
     static float Zdrowie() => Panel.wlasneJednostki.Sum(t => t.GetComponent<Dane>().zdrowie);
 
-    // A new start, mission N and its win as its story ends it.
-    void Wygrana(int n)
+    // Mission 16 won by play: a necropolis by the left corner corrupts the ground, a crypt in the corner
+    // meets the goal, and its closing is skipped.
+    void Wygrana()
     {
-        Misja(n);
-        Wpisz("wait 0.1");
-        Skrypt<Misja>().Wygrana();
-        Wpisz("wait 0.1");
+        Misja(15);
+        Wpisz("wait 1", "key Escape", "wait 10", "click Budowa", "click Nekropolia", "mouse 6 18", "click StartBudowa", "wait 64",
+            "click Budowa", "click Krypta", "mouse 2 17", "click StartBudowa", "wait 1", "key Escape", "wait 5");
     }
 
     // The last own building falls (or the one whose loss ends the mission): the defeat window, then
