@@ -31,7 +31,7 @@ public static partial class Zasoby
         "Nieumarli ZlyArcio 9 600 300 6 - Koszary:Wrogie:24:12,Koszary:Wrogie:38:14,WiezaStrzala:Wrogie:31:16,WiezaStrzala:Wrogie:22:5,Ratusz:Wrogie:44:7,Farma:Wrogie:38:6",
         "Nieumarli Garam 9 600 300 6 - Krypta:Wrogie:21:70,Rzeznia:Wrogie:31:70",
         "Nieumarli ZlyArcio 9 600 300 7 - Krypta:Sojusznicze:32:8,Krypta:Sojusznicze:29:24,Nekropolia:Sojusznicze:27:16",
-        "Nieumarli ZlyArcio 10 600 300 7 - Twierdza:Wrogie:118:9,Koszary:Wrogie:124:14,Koszary:Wrogie:124:4,Kuznia:Wrogie:130:9,Farma:Wrogie:120:18,WiezaStrzala:Wrogie:112:5,WiezaStrzala:Wrogie:128:18,Nekropolia:Wlasne:20:19,Farma:Wlasne:16:23,Ghul:Wlasne:14:12:3,Bies:Wlasne:14:10:2",
+        "Nieumarli ZlyArcio 10 600 300 7 - Twierdza:Wrogie:118:9,Koszary:Wrogie:124:14,Koszary:Wrogie:124:4,Kuznia:Wrogie:130:9,Farma:Wrogie:120:18,WiezaStrzala:Wrogie:112:5,WiezaStrzala:Wrogie:128:18,Nekropolia:Wlasne:20:19,Krypta:Wlasne:24:23,Farma:Wlasne:16:23,Ghul:Wlasne:14:12:3,Bies:Wlasne:14:10:2",
         "Nieumarli ZlyArcio 10 600 300 7 - Koszary:Wlasne:50:78,Piechur:Wlasne:35:71:4,Strzelec:Wlasne:35:73:4,WiezaStrzala:Wrogie:34:48,WiezaStrzala:Wrogie:46:48,Koszary:Wrogie:60:30,Ratusz:Wrogie:78:20",
         "Nieumarli Garam 10 600 300 7 - Nekropolia:Wlasne:12:20,Krypta:Wlasne:16:24,Farma:Wlasne:8:24,Ghul:Wlasne:14:17:3,Ratusz:Wrogie:152:10,Koszary:Wrogie:152:21,WiezaStrzala:Wrogie:146:20",
         "Nieumarli ZlyArcio 10 600 300 7 - Koszary:Wrogie:9:64,Koszary:Wrogie:9:37,Koszary:Wrogie:38:51,Koszary:Wrogie:90:46,Koszary:Wrogie:76:15 lisz=Lisz",
