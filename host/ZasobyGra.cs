@@ -41,11 +41,12 @@ public static partial class Zasoby
         "Rzeznia 150 100 0 40 900 15 0 0 0 0 - 1 Produkcja WozMiesa,Nekromanta",
         "Obelisk 100 100 0 30 700 20 0 0 0 0 - 1 Produkcja WiezaDuchow",
         "WiezaDuchow 150 100 0 30 1000 25 15 1.5 7 0 Pocisk#Zwykly 1 Produkcja",
-        // The stories' own characters: the civilians, the demon Garam, the vampire, the wraith that stands and kills.
+        // The stories' own characters: the civilians, the demon Garam, the vampire, the wraith that stands and kills, the lich.
         "Chlop 0 0 0 10 100 0 0 .04 1 0 -",
         "Demon 0 0 0 10 600 10 18 .05 1 0 -",
         "Wampir 0 0 0 10 1200 20 20 .05 1 0 -",
         "Upior 0 0 0 10 1000 20 10 0 1 0 -",
+        "Lisz 0 0 0 10 8000 50 150 0 8 0 Pocisk#Zwykly",
     };
     static readonly string[] bohaterowieTab =
     {
