@@ -100,13 +100,15 @@ public static class Host
     }
 
     // X Y as a world point, or the name of an object (a shown button of that name first): its position,
-    // or its collider's centre.
+    // or its collider's centre, for a camera's UI the screen point that meets it.
     static Vector3 Punkt(string[] s, int i)
     {
         if (s.Length > i + 1 && float.TryParse(s[i], out float x) && float.TryParse(s[i + 1], out float y)) return new Vector3(x, y, 0);
         GameObject g = UnityEngine.Object.FindObjectsOfType<BoxCollider>().FirstOrDefault(k => k.name == s[i] && k.gameObject.layer == Warstwy.UI)?.gameObject ?? Znajdz(s[i]);
         if (!g) throw new ArgumentException("No object named " + s[i]);
-        return g.GetComponent<BoxCollider>() is BoxCollider k ? g.transform.TransformPoint(k.center) : g.transform.position;
+        Vector3 w = g.GetComponent<BoxCollider>() is BoxCollider k ? g.transform.TransformPoint(k.center) : g.transform.position;
+        Transform c = g.layer == Warstwy.UI ? g.GetComponentInParent<Camera>()?.transform : null;
+        return c ? c.position + c.InverseTransformPoint(w) : w;
     }
 
     /// <summary>An object of the scene by name, active first, then inactive ones too; "A/B" is the A that holds a B.</summary>

@@ -35,7 +35,7 @@ public static partial class Zasoby
         "Nieumarli ZlyArcio 10 600 300 7 - Koszary:Wlasne:50:78,Piechur:Wlasne:35:71:4,Strzelec:Wlasne:35:73:4,WiezaStrzala:Wrogie:34:48,WiezaStrzala:Wrogie:46:48,Koszary:Wrogie:60:30,Ratusz:Wrogie:78:20",
         "Nieumarli Garam 10 600 300 7 - Nekropolia:Wlasne:12:20,Krypta:Wlasne:16:24,Farma:Wlasne:8:24,Ghul:Wlasne:14:17:3,Ratusz:Wrogie:152:10,Koszary:Wrogie:152:21,WiezaStrzala:Wrogie:146:20",
         "Nieumarli ZlyArcio 10 600 300 7 - Koszary:Wrogie:9:64,Koszary:Wrogie:9:37,Koszary:Wrogie:38:51,Koszary:Wrogie:90:46,Koszary:Wrogie:76:15 lisz=Lisz,jednostkaNiestandardowa=Czarodziejka",
-        "Nieumarli ZlyArcio 10 600 300 7 - Nekropolia:Sojusznicze:84:4,Krypta:Sojusznicze:94:11,Farma:Sojusznicze:88:14,Krypta:Sojusznicze:75:10,Ghul:Wlasne:78:16:4,Plugastwo:Wlasne:78:18:2,Koszary:Wrogie:16:4,WiezaStrzala:Wrogie:20:15,WiezaStrzala:Wrogie:18:24,Ratusz:Wrogie:12:27 lisz=Lisz",
+        "Nieumarli ZlyArcio 10 600 300 7 - Nekropolia:Sojusznicze:84:4,Krypta:Sojusznicze:94:11,Farma:Sojusznicze:88:14,Krypta:Sojusznicze:75:10,Ghul:Wlasne:78:16:4,Plugastwo:Wlasne:78:18:2,Koszary:Wrogie:16:4,WiezaStrzala:Wrogie:20:15,WiezaStrzala:Wrogie:18:24,Ratusz:Wrogie:12:27 lisz=Lisz,jednostkaNiestandardowa=Demon",
         "Nieumarli Garam 10 600 300 7 - Nekropolia:Wlasne:12:20,Krypta:Wlasne:16:24,Farma:Wlasne:8:24 lisz=Lisz",
         "Nieumarli Liszu 10 600 300 7 - - wiezaN=WiezaDuchow",
         "Nieumarli ZlyArcio 10 600 300 7 - - lisz=Lisz",

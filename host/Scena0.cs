@@ -22,7 +22,7 @@ public static class Scena0
         Text poziom = Obiekt.Tekst("Poziom", glowna.transform, "");
 
         var wybor = Obiekt.Ui("WyborMisja", canvas, false);
-        var szablon = Obiekt.Ui("Misja", wybor.transform, typeof(Image));
+        var szablon = Obiekt.Ui("Misja", wybor.transform, false, typeof(Image));
         Obiekt.Ui("Ikona", szablon.transform, typeof(Image));
         Obiekt.Tekst("Tekst", szablon.transform, "");
 

@@ -24,7 +24,7 @@ public static partial class Zasoby
     public static GameObject Drzewo()
     {
         var g = new GameObject("Drzewo", typeof(BoxCollider), typeof(Surowiec)) { tag = "Drzewo", layer = Warstwy.Przeszkody };
-        g.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 4);
+        g.GetComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 4);
         g.GetComponent<Surowiec>().surowiec = 200;
         return g;
     }

@@ -134,7 +134,10 @@ public static partial class Zasoby
     }
 
     // A unit (layer 9: Dane, AI, Rigidbody) or a building (layer 10: Dane, Budynek, and AI for a tower),
-    // with a box spanning z = 0 and a "Model" child.
+    // with a box spanning z = 0 and a "Model" child. A unit's box is 1 long along its facing and 0.2
+    // across, a tree's 0.1 and a building's fills its cells: turned to a diagonal, a unit passes between
+    // two trees on Siatka's diagonal steps ((1 + 0.2) / 2.83 + 0.05 < 0.5), and one stopped head-on by a
+    // tree or a building stands on a free cell (0.5 + 0.05 > 0.5), from which it can be routed.
     static GameObject Jednostka(string[] k)
     {
         int r = k.Length > 12 ? int.Parse(k[12]) : 0;
@@ -144,7 +147,7 @@ public static partial class Zasoby
         dane.zdrowie = F(k[5]);
         dane.pancerz = F(k[6]);
         var box = g.GetComponent<BoxCollider>();
-        box.size = budynek ? new Vector3(2 * r + 1, 2 * r + 1, 3) : new Vector3(1, 1, 2.2f);
+        box.size = budynek ? new Vector3(2 * r + 1, 2 * r + 1, 3) : new Vector3(1, 0.2f, 2.2f);
         box.center = new Vector3(0, 0, budynek ? -1.5f : -1.1f);
         if (budynek) g.AddComponent<Budynek>().rozmiar = new Vector2(-r, r);
         if (!budynek || F(k[7]) > 0)

@@ -25,6 +25,14 @@ public class HistoriaTesty : Gra
         BezBledow();
     }
 
+    [Fact]
+    public void Mission24sGaramWhoSpeaksAndComesIsTheDemon()
+    {
+        Misja(23);
+        Wpisz("wait 1");
+        Assert.Contains(Skrypt<Misja>().panel.sojuszniczeJednostki, t => t && t.name == "Demon" && (Vector2)t.position == new Vector2(75, 12.5f));
+    }
+
     // Mission 14's opening hands control back at once, so its triggers can be armed in plain play.
     Misja Gra14()
     {

@@ -35,6 +35,10 @@ public class JednostkiTesty : Gra
         float[] odstepy = { Vector2.Distance(p[0], p[1]), Vector2.Distance(p[1], p[2]), Vector2.Distance(p[0], p[2]) };
         Assert.All(odstepy.OrderBy(o => o).Zip(new[] { 1.25f, 1.25f, 2.5f }), o => Assert.Equal(o.Second, o.First, 0.1f));
         Assert.All(gracz.zaznaczanieJednostki, t => Assert.False(t.GetComponent<AI>().ruch));
+
+        // Behind the row of trees at (2,14), (3,13), (4,14), (5,13), through the diagonal gaps the route takes.
+        Wpisz("rclick 3 16", "wait 30");
+        Assert.All(gracz.zaznaczanieJednostki, t => Assert.True(t.position.y > 14, t.name + " at " + t.position));
         BezBledow();
     }
 

@@ -45,7 +45,10 @@ public class MenuTesty : Gra
         Start();
         PlayerPrefs.SetInt("Misja", 4);
         Start();
-        Wpisz("call UstawianieOkna 0010");
+        // The template button stays hidden until a chapter is listed.
+        Wpisz("call NoweOkno WyborMisja");
+        Assert.Contains("Misja can't be pressed", Assert.Throws<System.ArgumentException>(() => Host.Wykonaj("call Gra Misja")).Message);
+        Wpisz("key Escape", "call UstawianieOkna 0010");
         Transform arkusz = GameObject.Find("WyborMisja").transform;
         var przyciski = Enumerable.Range(1, arkusz.childCount - 1).Select(arkusz.GetChild).Where(t => t.gameObject.activeSelf).ToList();
         Assert.Equal(10, przyciski.Count);

@@ -27,13 +27,16 @@ public class PauzaTesty : Gra
         Assert.False(panel.miniMapaSkala);
         // A click in the top quarter of the enlarged minimap.
         Assert.Contains("camera (80,87.8)\n", Wpisz("click Mapa", "click 10 8", "show"));
-        Wpisz("click Mapa", "click 84.7 89.55");
-        Assert.Contains("camera (155,64.3)", Wpisz("show"));
+        // The camera is tilted since; a click 4 below the enlarged minimap's centre still meets it, and
+        // the ground is still where a screen point is.
+        Wpisz("click Mapa", "click 80 83.8");
+        Assert.Contains("camera (80,4.6)", Wpisz("show"));
+        Assert.True(new Vector2(70, 40) == (Vector2)gracz.WskazanieObiekt(new Vector2(70, 40), gracz.maskaTeren).point);
         Transform znacznik = panel.obiektMiniMapa[panel.paskiWlasciciel.IndexOf(gracz.bohater)];
         Vector2 p = gracz.bohater.position;
         Assert.True(Vector2.Distance(new Vector2(p.x / 160, p.y / 100) * 1.925f, znacznik.localPosition) < 0.001f);
         // The arrow keys move the camera a unit a frame, and it stays in the map.
-        Assert.Contains("camera (130,0)", Wpisz("hold Left 0.5", "hold Down 10", "show"));
+        Assert.Contains("camera (55,0)", Wpisz("hold Left 0.5", "hold Down 10", "show"));
 
         Misja(0);
         Wpisz("wait 1");

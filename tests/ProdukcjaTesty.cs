@@ -34,7 +34,7 @@ public class ProdukcjaTesty : Gra
         Wpisz("wait 1");
         AI strzelec = Wlasny("Strzelec").GetComponent<AI>();
         // Made at the barracks' edge, then moved out of its box.
-        Assert.Equal(new Vector2(6, 8), (Vector2)strzelec.transform.position);
+        Assert.True(new Vector2(6, 8.4f) == (Vector2)strzelec.transform.position);
 
         Wpisz("key Escape", "click 20 6", "click Atak1", "wait 15.5");
         Assert.Equal(9 + 2, strzelec.obrazenia);

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine: the camera (no projection: a screen point is a world point),
+// A plain stand-in for the Unity engine: the camera (no projection: a screen point is a ground point),
 // lights, renderers, materials, animations, sound, particles, assets and the UI parts the scripts
 // use. They hold their values; nothing is drawn or played.
 using System;
@@ -13,8 +13,14 @@ namespace UnityEngine
         public Color backgroundColor;
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
         public static Camera[] allCameras => FindObjectsOfType<Camera>();
-        // From behind the camera, so what turns with a tilted camera (its UI) is met as on screen.
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(new Vector3(p.x, p.y, transform.position.z - 100), Vector3.forward);
+        // From the point p takes one unit before the camera, turned with it as its UI is, to the ground
+        // point (p.x, p.y): a screen point meets the same UI at any tilt. Untilted, the ray runs along +z.
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            Vector3 c = transform.position, ekran = c + transform.rotation * new Vector3(p.x - c.x, p.y - c.y, 1);
+            Vector3 d = (new Vector3(p.x, p.y, 0) - ekran).normalized;
+            return new Ray(ekran - d * 100, d);
+        }
         public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x, p.y, transform.position.z + p.z);
     }
 
