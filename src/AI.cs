@@ -268,7 +268,7 @@ public class AI : MonoBehaviour
 	{
 		int id = 0, ilosc = trasa.Length;
 		yield return new WaitForFixedUpdate();
-		StartCoroutine (Poruszanie ());
+		StartCoroutine ("Poruszanie");
 		
 		while ( true ) 
 		{

@@ -210,7 +210,7 @@ public class Garam : MonoBehaviour
             }
         }
         // At level 2 the factor is 1.5, applied to size, damage and health.
-        float wartosc = 1 + (gracz.bohaterZaklecie[0] * 0.25f);
+        float wartosc = 1 + (gracz.bohaterZaklecie[1] * 0.25f);
         for(int i = 0;i<2;i++)
         {
             Transform obiekt = panel.TworzenieJednostka(19, tag, punkt);

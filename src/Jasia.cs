@@ -71,7 +71,7 @@ public class Jasia : MonoBehaviour {
 			panel.Komunikat("Choose place");
 		}
 		if (i == 1) Zywiolak();
-		if (i == 2) StartCoroutine(Niesmiertelnosc());
+		if (i == 2) panel.StartCoroutine(Niesmiertelnosc());
 	}
 	public void Update () {
 		if (fala && Input.GetMouseButtonDown(0) && Input.touchCount < 2) {

@@ -230,7 +230,7 @@ public class Liszu : MonoBehaviour {
 		dane.pancerz = dane.pancerz + wartosc;
 		// The visual lasts 15 seconds, while the armour bonus is removed after 12.
 		Destroy (efekt, 15);
-		StartCoroutine (ZakonczTarcza(dane, wartosc));
+		panel.StartCoroutine (ZakonczTarcza(dane, wartosc));
 		panel.misja.StartCoroutine ("BohaterCzasCzar", 1);
 	}
 

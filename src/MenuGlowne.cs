@@ -226,7 +226,7 @@ public class MenuGlowne : MonoBehaviour
                 obraz.color = new Color(obraz.color.r, obraz.color.g, obraz.color.b, 0.5f);
                 obraz.raycastTarget = false;
 
-                Image obrazTekst = mis.GetComponentInChildren<Image>();
+                Image obrazTekst = mis.GetComponentsInChildren<Image>()[1];
                 obrazTekst.color = new Color(obrazTekst.color.r, obrazTekst.color.g, obrazTekst.color.b, 0.5f);
             }
 

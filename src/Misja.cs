@@ -69,10 +69,10 @@ public class Misja : MonoBehaviour
         if (smiercKoniec) StartCoroutine(SmierKoniec());
 
         string[] linijka = misja.text.Split("\n"[0]);
-        // The line at index rozmiar.z holds the unit count; the + 3 offset only lines up if that
-        // header sits two lines before the first unit row. Example: rozmiar.z = 10 and a count of
-        // 4 gives max 7, so i runs from 11 while i < 7 and no units load; the shown bound only
-        // matches a header near the top of the file.
+        // The line at index rozmiar.z holds the cumulative index EdytorMap.Zapis writes (tiles,
+        // scenery and units, plus 1), so the last unit row sits at that value + 2 wherever the
+        // header is. Example: 10 tiles and no scenery put the header of 4 units at line 13 with 15,
+        // and i runs from 14 while i < 18.
         int max = int.Parse(linijka[(int)rozmiar.z]) + 3;
         // Each unit row reads "name;tag;x;y;angle", with x and y parsed as ints and the angle
         // applied to the Z euler axis only, keeping the model's X and Y tilt.

@@ -98,6 +98,7 @@ paskiWlasciciel.RemoveAt(i);
 Destroy(obiektMiniMapa[i].gameObject);
 obiektMiniMapa.RemoveAt(i);
 statyczny.RemoveAt(i);
+i--;
 }
 }
 
@@ -210,16 +211,16 @@ aiSoju.wrog = null;
 /// </summary>
 public Vector3 SzukanieNajblizszy(Transform element, List<Transform> wrog) {
 Vector3 pozycja = element.position;
-int minimum = 100000;
+float minimum = 100000;
 Transform cel = null;
 foreach (Transform wog in wrog) {
 float odl = Vector2.Distance(pozycja,wog.position);
 if (odl < minimum) {
-minimum = (int)odl;
+minimum = odl;
 cel = wog;
 }
 }
-return new Vector3(cel.position.x, cel.position.y, minimum);}
+return new Vector3(cel.position.x, cel.position.y, (int)minimum);}
 
 /// <summary>
 /// Returns the first unit in the area that belongs to the other side, or (-1, -1) when none does.
@@ -335,6 +336,7 @@ Transform model = new GameObject().transform;
 bool pierw = false;
 foreach (Renderer mod in jednostki[id].GetComponentsInChildren<Renderer>())  {
 GameObject kop = Instantiate(mod.gameObject);
+kop.name = mod.name;
 kop.transform.parent = model;
 if (!pierw) {
 ZmianaTekstura(etykieta, kop, id);

@@ -125,7 +125,7 @@ public class SI : MonoBehaviour
 					ilosc--;
 					i--;
 				}
-				if (ilosc == 0) break;
+				if (ilosc == 0) yield break;
 				Vector2 pozycja = oddzial[0].position; //deklaruje wektor dwuelementowy (x, y) i pobiera pierwszy element z tablicy
 				Vector2[] formacja = panel.GetComponent<Gracz>().FormacjaPrzygotowanie(oddzial);
 				if (numer == 0) cel = SzukanieNajblizszy(pozycja, wrogie); //wektor dwuelementowy

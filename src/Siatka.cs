@@ -247,7 +247,7 @@ int najnizszyKoszt = (int)100000;
 int q;
 for (q = 0; q < 4; ++q)
 {
-Vector2 sprawdzane = (Vector2)id + this.kurs[q + i];
+Vector2 sprawdzane = (Vector2)id + this.kurs[q + i * 4];
 if ( this.OutOfRange( sprawdzane ) ) {
 continue;
 }
@@ -307,6 +307,7 @@ sciezka.RemoveAt( 0 ) ;
 if ( sciezka.Count <= 1 ) {
 return (bool)true;
 }
+id = (Vector2)poczatek ;
 }
 }
 return (bool)false;

@@ -109,4 +109,21 @@ public class BohaterowieTesty : Gra
         Assert.InRange(Vector2.Distance(Gracz.bohater.position, przyBohaterze.transform.position), 0, czar == 0 ? 4 : 6);
         BezBledow();
     }
+
+    [Theory]
+    [InlineData("Jasia", 2, "wait 1")]
+    [InlineData("Liszu", 1, "click 9 11")]
+    public void TheInvulnerabilityAndTheShieldEndOnTimeWhenTheHeroDiesFirst(string nazwa, int czar, string cel)
+    {
+        Bohater(nazwa).obrazenia = 0;
+        Dane sojusznik = Jednostka("Wlasne", 9, 11);
+        float pancerz = sojusznik.pancerz;
+        Wpisz("click Czar" + czar, cel, "wait 4");
+        Assert.True(sojusznik.niesmiertelnosc || sojusznik.pancerz > pancerz);
+        Object.Destroy(Gracz.bohater.gameObject);
+        Wpisz("wait 15");
+        Assert.False(sojusznik.niesmiertelnosc);
+        Assert.Equal(pancerz, sojusznik.pancerz);
+        BezBledow();
+    }
 }
