@@ -94,9 +94,8 @@ public class Historia_002 : MonoBehaviour
 		yield return new WaitForSeconds(1);
 		m.kamera.position = new Vector3(19.5f, 20.5f, -3.79f);
 		m.kamera.rotation = Quaternion.Euler(-30, -35, 55);
-		// The flattering captain's line is anchored to postac[1], not to postac[2], who just
-		// arrived.
-		yield return new WaitForSeconds(m.Tekst(m.lizusKapitan, "Not necessarily! Near to this town is small gold mine. Thanks to her we could create army that will be strong enough to kill this 'creatures'.", postac[1]));
+		// The flattering captain's lines are anchored to postac[2], who just arrived.
+		yield return new WaitForSeconds(m.Tekst(m.lizusKapitan, "Not necessarily! Near to this town is small gold mine. Thanks to her we could create army that will be strong enough to kill this 'creatures'.", postac[2]));
 		m.kamera.position = new Vector3(61.5f, 34.5f, -3.79f);
 		yield return new WaitForSeconds(m.Tekst(m.captain, "Don't be stupid! Do you think that they won't see us before we...", postac[1]));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "It's a good idea! Let's do that!", postac[0]));
@@ -107,7 +106,7 @@ public class Historia_002 : MonoBehaviour
 		yield return new WaitForSeconds(m.Tekst(m.captain, "No. I pledged that I will serve you to death.", postac[1]));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Good...", postac[0]));
 		m.panel.Obrot(postac[0], postac[2].position);
-		yield return new WaitForSeconds(m.Tekst(m.lizusKapitan, "Your Highness, I don't want to disturb you but we should hurry up.", postac[1]));
+		yield return new WaitForSeconds(m.Tekst(m.lizusKapitan, "Your Highness, I don't want to disturb you but we should hurry up.", postac[2]));
 		// Moves the three characters near the new town hall at (21, 22) before gameplay starts.
 		postac[0].position = new Vector2(24, 28);
 		postac[2].position = new Vector2(22, 26);

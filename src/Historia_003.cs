@@ -170,8 +170,8 @@ public class Historia_003 : Historia {
 		yield return new WaitForSeconds(1);
 		while(true){
 			// Bandit reinforcements are spawned each pass; the timed enemy troop only while
-			// startowe[24] still exists. If it is gone, oddzial stays null and the ToList call
-			// below throws.
+			// startowe[24] still exists. If it is gone, oddzial stays null and no troop is sent.
+			oddzial = null;
 			if(startowe[24]){
 				oddzial = new Transform[8];
 				int rzedy = oddzial.Length/ilosc;
@@ -210,7 +210,7 @@ public class Historia_003 : Historia {
 
 			// The loop has no exit, so this coroutine keeps spawning until H_2 stops it by name.
 			yield return new WaitForSeconds(8);
-			(GetComponent(typeof(SI)) as SI).StartCoroutine("ZarzadzanieOddzial",oddzial.ToList());
+			if(oddzial != null) (GetComponent(typeof(SI)) as SI).StartCoroutine("ZarzadzanieOddzial",oddzial.ToList());
 		}
 	}
 	

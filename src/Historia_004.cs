@@ -163,7 +163,8 @@ public class Historia_004 : MonoBehaviour
 			}
 
 			yield return new WaitForSeconds(8);
-			GetComponent<SI>().StartCoroutine("ZarzadzanieOddzial", oddzial.ToList());
+			// With both spawn points gone the wave is empty and no squad is sent.
+			if (id > 0) GetComponent<SI>().StartCoroutine("ZarzadzanieOddzial", oddzial.ToList());
 		}
 	}
 

@@ -283,8 +283,9 @@ public class Historia_007 : EventyHistoria
 				else
 				{
 					// Arrival within 0.5 units removes the civilian. The flag is set first, so the
-					// later null check does not count it as killed.
-					if(Vector2.Distance(oddzial[i].position, punkt[i]) < 0.5f )
+					// later null check does not count it as killed, nor a later step of the same
+					// frame, before the removal, as arrived again.
+					if(!tablica[i] && Vector2.Distance(oddzial[i].position, punkt[i]) < 0.5f )
 					{
 						ilosc++;
 						tablica[i] = true;

@@ -316,7 +316,10 @@ public class Historia_008 : MonoBehaviour
 			{
 				if (!lista[i])
 				{
+					// The counters shift down with the crypts, and the shifted slot is checked again.
 					lista.RemoveAt(i);
+					System.Array.Copy(ladunki, i + 1, ladunki, i, ladunki.Length - i - 1);
+					i--;
 				}
 				else if (ladunki[i] < 20)
 				{

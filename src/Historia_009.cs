@@ -307,7 +307,7 @@ public class Historia_009 : MonoBehaviour
 		while (!this.m.panel.historia)
 		{
 			yield return new WaitForSeconds(50f);
-			base.StartCoroutine(this.Usmiercanie(null));
+			if (!this.m.panel.historia) base.StartCoroutine(this.Usmiercanie(null));
 		}
 	}
 

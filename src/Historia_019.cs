@@ -219,7 +219,7 @@ public class Historia_019 : Historia
 			{
 				break;
 			}
-			postac = m.JednostkaNiestandardowa(jednostkaNiestandardowa, jednostkaMaterial, m.sojusznicze, new Vector2(32f, 18.5f));
+			postac = m.JednostkaNiestandardowa(jednostkaNiestandardowa, jednostkaMaterial, m.sojusznicze, pozycja);
 			((AI)postac.GetComponent<AI>()).KomendaRuch(cel);
 		}
 	}

@@ -205,6 +205,8 @@ public class Historia_021 : Historia
             }
             (GetComponent(typeof(SI)) as SI).StartCoroutine("ZarzadzanieOddzial", oddzial.ToList<Transform>());
             yield return new WaitForSeconds(czas);
+            // No squad is sent once the closing scene has begun.
+            if (m.panel.historia) break;
             // The delay between squads shrinks by 10 seconds per wave and stops at 40: 200, 190,
             // ... 50, 40, then 40 from then on.
             if (czas > 40) czas -= 10;

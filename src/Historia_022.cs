@@ -114,8 +114,8 @@ public class Historia_022 : Historia {
 			// Waves take turns choosing which type may grow: p = 0, 3, 6… pick infantry. With
 			// wymagania[0] = 2, infantry goes from 1 to 2 at p = 3.
 			id = (p % 3);
-			// A type grows only while its count is at least its index.
-			if(warunek[id] < id) continue;
+			// A type grows only from the wave whose number reaches its index.
+			if(p < id) continue;
 			if(++aktualnie[id] >= wymagania[id]) {
 				aktualnie[id] = 0;
 				warunek[id]++;

@@ -268,10 +268,10 @@ public class Historia_023 : MonoBehaviour
             ((SI)GetComponent(typeof(SI))).StartCoroutine("ZarzadzanieOddzial", oddzial.ToList());
 
             // Growth cycles through unit kinds by wave number: j=0 infantry, j=1 archers, j=2
-            // cannoneers, then repeats. The guard skips a kind whose count is still below its
-            // index, so cannoneers (index 2) only start growing once a third wave has added one.
+            // cannoneers, then repeats. The guard skips a kind until the wave number reaches its
+            // index, so cannoneers (index 2) only start growing from the third wave on.
             id = j % 3;
-            if (warunek[id] < id)
+            if (j < id)
                 continue;
             // wymagania sets how many turns of a kind are needed per extra unit: infantry and
             // archers grow every turn they get, cannoneers every second turn. Starting from 1/2/0

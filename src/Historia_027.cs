@@ -76,7 +76,9 @@ public class Historia_027 : MonoBehaviour{
 	public virtual IEnumerator H_1(){
 		// Reserves slot 0 so that BohaterZywot can write the hero into it.
 		this.postac.Add(null);
-		this.BohaterZywot(this.postac[0].position);
+		// The hero may have died and been revived, so the live one is placed, or a new one where the
+		// opening stood him.
+		this.BohaterZywot(this.m.gracz.bohater ? (Vector2)this.m.gracz.bohater.position : new Vector2(6f, 7.5f));
 		this.m.kamera.position = this.postac[0].position + new Vector3(0.5f, -3f, -3.79f);
 		this.m.kamera.rotation = Quaternion.Euler(-40f, -26f, 40f);
 		var jednostka = null as Transform;

@@ -129,7 +129,7 @@ public class Inicjalizator : MonoBehaviour {
 		((Gracz)GetComponent(typeof(Gracz))).Poczatek(m.ograniczenieBudynek);
 		((Siatka)GetComponent(typeof(Siatka))).Poczatek(m.rozmiarMapy + Vector2.one);
 		// The Z scale of 1 keeps the floor from collapsing flat.
-		podloze.localScale = m.rozmiarMapy + (Vector2)new Vector3(0, 0, 1);
+		podloze.localScale = (Vector3)m.rozmiarMapy + new Vector3(0, 0, 1);
 		podloze.position = m.rozmiarMapy / 2;
 		m.SendMessage("Przygotowanie");
 		m.iloscMap = misje.Length;

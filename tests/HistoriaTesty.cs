@@ -33,6 +33,26 @@ public class HistoriaTesty : Gra
         Assert.Contains(Skrypt<Misja>().panel.sojuszniczeJednostki, t => t && t.name == "Demon" && (Vector2)t.position == new Vector2(75, 12.5f));
     }
 
+    [Fact]
+    public void Mission23sWavesTakeCannoneersFromTheSeventh()
+    {
+        Misja(22);
+        Wpisz("wait 1", "key Escape", "wait 700");
+        Assert.Contains(Skrypt<Misja>().panel.wrogieJednostki, t => t && t.name == "Kanonier");
+        BezBledow();
+    }
+
+    [Fact]
+    public void Mission4SendsNoEmptySquadOnceItsBarracksAreGone()
+    {
+        Misja(3);
+        Wpisz("wait 1", "key Escape", "wait 5");
+        Misja m = Skrypt<Misja>();
+        foreach (Transform t in m.panel.wrogieJednostki.Where(t => t.name == "Koszary").ToList()) m.Usmiercenie(t);
+        Wpisz("wait 400");
+        BezBledow();
+    }
+
     // Mission 14's opening hands control back at once, so its triggers can be armed in plain play.
     Misja Gra14()
     {

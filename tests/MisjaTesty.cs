@@ -11,6 +11,7 @@ public class MisjaTesty : Gra
         Misja(0);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Wpisz("wait 8");
+        Assert.Equal(new Vector3(160, 100, 1), GameObject.Find("podloze").transform.localScale);
         Misja m = Skrypt<Misja>();
         Assert.True(m.panel.historia);
         Assert.False(m.panel.gameObject.activeSelf);
