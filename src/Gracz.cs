@@ -54,8 +54,8 @@ public class Gracz : MonoBehaviour
 	private int okres;
 	public virtual void Poczatek(int ograniczenie)
 	{
-		panel = (Panel)(GetComponent(typeof(Panel)) as Panel);
-		rozwoj = (Rozwoj)(GetComponent(typeof(Rozwoj)) as Rozwoj);
+		panel = (Panel)GetComponent(typeof(Panel));
+		rozwoj = (Rozwoj)GetComponent(typeof(Rozwoj));
 		bohaterZaklecie = new int[] {
 			-1,
 			-1,
@@ -132,8 +132,8 @@ public class Gracz : MonoBehaviour
 			i++;
 		}
 		Sprite[] budynki = Resources.LoadAll(nazwa + "/Budynki", typeof(Sprite)).Cast<Sprite>().ToArray();
-		GameObject typBudowy = budowaObiekt.GetChild(0).gameObject;
-		typBudowy.SetActive(true);
+		GameObject wzorPola = budowaObiekt.GetChild(0).gameObject;
+		wzorPola.SetActive(true);
 		if (ograniczenie == 0)
 		{
 			glownaObiekt.Find("Budowa").gameObject.SetActive(false);
@@ -143,11 +143,11 @@ public class Gracz : MonoBehaviour
 		ograniczenie--;
 		// Always nine slots in a 3x3 grid; unused slots keep their frame but lose the collider,
 		// icon and price so they cannot be clicked.
-		int j = 9;
+		int iloscPol = 9;
 		i = 0;
-		while (i < j)
+		while (i < iloscPol)
 		{
-			Transform polePanel = TworzeniePolCanvas(typBudowy, budowaObiekt);
+			Transform polePanel = TworzeniePolCanvas(wzorPola, budowaObiekt);
 			// Column is i % 3 - 1 (-1, 0, 1) and row 1 - i / 3 (1, 0, -1): i = 4 is the centre, i
 			// = 0 the top left.
 			polePanel.localPosition = new Vector2((i % 3 - 1) * 4.72f, ((1 - i / 3) * 2.46f));
@@ -157,10 +157,10 @@ public class Gracz : MonoBehaviour
 				// Sprite names must hold a ';' with the unit name after it; that name keys the
 				// price lookup and is what a click on the slot reports.
 				polePanel.name = budynki[i].name.Split(";"[0])[1];
-				Vector3 cena4 = panel.jednostkiCena[panel.IdJednostka(polePanel.name)];
+				Vector3 cena = panel.jednostkiCena[panel.IdJednostka(polePanel.name)];
 				obiekt = polePanel.GetChild(1);
-				obiekt.GetChild(0).GetComponentInChildren<Text>().text = cena4.x.ToString();
-				obiekt.GetChild(1).GetComponentInChildren<Text>().text = cena4.y.ToString();
+				obiekt.GetChild(0).GetComponentInChildren<Text>().text = cena.x.ToString();
+				obiekt.GetChild(1).GetComponentInChildren<Text>().text = cena.y.ToString();
 			}
 			else
 			{
@@ -171,7 +171,7 @@ public class Gracz : MonoBehaviour
 			i++;
 		}
 		// The template is destroyed only after all nine copies exist.
-		Destroy(typBudowy);
+		Destroy(wzorPola);
 		StartCoroutine(TworzenieBohater(-Vector2.one));
 		// "Ustawienia" is a two-character string: index 0 is the UI bar flag, index 1 the shadow
 		// flag. MenuOpcja rewrites one character in place, so the string must be at least two long
@@ -217,7 +217,7 @@ public class Gracz : MonoBehaviour
 		{
 			bohater.position = pozycja;
 		}
-		Dane dane = (Dane)(bohater.GetComponent(typeof(Dane)) as Dane);
+		Dane dane = (Dane)bohater.GetComponent(typeof(Dane));
 		// Level scaling: health grows 10% and damage 8.5% per level, e.g. level 4 gives 1.4x
 		// health and 1.34x damage.
 		dane.zdrowie += (dane.zdrowie * (bohaterPoziom * 0.1f));
@@ -369,7 +369,7 @@ public class Gracz : MonoBehaviour
 				{
 					for (float k = budynekRozmiar.x; k <= budynekRozmiar.y; k += 1)
 					{
-						budynekWymagania.GetChild(i).GetComponent<Image>().color = ((Siatka)(GetComponent(typeof(Siatka)) as Siatka)).TestPoleKolorSiatka((int)(pozycja.x + j), (int)(pozycja.y + k), modelBudynek);
+						budynekWymagania.GetChild(i).GetComponent<Image>().color = ((Siatka)GetComponent(typeof(Siatka))).TestPoleKolorSiatka((int)(pozycja.x + j), (int)(pozycja.y + k), modelBudynek);
 						i++;
 					}
 				}
@@ -396,9 +396,9 @@ public class Gracz : MonoBehaviour
 				{
 					delta = 0.1f;
 				}
-				Vector2 pozycja = dotyk.deltaPosition * delta;
+				Vector2 przesuniecie = dotyk.deltaPosition * delta;
 				float skala = 0.025f * dpi;
-				Vector3 przelicz = new Vector3(-pozycja.x * skala, -pozycja.y * skala, 0);
+				Vector3 przelicz = new Vector3(-przesuniecie.x * skala, -przesuniecie.y * skala, 0);
 				transform.Translate(przelicz);
 			}
 		}
@@ -565,7 +565,6 @@ public class Gracz : MonoBehaviour
 			szerokosc[jednostka.GetComponent<AI>().pozycjaFormacja] += 1;
 		}
 		iloscZaznaczone = 0;
-		int j = 0;
 		int[] przesuniecie = new int[3];
 		int[] offset = new int[3];
 		for (int i = 0; i <= 2; i++)
@@ -575,7 +574,7 @@ public class Gracz : MonoBehaviour
 				while (szerokosc[i] > 4)
 				{
 					szerokosc[i] -= 4;
-					for (int id = (j + 1); id < 3; id++)
+					for (int id = (i + 1); id < 3; id++)
 					{
 						offset[id] -= 1;
 					}
@@ -595,12 +594,11 @@ public class Gracz : MonoBehaviour
 			{
 				szerokosc[i] = -1;
 			}
-			if (j == 2)
+			if (i == 2)
 			{
 				break;
 			}
-			j++;
-			przesuniecie[j] = iloscZaznaczone;
+			przesuniecie[i + 1] = iloscZaznaczone;
 		}
 		iloscZaznaczone = 0;
 		int[] poziom = new int[] {
@@ -678,9 +676,9 @@ public class Gracz : MonoBehaviour
 
 	public virtual void ZaznaczanieObraz()
 	{
-		foreach (Transform obrazka in zaznaczanieObraz)
+		foreach (Transform znacznik in zaznaczanieObraz)
 		{
-			Destroy(obrazka.gameObject);
+			Destroy(znacznik.gameObject);
 		}
 		int ilosc = zaznaczanieJednostki.Count;
 		zaznaczanieObraz.Clear();
@@ -707,7 +705,7 @@ public class Gracz : MonoBehaviour
 
 	public virtual IEnumerator BohaterRegeneracja()
 	{
-		Dane dane = (Dane)(bohater.GetComponent(typeof(Dane)) as Dane);
+		Dane dane = (Dane)bohater.GetComponent(typeof(Dane));
 		// Ends once the hero is destroyed; both values are capped at their maximum every 5
 		// seconds.
 		while (dane)
@@ -730,7 +728,7 @@ public class Gracz : MonoBehaviour
 	{
 		GameObject oknoBohater = glownaObiekt.Find("Bohater").gameObject;
 		oknoBohater.SetActive(true);
-		Dane dane = (Dane)(bohater.GetComponent(typeof(Dane)) as Dane);
+		Dane dane = (Dane)bohater.GetComponent(typeof(Dane));
 		while (dane)
 		{
 			int i = 0;
@@ -786,7 +784,7 @@ public class Gracz : MonoBehaviour
 	{
 		int config = -1;
 		string nazwa = obiekt.transform.name;
-		int wartosc2 = default(int);
+		int wartosc = default(int);
 		if (nazwa == "Kontynuacja")
 		{
 			Pauza();
@@ -806,13 +804,13 @@ public class Gracz : MonoBehaviour
 			{
 				panel.paskiWidocznosc = true;
 				obiekt.GetComponentInChildren<Text>().text = "UI: On";
-				wartosc2 = 0;
+				wartosc = 0;
 			}
 			else
 			{
 				panel.paskiWidocznosc = false;
 				obiekt.GetComponentInChildren<Text>().text = "UI: Off";
-				wartosc2 = 1;
+				wartosc = 1;
 			}
 			panel.paskiObiekt.gameObject.SetActive(panel.paskiWidocznosc);
 			oznaczenieObraz.gameObject.SetActive(panel.paskiWidocznosc);
@@ -825,13 +823,13 @@ public class Gracz : MonoBehaviour
 			{
 				swiatlo.shadows = LightShadows.Hard;
 				obiekt.GetComponentInChildren<Text>().text = "Shadow: On";
-				wartosc2 = 1;
+				wartosc = 1;
 			}
 			else
 			{
 				swiatlo.shadows = LightShadows.None;
 				obiekt.GetComponentInChildren<Text>().text = "Shadow: Off";
-				wartosc2 = 0;
+				wartosc = 0;
 			}
 		}
 		if (config >= 0)
@@ -840,7 +838,7 @@ public class Gracz : MonoBehaviour
 			// Overwrites one character at index config with 1 where the toggle left the scene's
 			// starting state (UI off, shadows on), else 0.
 			wartoscZapisu = wartoscZapisu.Remove(config, 1);
-			wartoscZapisu = wartoscZapisu.Insert(config, string.Empty + wartosc2);
+			wartoscZapisu = wartoscZapisu.Insert(config, string.Empty + wartosc);
 			PlayerPrefs.SetString("Ustawienia", wartoscZapisu);
 		}
 	}
@@ -891,12 +889,12 @@ public class Gracz : MonoBehaviour
 				else
 				{
 					id = panel.IdJednostka(hit.transform.name);
-					Vector3 cena4 = panel.jednostkiCena[id];
-					if (!(panel.surowce[0] >= cena4.x))
+					Vector3 cena = panel.jednostkiCena[id];
+					if (!(panel.surowce[0] >= cena.x))
 					{
 						panel.Komunikat("Not enough gold");
 					}
-					else if (!(panel.surowce[1] >= cena4.y))
+					else if (!(panel.surowce[1] >= cena.y))
 					{
 						panel.Komunikat("Not enough wood");
 					}
@@ -998,15 +996,15 @@ public class Gracz : MonoBehaviour
 	}
 
 	/// <summary>
-	/// wynik[0] opens or closes the build window and the production and building flags together;
-	/// wynik[1] shows or hides the main panels.
+	/// stan[0] opens or closes the build window and the production and building flags together;
+	/// stan[1] shows or hides the main panels.
 	/// </summary>
-	public virtual void BudowanieObiekt(bool[] wynik)
+	public virtual void BudowanieObiekt(bool[] stan)
 	{
-		panel.produkcja = wynik[0];
-		panel.budowanie = wynik[0];
-		budowaObiekt.gameObject.SetActive(wynik[0]);
-		GlownaObiektKrycie(wynik[1]);
+		panel.produkcja = stan[0];
+		panel.budowanie = stan[0];
+		budowaObiekt.gameObject.SetActive(stan[0]);
+		GlownaObiektKrycie(stan[1]);
 	}
 
 	public virtual void PrzygotowanieStartBudowa(int id)
@@ -1015,11 +1013,11 @@ public class Gracz : MonoBehaviour
 		budowaObiekt.gameObject.SetActive(false);
 		budowaPolaObiekt.SetActive(true);
 		modelBudynek = panel.ModelBudynek(id, "Wlasne");
-		budynekRozmiar = ((Budynek)(panel.jednostki[id].GetComponent(typeof(Budynek)) as Budynek)).rozmiar;
+		budynekRozmiar = ((Budynek)panel.jednostki[id].GetComponent(typeof(Budynek))).rozmiar;
 		// Footprint is doubled into a symmetric cell range; a Ratusz adds one cell on each side.
 		// Range -2..2 gives 5x5 = 25 markers.
 		budynekRozmiar *= 2;
-		if ((Ratusz)(panel.jednostki[id].GetComponent(typeof(Ratusz)) as Ratusz))
+		if ((Ratusz)panel.jednostki[id].GetComponent(typeof(Ratusz)))
 		{
 			budynekRozmiar += new Vector2(-1, 1);
 		}
@@ -1042,10 +1040,10 @@ public class Gracz : MonoBehaviour
 	{
 		// Any red cell blocks the whole placement, so TestPoleKolorSiatka must mark blocked cells
 		// with red 1.
-		Image[] blad = budynekWymagania.GetComponentsInChildren<Image>();
-		for (int k = 0; k < blad.Length; k++)
+		Image[] znaczniki = budynekWymagania.GetComponentsInChildren<Image>();
+		for (int k = 0; k < znaczniki.Length; k++)
 		{
-			if (blad[k].color.r == 1)
+			if (znaczniki[k].color.r == 1)
 			{
 				panel.Komunikat("Can't build here");
 				return;
@@ -1075,7 +1073,7 @@ public class Gracz : MonoBehaviour
 		GlownaObiektKrycie(true);
 	}
 
-	public virtual void GlownaObiektKrycie(bool wynik)
+	public virtual void GlownaObiektKrycie(bool widocznosc)
 	{
 		for (int i = 0; i < 4; i++)
 		{
@@ -1083,17 +1081,17 @@ public class Gracz : MonoBehaviour
 			// only when the minimap is not enlarged.
 			if (i < 1 || (i == 1 && panel.misja.ograniczenieBudynek != 0 || (i == 2 && bohater || i == 3 && !panel.miniMapaSkala)))
 			{
-				glownaObiekt.GetChild(i).gameObject.SetActive(wynik);
+				glownaObiekt.GetChild(i).gameObject.SetActive(widocznosc);
 			}
 		}
 	}
 
 	public virtual bool OknoProdukcja(Transform obiekt)
 	{
-		Dane dane = (Dane)(obiekt.GetComponent(typeof(Dane)) as Dane);
+		Dane dane = (Dane)obiekt.GetComponent(typeof(Dane));
 		float zdrowie = dane.zdrowie / dane.maksymalneZdrowie;
-		produkcja = (Produkcja)(obiekt.GetComponent(typeof(Produkcja)) as Produkcja);
-		((Rozwoj)(GetComponent(typeof(Rozwoj)) as Rozwoj)).aktualny = obiekt;
+		produkcja = (Produkcja)obiekt.GetComponent(typeof(Produkcja));
+		((Rozwoj)GetComponent(typeof(Rozwoj))).aktualny = obiekt;
 		// A full-health building without production, a blocked one, or one not owned gives no
 		// window.
 		if (zdrowie == 1 && !produkcja || (produkcja && produkcja.blokada || obiekt.tag != "Wlasne"))
@@ -1101,7 +1099,7 @@ public class Gracz : MonoBehaviour
 			return false;
 		}
 		GameObject pole = produkcjaObiekt.GetChild(0).gameObject;
-		Transform panel1 = produkcjaObiekt.GetChild(1).GetChild(1);
+		Transform panelNaprawa = produkcjaObiekt.GetChild(1).GetChild(1);
 		idBudynek = this.panel.IdJednostka(obiekt.name);
 		if (idBudynek >= this.panel.jednostkiCena.Length)
 		{
@@ -1109,9 +1107,9 @@ public class Gracz : MonoBehaviour
 		}
 		// Repair cost is three times the build cost times missing health: cost 100 gold at 40%
 		// health shows 180.
-		Vector3 cena1 = this.panel.jednostkiCena[idBudynek] * 3;
-		panel1.GetChild(0).GetComponentInChildren<Text>().text = string.Empty + Mathf.Round(cena1.x * (1 - zdrowie));
-		panel1.GetChild(1).GetComponentInChildren<Text>().text = string.Empty + Mathf.Round(cena1.y * (1 - zdrowie));
+		Vector3 cenaNaprawa = this.panel.jednostkiCena[idBudynek] * 3;
+		panelNaprawa.GetChild(0).GetComponentInChildren<Text>().text = string.Empty + Mathf.Round(cenaNaprawa.x * (1 - zdrowie));
+		panelNaprawa.GetChild(1).GetComponentInChildren<Text>().text = string.Empty + Mathf.Round(cenaNaprawa.y * (1 - zdrowie));
 		int ilosc = produkcja ? produkcja.produkt.Length : 0;
 		pole.SetActive(true);
 		// Eight slots in the 3x3 layout; children 0 and 1 are the template and the repair panel,
@@ -1141,23 +1139,23 @@ public class Gracz : MonoBehaviour
 			polePanel.name = nazwa;
 			if (produkcja.ilosc[i] > 0)
 			{
-				((Text)(polePanel.GetChild(2).GetComponent(typeof(Text)) as Text)).text = string.Empty + produkcja.ilosc[i];
+				((Text)polePanel.GetChild(2).GetComponent(typeof(Text))).text = string.Empty + produkcja.ilosc[i];
 			}
 			int idJednostka = panel.IdJednostka(nazwa);
-			Vector3 cena3;
+			Vector3 cena;
 			// Names past the unit table are upgrades, priced from rozwoj.
 			if (idJednostka < panel.jednostki.Length)
 			{
-				cena3 = panel.jednostkiCena[idJednostka];
+				cena = panel.jednostkiCena[idJednostka];
 			}
 			else
 			{
-				cena3 = rozwoj.ceny[idRozwoj];
+				cena = rozwoj.ceny[idRozwoj];
 			}
 			polePanel = polePanel.GetChild(1);
-			polePanel.GetChild(0).GetComponentInChildren<Text>().text = cena3.x.ToString();
-			polePanel.GetChild(1).GetComponentInChildren<Text>().text = cena3.y.ToString();
-			polePanel.GetChild(2).GetComponentInChildren<Text>().text = cena3.z.ToString();
+			polePanel.GetChild(0).GetComponentInChildren<Text>().text = cena.x.ToString();
+			polePanel.GetChild(1).GetComponentInChildren<Text>().text = cena.y.ToString();
+			polePanel.GetChild(2).GetComponentInChildren<Text>().text = cena.z.ToString();
 		}
 		pole.SetActive(false);
 		GlownaObiektKrycie(false);
