@@ -159,7 +159,7 @@ public class Misja : MonoBehaviour
 
         // 1.7777... is 16/9. Every camera is forced to widescreen during the cutscene, whatever
         // the window shape.
-        foreach (Camera uaa in Camera.allCameras) uaa.aspect = 1.7777777777777777777777777777778f;
+        foreach (Camera aparat in Camera.allCameras) aparat.aspect = 1.7777777777777777777777777777778f;
 
         // Rozruch is sent by SendMessage, so it must exist on a component of this same GameObject,
         // usually the mission subclass that scripts the cutscene.
@@ -241,10 +241,8 @@ public class Misja : MonoBehaviour
 
     public virtual void WstrzymanieJednostki(List<Transform> lista)
     {
-        Transform postac;
-        foreach (Transform uaa in lista)
+        foreach (Transform postac in lista)
         {
-            postac = uaa.GetComponent<Transform>();
             if (postac.GetComponent<AI>())
             {
                 postac.GetComponent<AI>().ruch = false;
@@ -256,8 +254,8 @@ public class Misja : MonoBehaviour
     public virtual IEnumerator KoliderBox(float[] dane)
     {
         Vector2 pozycja = new Vector2(dane[0], dane[1]);
-        Vector2 rozmiar = new Vector2(dane[2], dane[3]);
-        while (!Physics.Linecast(pozycja, rozmiar, gracz.maskaJednostka)) yield return new WaitForFixedUpdate();
+        Vector2 pozycjaKoniec = new Vector2(dane[2], dane[3]);
+        while (!Physics.Linecast(pozycja, pozycjaKoniec, gracz.maskaJednostka)) yield return new WaitForFixedUpdate();
         PoczatekHistoria();
     }
 
@@ -271,7 +269,7 @@ public class Misja : MonoBehaviour
             Collider[] kolidery = Physics.OverlapSphere(pozycja, promien, gracz.maskaJednostka);
             // Only the player's own units ("Wlasne") trigger this zone. The loop yields once more
             // after a match before starting the cutscene.
-            foreach (Collider uaa in kolidery) if (uaa.tag == "Wlasne")
+            foreach (Collider kolider in kolidery) if (kolider.tag == "Wlasne")
             {
                 koniec = true;
                 break;
@@ -293,7 +291,7 @@ public class Misja : MonoBehaviour
             bool koniec = true;
             // Destroyed units compare as null in Unity, so the loop ends once every listed enemy
             // is gone. An empty array triggers the cutscene after the first fixed step.
-            foreach (Transform uaa in wrogowie) if(uaa)
+            foreach (Transform wrog in wrogowie) if(wrog)
             {
                 koniec = false;
                 break;
@@ -332,11 +330,11 @@ public class Misja : MonoBehaviour
         facjata.localScale = new Vector3(0.5f, 0.5f, 0.5f);
         if (facjata.GetComponent<Animation>()) facjata.GetComponent<Animation>().Play("Stand");
 
-        foreach (Renderer uaa in facjata.GetComponentsInChildren<Renderer>())
+        foreach (Renderer czesc in facjata.GetComponentsInChildren<Renderer>())
         {
             // Layer 5 is Unity's built-in UI layer, so the portrait renders with the UI camera.
-            uaa.gameObject.layer = 5;
-            uaa.material.shader = Shader.Find("Custom/Prosty");
+            czesc.gameObject.layer = 5;
+            czesc.material.shader = Shader.Find("Custom/Prosty");
         }
     }
 
@@ -478,7 +476,7 @@ public class Misja : MonoBehaviour
             // Damage falls off linearly to 0 at half the final scale. Example: scale 5 gives a
             // radius of 2.5, so a unit 1 unit away takes 60%. Units with the source's own tag are
             // spared.
-            foreach (Collider uaa in hits) if (uaa.transform.tag != etykieta) panel.Atak(uaa.transform, obrazenia * (1 - (Mathf.Clamp01(Vector2.Distance(pozycja, uaa.transform.position) / rozmiar))), pancerzIgnor);
+            foreach (Collider trafiony in hits) if (trafiony.transform.tag != etykieta) panel.Atak(trafiony.transform, obrazenia * (1 - (Mathf.Clamp01(Vector2.Distance(pozycja, trafiony.transform.position) / rozmiar))), pancerzIgnor);
         }
         Destroy(obiekt.gameObject);
     }
@@ -739,7 +737,7 @@ public class Misja : MonoBehaviour
     {
         Renderer[] render = budynek.GetComponentsInChildren<Renderer>();
         ParticleSystem plomien = budynek.GetComponent<Budynek>().plomienie;
-        foreach (Renderer uaa in render) uaa.transform.parent = null;
+        foreach (Renderer czesc in render) czesc.transform.parent = null;
 
         float warunek = budynek.GetComponent<BoxCollider>().size.z * panel.skala;
         float wartosc = warunek / 50;
@@ -748,16 +746,16 @@ public class Misja : MonoBehaviour
         // step.
         while (render[0].transform.position.z <= warunek)
         {
-            foreach (Renderer uaa in render)
+            foreach (Renderer czesc in render)
             {
-                Vector3 nowaPozycja = uaa.transform.position;
-                nowaPozycja.z = uaa.transform.position.z + wartosc;
-                uaa.transform.position = nowaPozycja;
+                Vector3 nowaPozycja = czesc.transform.position;
+                nowaPozycja.z = czesc.transform.position.z + wartosc;
+                czesc.transform.position = nowaPozycja;
             }
             yield return new WaitForFixedUpdate();
         }
 
-        foreach (Renderer uaa in render) Destroy(uaa.gameObject);
+        foreach (Renderer czesc in render) Destroy(czesc.gameObject);
         if (plomien)
         {
             plomien.GetComponent<ParticleSystem>().Stop();
@@ -852,6 +850,4 @@ public class Misja : MonoBehaviour
             yield return new WaitForSeconds(0.2f);
         }
     }
-
-    public virtual void Main() { }
 }

@@ -53,9 +53,9 @@ public List<Transform> wrogieJednostki = new List<Transform>();
 /// </summary>
 public void Start() {
 zwloki.transform.localScale = new Vector3(skala, skala, skala);
-GameObject art = GameObject.FindGameObjectWithTag("MegaStonka");
-if(art)
-art.GetComponent<MarudnaStonka>().panel = this;
+GameObject stonka = GameObject.FindGameObjectWithTag("MegaStonka");
+if(stonka)
+stonka.GetComponent<MarudnaStonka>().panel = this;
  // The stored difficulty maps 0, 1, 2 to health and damage multipliers of 0.8, 1.0 and 1.2 for
  // enemy units; any value of 3 or more gives 0.5.
  StartCoroutine(AkcjeZapetlanie());poziomTrudnosci = PlayerPrefs.GetInt("PoziomTrudnosci");
@@ -120,10 +120,9 @@ PoszukiwanieWrogowie(wrogieJednostki, true, false);}
 /// alone.
 /// </summary>
 public void PoszukiwanieWrogowie(List<Transform> sojusznik, bool wrogie, bool wlasne) {
-int ileSoju = sojusznik.Count;
 LayerMask maska = GetComponent<Gracz>().maskaPrzeszkody;
 float zasiegWrog = 15 * skala;
-float[] szes = {0,.5f,-.5f};
+float[] przesuniecia = {0,.5f,-.5f};
 foreach (Transform sojusz in sojusznik) {
 AI aiSoju = sojusz.GetComponent<AI>();
 if (!aiSoju || wlasne && aiSoju.ruch){
@@ -133,12 +132,12 @@ continue;
 // line-of-sight test.
 bool poza = !(aiSoju.zasieg <= 1);
 float dist;
-Vector3 soju = sojusz.position;
+Vector3 pozycja = sojusz.position;
 float zasieg = zasiegWrog;
-bool ciagle = false;
+bool celJednostka = false;
 Transform cel = null;
-bool celPoza = false;
-Collider[] hits = Physics.OverlapSphere(soju,zasiegWrog,GetComponent<Gracz>().maskaJednostkaBudynek);
+bool celDostepny = false;
+Collider[] hits = Physics.OverlapSphere(pozycja,zasiegWrog,GetComponent<Gracz>().maskaJednostkaBudynek);
 foreach(Collider trafi in hits){
 Transform potencjal = trafi.transform;
 bool aiPotencjal = false;
@@ -148,7 +147,7 @@ aiPotencjal = true;
 if (potencjal.GetComponent<Dane>().niesmiertelnosc || (potencjal.GetComponent<Dane>().wrogie == wrogie || (aiPotencjal && !aiSoju.uniwersalnyAtak && potencjal.GetComponent<AI>().lot))){
 continue;
 }
-dist = Vector2.Distance(soju,potencjal.position);
+dist = Vector2.Distance(pozycja,potencjal.position);
 if (dist >= zasiegWrog)
 continue;
 if (!poza){
@@ -159,18 +158,18 @@ if (!aiPotencjal || potencjal.GetComponent<AI>().budynek)
 potencjal.GetComponent<BoxCollider>().isTrigger = true;
 // Casts three parallel lines, at the centre and half a unit to either side, so a target counts as
 // reachable only if a unit-wide path is clear.
-for(int bok = 0; bok < szes.Length;bok++){
-skanowanie = !Physics.Linecast(soju + szes[bok] * sojusz.right,potencjal.position + szes[bok] * sojusz.right,maska);
+for(int bok = 0; bok < przesuniecia.Length;bok++){
+skanowanie = !Physics.Linecast(pozycja + przesuniecia[bok] * sojusz.right,potencjal.position + przesuniecia[bok] * sojusz.right,maska);
 if(!skanowanie)
 break;
 }
 if (!aiPotencjal || potencjal.GetComponent<AI>().budynek)
 potencjal.GetComponent<BoxCollider>().isTrigger = false;
 }
-if(!skanowanie && (!aiPotencjal && ciagle || celPoza))
+if(!skanowanie && (!aiPotencjal && celJednostka || celDostepny))
 continue;
 } else {
-if (!aiPotencjal && ciagle)
+if (!aiPotencjal && celJednostka)
 continue;
 skanowanie = true;
 }
@@ -179,16 +178,16 @@ skanowanie = true;
 if (dist < zasieg){
 zasieg = dist;
 cel = potencjal;
-ciagle = aiPotencjal;
-celPoza = skanowanie;
+celJednostka = aiPotencjal;
+celDostepny = skanowanie;
 continue;
 }
 if (skanowanie)
-if (aiPotencjal && !ciagle|| !celPoza) {
+if (aiPotencjal && !celJednostka|| !celDostepny) {
 zasieg = dist;
 cel = potencjal;
-ciagle = aiPotencjal;
-celPoza = skanowanie;
+celJednostka = aiPotencjal;
+celDostepny = skanowanie;
 }
 }
 // Assigning a first target also resumes the route's last waypoint for non-player units on the
@@ -213,11 +212,11 @@ public Vector3 SzukanieNajblizszy(Transform element, List<Transform> wrog) {
 Vector3 pozycja = element.position;
 float minimum = 100000;
 Transform cel = null;
-foreach (Transform wog in wrog) {
-float odl = Vector2.Distance(pozycja,wog.position);
+foreach (Transform jednostka in wrog) {
+float odl = Vector2.Distance(pozycja,jednostka.position);
 if (odl < minimum) {
 minimum = odl;
-cel = wog;
+cel = jednostka;
 }
 }
 return new Vector3(cel.position.x, cel.position.y, (int)minimum);}
@@ -313,8 +312,8 @@ if (nowaEtykieta == "Wlasne" && obiekt.tag != "Wlasne") {
 Zywnosc(2,(int)jednostkiCena[id].z);
 }
 int i = 0;
-foreach (Transform os in paskiWlasciciel) {
-if (os == obiekt)
+foreach (Transform wlasciciel in paskiWlasciciel) {
+if (wlasciciel == obiekt)
 break;
 i++;
 }
