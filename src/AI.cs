@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Boo.Lang;
 
 [System.Serializable]
 public class AI : MonoBehaviour
@@ -212,13 +211,13 @@ public class AI : MonoBehaviour
 	{
 		Vector3 pozScena = transform.position;
 
-		Vector2 Start = new Vector2(Mathf.Round(pozScena.x) , Mathf.Round(pozScena.y));
-		Vector2 Cel = new Vector2(Mathf.Round(punkt.x) , Mathf.Round(punkt.y)), blizszyCel;
+		Vector2 poczatek = new Vector2(Mathf.Round(pozScena.x) , Mathf.Round(pozScena.y));
+		Vector2 celPole = new Vector2(Mathf.Round(punkt.x) , Mathf.Round(punkt.y)), przesuniecie;
 		
-		blizszyCel = siatka.TrasaCel(Start, Cel);
+		przesuniecie = siatka.TrasaCel(poczatek, celPole);
 		// The target is shifted by the offset from TrasaCel. Both the grid cell and the exact
 		// point move together, so the final position keeps its sub-cell precision.
-		Cel -= blizszyCel; punkt -= blizszyCel;
+		celPole -= przesuniecie; punkt -= przesuniecie;
 		if (pozScena == (Vector3)punkt) {return;}
 
 		LayerMask maska = ( (Gracz)siatka.GetComponent(typeof(Gracz)) ).maskaPrzeszkody;
@@ -228,18 +227,18 @@ public class AI : MonoBehaviour
 		// Four path variants are tried, with the third argument set to 0, 4, 8 and 12. The
 		// shortest total length wins, measured from the current position through every waypoint.
 		// Routes of 1000 or longer are never chosen.
-		for( int sztuki = 0 ; sztuki < 4 ; sztuki++ ) 
+		for( int wariant = 0 ; wariant < 4 ; wariant++ ) 
 		{
-			Vector2[] dodatkowa = siatka.Trasa (Start, Cel, sztuki * 4);
-			if ( dodatkowa == null ) {continue;}
+			Vector2[] trasaWariant = siatka.Trasa (poczatek, celPole, wariant * 4);
+			if ( trasaWariant == null ) {continue;}
 
-			int Rozmiar = dodatkowa.Length - 1, x;
-			float odlegle = Vector2.Distance(dodatkowa[0] , pozScena) ;
-			for (x = 0 ; x < Rozmiar ; x++){ odlegle += Vector2.Distance(dodatkowa[x] , dodatkowa[x + 1]) ;}
-			if ( x != Rozmiar || odlegle >= najmniej ) {continue;}
+			int ostatni = trasaWariant.Length - 1, x;
+			float odlegle = Vector2.Distance(trasaWariant[0] , pozScena) ;
+			for (x = 0 ; x < ostatni ; x++){ odlegle += Vector2.Distance(trasaWariant[x] , trasaWariant[x + 1]) ;}
+			if ( x != ostatni || odlegle >= najmniej ) {continue;}
 			
 			najmniej = odlegle;
-			najkrotszaTrasa = dodatkowa;
+			najkrotszaTrasa = trasaWariant;
 		}
 		if ( najkrotszaTrasa == null ) {return;}
 		// The last waypoint is replaced by the exact, unrounded target point.

@@ -4,7 +4,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MenuGlowne : MonoBehaviour
@@ -48,12 +47,12 @@ public class MenuGlowne : MonoBehaviour
 
         // Progress beyond mission 13 selects the second background and its map data; tlo and
         // tloDane must share indices.
-        int a = 0;
-        if (misja > 13) ++a;
+        int idTlo = 0;
+        if (misja > 13) ++idTlo;
 
-        Instantiate(tlo[a]);
+        Instantiate(tlo[idTlo]);
 
-        EdytorMap.Wczyt(tloDane[a].text, false);
+        EdytorMap.Wczyt(tloDane[idTlo].text, false);
 
         NoweOkno(canvas.Find("Glowna").gameObject);
 
@@ -104,15 +103,15 @@ public class MenuGlowne : MonoBehaviour
 
     public virtual void Synchronizacja()
     {
-        string path = default(string);
+        string path = null;
         if (!Application.isEditor)
-            path = "/data/data/com.ObvaLix.WarLand/files" + RuntimeServices.op_Addition("\\", string.Empty);
+            path = "/data/data/com.ObvaLix.WarLand/files\\";
 
         bool poza = false;
         if (Application.internetReachability == NetworkReachability.NotReachable)
             poza = true;
 
-        string sciezka = RuntimeServices.op_Addition(path, "Wynik.txt");
+        string sciezka = path + "Wynik.txt";
 
         if (!poza)
             GetComponent<Ftp>().Download(sciezka);

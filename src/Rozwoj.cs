@@ -178,12 +178,12 @@ public class Rozwoj : MonoBehaviour
 				gracz.produkcja.blokada = true;
 				
 				gracz.OknoProdukcjaWylaczanie();
-				Transform pozycja = Instantiate(panel.poleBudowaRasa[gracz.idRasa].transform.GetChild(0).gameObject, gracz.produkcja.transform.position, Quaternion.Euler(-180, 0, 120)).transform;
-				pozycja.parent = gracz.produkcja.transform;
-				pozycja.name = "PoleBudowa";
-				pozycja.localScale *= panel.skala;
+				Transform znacznik = Instantiate(panel.poleBudowaRasa[gracz.idRasa].transform.GetChild(0).gameObject, gracz.produkcja.transform.position, Quaternion.Euler(-180, 0, 120)).transform;
+				znacznik.parent = gracz.produkcja.transform;
+				znacznik.name = "PoleBudowa";
+				znacznik.localScale *= panel.skala;
 				Vector2 rozmiar = gracz.produkcja.GetComponent<Budynek>().rozmiar;
-				pozycja.localScale += pozycja.localScale*(-rozmiar.x + rozmiar.y);
+				znacznik.localScale += znacznik.localScale*(-rozmiar.x + rozmiar.y);
 				
 				id += 2;
 			}

@@ -8,9 +8,6 @@ public class Survival : MonoBehaviour
 [HideInInspector]
 public float czas;
 private UnityEngine.UI.Text czasTekst;
-public Survival()
-{
-}
 /// <summary>
 /// Sets up survival mode: near-unlimited trees, a fixed unlock list, halved unit and research
 /// times, fixed start positions, then starts the enemy waves.
@@ -18,37 +15,29 @@ public Survival()
 public virtual  void  Przygotowanie ()
 {
 {
-Surowiec[]  aCol4 = (Surowiec[])((Surowiec[])UnityEngine.Object.FindObjectsOfType( typeof( Surowiec))) ;
-for (int aIndex4 = 0; aIndex4 < aCol4.Length; ++aIndex4)
+Surowiec[] surowce = (Surowiec[])UnityEngine.Object.FindObjectsOfType( typeof( Surowiec)) ;
+for (int i = 0; i < surowce.Length; ++i)
 {
-	Surowiec key = aCol4[aIndex4];
+	Surowiec surowiec = surowce[i];
 // Close to int.MaxValue so harvesting never exhausts a tree in practice.
-key.surowiec = (int)2147483640;
+surowiec.surowiec = 2147483640;
 }
 }
 Misja misja = this.GetComponent<Misja>() ;
 ( (Gracz)misja.panel.GetComponent( typeof( Gracz)) ).dostepnosc = new string[]{"Zloto", "Piechur", "Strzelec", "Ozywianie", "Czarodziejka", "Atak1", "Obrona1", "Atak2", "Obrona2", "Atak3", "Obrona3", "Kanonier", "Twierdza", "WiezaStrzala", "Rycerz", "Helikopter"};
-int[] czasy = (int[])misja.panel.jednostkiCzas ;
+int[] czasy = misja.panel.jednostkiCzas ;
 {
-int idC4 = -1;
-int[]  aCol6 = (int[])czasy;
-for (int aIndex6 = 0; aIndex6 < aCol6.Length; ++aIndex6)
+for (int i = 0; i < czasy.Length; ++i)
 {
-	++ idC4;
-	int c = aCol6[aIndex6];
 // Integer division: odd times round down, e.g. 15 becomes 7.
-czasy[idC4] = (int)(czasy[idC4] / 2) ;
+czasy[i] = czasy[i] / 2 ;
 }
 }
-czasy = (int[])((Rozwoj)misja.panel.GetComponent( typeof( Rozwoj))).czas ;
+czasy = ((Rozwoj)misja.panel.GetComponent( typeof( Rozwoj))).czas ;
 {
-int idC5 = -1;
-int[]  aCol7 = (int[])czasy;
-for (int aIndex7 = 0; aIndex7 < aCol7.Length; ++aIndex7)
+for (int i = 0; i < czasy.Length; ++i)
 {
-	++ idC5;
-	int c = aCol7[aIndex7];
-czasy[idC5] = (int)(czasy[idC5] / 2) ;
+czasy[i] = czasy[i] / 2 ;
 }
 }
 misja.panel.transform.position = new Vector2(9, 5.5f);
@@ -58,7 +47,7 @@ this.StartCoroutine( this.Wrogowie( misja ) ) ;
 }
 public virtual  void  Update ()
 {
-this.czas += (float)Time.deltaTime ;
+this.czas += Time.deltaTime ;
 string[] minuty = this.PrzeliczanieNaMinuty( this.czas );
 this.czasTekst.text = minuty[1] + ":" + minuty[0] + ":" + minuty[2] ;
 }
@@ -74,16 +63,16 @@ czas[0] = (int)((wartosc - (czas[1] * 3600)) / 60);
 czas[2] = (int)(wartosc - (czas[0] * 60) - (czas[1] * 3600));
 string[] minuty = new string[3];
 {
-int idR3;
-for (idR3 = 0; idR3 < 3; ++idR3)
+int i;
+for (i = 0; i < 3; ++i)
 {
 string z;
-if ( czas[idR3] < 10 ) z = (string)"0" ;
+if ( czas[i] < 10 ) z = "0" ;
 else
 {
-z = (string)string.Empty ;
+z = string.Empty ;
 }
-minuty[idR3] = (string)z + czas[idR3] ;
+minuty[i] = z + czas[i] ;
 }
 }
 return minuty;
@@ -95,18 +84,18 @@ yield return new WaitForSeconds(50);
 if ( m.panel.iloscBudynek <= 0 ) {
 m.Przegrana () ;
 }
-m.panel.poziomTrudnosci = (int)1 ;
+m.panel.poziomTrudnosci = 1 ;
 string[][] stworzenie = new string[][] {
 new string[]{m.ghul, m.plugastwo},
 new string[]{m.bies, m.zmij},
 new string[]{m.nekromanta, m.wozMiesa}
 };
 int[] limit = new int[] {1, 0, 0} ;
-int petla = (int)0 ;
+int petla = 0 ;
 Vector2[] pozycja = new Vector2[] {new Vector2(13, 55), new Vector2(51, 56), new Vector2(54, 28)} ;
-Vector2[] kierunek = new Vector2[] {Vector2.@one, new Vector2((float)-1, (float)1), new Vector2((float)1, (float)-1), Vector2.@one, Vector2.@one, -Vector2.one} ;
+Vector2[] kierunek = new Vector2[] {Vector2.one, new Vector2(-1, 1), new Vector2(1, -1), Vector2.one, Vector2.one, -Vector2.one} ;
 int[] warunek = new int[] {12, 20, 15} ;
-int idLimit = (int)0 ;
+int idLimit = 0 ;
 while ( true )
 {
 {
@@ -123,16 +112,16 @@ for (p = 0; p < limit[q]; ++p)
 int id;
 // Type 1 (the stronger unit) is used for row p only once the loop count reaches warunek[q] * (p +
 // 1); creature row 1 always uses type 0.
-if ( (q == 1) || (petla < (warunek[q] * (p + 1))) ) id = (int)0 ;
+if ( (q == 1) || (petla < (warunek[q] * (p + 1))) ) id = 0 ;
 else
 {
-id = (int)1 ;
+id = 1 ;
 }
 // kierunek holds two vectors per spawn point: index i*2 spreads units within a row, i*2+1 offsets
 // between rows.
-Vector2 droga = (Vector2)((kierunek[i * 2] * p) + (kierunek[(i * 2) + 1] * q)) ;
+Vector2 droga = (kierunek[i * 2] * p) + (kierunek[(i * 2) + 1] * q) ;
 Transform obiekt = m.Nowa( stworzenie[q][id], m.wrogie, pozycja[i] + droga ) ;
-( (AI)obiekt.GetComponent( typeof( AI)) ).KomendaRuch( (Vector2)new Vector2(31, 40) + droga ) ;
+( (AI)obiekt.GetComponent( typeof( AI)) ).KomendaRuch( new Vector2(31, 40) + droga ) ;
 oddzial.Add( obiekt ) ;
 }
 }
@@ -142,16 +131,13 @@ yield return new WaitForSeconds(20);
 }
 }
 // Every third round one more unit is added to one row in turn, capped at 4 per row.
-if ( ((int)(petla % 3)) == 0 ) {
-limit[idLimit] = (int)(limit[idLimit] + 1) ;
-if ( limit[idLimit] > 4 ) limit[idLimit] = (int)4 ;
-idLimit = (int)((int)Mathf.Repeat( (float)(idLimit + 1), (float)3 )) ;
+if ( (petla % 3) == 0 ) {
+limit[idLimit] = limit[idLimit] + 1 ;
+if ( limit[idLimit] > 4 ) limit[idLimit] = 4 ;
+idLimit = (int)Mathf.Repeat( idLimit + 1, 3 ) ;
 }
 petla++;
 yield return new WaitForSeconds(5);
 }
-}
-public virtual  void  Main ()
-{
 }
 }

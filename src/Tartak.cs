@@ -31,36 +31,33 @@ this.Poszukiwanie () ;
 public virtual  void  Poszukiwanie ()
 {
 Vector3 pozycja = this.transform.position ;
-float odl = (float)10;
-Collider[] obiekty = Physics.OverlapSphere( pozycja, (float)10, ( (Gracz)this.panel.GetComponent( typeof( Gracz)) ).maskaPrzeszkody );
+float odl = 10;
+Collider[] obiekty = Physics.OverlapSphere( pozycja, 10, ( (Gracz)this.panel.GetComponent( typeof( Gracz)) ).maskaPrzeszkody );
 Collider c;
 float d;
 Surowiec surowiec = null;
+for (int i = 0; i < obiekty.Length; ++i)
 {
-Collider[]  aCol3 = (Collider[])obiekty;
-for (int aIndex3 = 0; aIndex3 < aCol3.Length; ++aIndex3)
-{
-	c = aCol3[aIndex3];
+	c = obiekty[i];
 if ( c.tag == "Drzewo" ) {
 // Distance is measured in the XY plane only, so depth differences are ignored.
-d = (float)Vector2.Distance( (Vector2)c.transform.position, (Vector2)pozycja );
+d = Vector2.Distance( (Vector2)c.transform.position, (Vector2)pozycja );
 if ( (d < odl) ) {
 surowiec = (Surowiec)c.GetComponent( typeof( Surowiec));
-odl = (float)d;
-}
+odl = d;
 }
 }
 }
 if ( surowiec ) {
 // Interval grows with distance: a tree 4 units away gives 4 * 0.75 + 2 = 5 seconds per harvest.
-this.StartCoroutine( this.Wydobycie( surowiec, (float)((float)(odl * 0.75f) + 2) ) ) ;
+this.StartCoroutine( this.Wydobycie( surowiec, odl * 0.75f + 2 ) ) ;
 }
 }
 public virtual  IEnumerator  Wydobycie ( Surowiec drzewo , float czas )
 {
 Vector3 pozycja = this.transform.position ;
-UnityEngine.Color32 kolor = new UnityEngine.Color32(62, 120, 52, (byte)255);
-while ( (bool)drzewo && (drzewo.surowiec > 0) )
+UnityEngine.Color32 kolor = new UnityEngine.Color32(62, 120, 52, 255);
+while ( drzewo && (drzewo.surowiec > 0) )
 {
 yield return new WaitForSeconds(czas);
 // While panel.historia is set the wait still runs but nothing is taken from the tree.
@@ -69,7 +66,7 @@ if ( this.panel.historia ) {
 else
 {
 // The tree may be destroyed during the wait, so it is checked again before use.
-if ( !(bool)drzewo )
+if ( !drzewo )
 {
 break;
 }
@@ -79,16 +76,13 @@ this.panel.misja.RozpocznijWydobycieTekst( "+" + this.ilosc + "W", kolor, (Vecto
 }
 // The tree loses resource even when the sawmill is not the player's; only the income and floating
 // text depend on wlasne.
-drzewo.surowiec = (int)(drzewo.surowiec - this.ilosc) ;
+drzewo.surowiec = drzewo.surowiec - this.ilosc ;
 }
 }
 // Reached when the tree is gone or its resource is zero or below; an existing tree is handed to
 // Misja's "Drzewo" coroutine before a new search starts.
-if ( (bool)drzewo ) this.panel.misja.StartCoroutine( "Drzewo", drzewo.transform ) ;
+if ( drzewo ) this.panel.misja.StartCoroutine( "Drzewo", drzewo.transform ) ;
 yield return new WaitForEndOfFrame();
 this.Poszukiwanie () ;
-}
-public virtual  void  Main ()
-{
 }
 }
