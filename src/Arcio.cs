@@ -72,7 +72,7 @@ public class Arcio : MonoBehaviour
     {
         // Targeting mode is switched off first, so a click on empty ground also leaves the mode.
         StartCoroutine(Leczenie(false));
-        if (!((bool)obiekt))
+        if (!obiekt)
             yield break;
         Dane dane = ((Dane)obiekt.transform.GetComponent(typeof(Dane)));
         float rodzaj = -1;
@@ -132,7 +132,7 @@ public class Arcio : MonoBehaviour
         // amount that heals and a positive one that harms. At bohaterZaklecie[0] = 2 the base is
         // 200 + 120 = 320, giving -320 to an ally or 256 to an undead foe.
         float wartosc = (rodzaj * (200 + (gracz.bohaterZaklecie[0] * 60)));
-        GameObject efekt = ((GameObject)GameObject.Instantiate(leczenie, obiekt.transform.position, Quaternion.Euler(-90, 0, 0)));
+        GameObject efekt = GameObject.Instantiate(leczenie, obiekt.transform.position, Quaternion.Euler(-90, 0, 0));
         dane.Zaatakowano(wartosc, true);
         // The heal can push health above the maximum, so it is clamped and the bar is redrawn.
         if (!(dane.zdrowie <= dane.maksymalneZdrowie))
@@ -148,9 +148,9 @@ public class Arcio : MonoBehaviour
     }
     public virtual IEnumerator Efekt(Transform obiekt, Transform rodzic)
     {
-        while (((bool)obiekt))
+        while (obiekt)
         {
-            if (((bool)rodzic))
+            if (rodzic)
                 obiekt.position = rodzic.position;
             yield return new WaitForFixedUpdate();
         }
@@ -163,10 +163,10 @@ public class Arcio : MonoBehaviour
         // The number of bodies rises by 3 per spell level, so level 0 raises at most 4. Only
         // non-"Wrogie" colliders count, and no check beyond the tag is made on the hits.
         int limit = 4 + (gracz.bohaterZaklecie[2] * 3);
-        for (int a = 0, _c = hits.Length; a < _c; a++)
+        for (int a = 0, ilosc = hits.Length; a < ilosc; a++)
             if (hits[a].transform.tag != "Wrogie")
             {
-                GameObject.Destroy(((GameObject)GameObject.Instantiate(wskrzeszenieEfekt, hits[a].transform.position, Quaternion.Euler(-90, 0, 0))), 0.8f);
+                GameObject.Destroy(GameObject.Instantiate(wskrzeszenieEfekt, hits[a].transform.position, Quaternion.Euler(-90, 0, 0)), 0.8f);
                 ozywione.Add(hits[a].transform);
                 limit--;
                 if (limit == 0)
@@ -183,24 +183,17 @@ public class Arcio : MonoBehaviour
         // The pause lets the 0.8 s effect play before each body is swapped for a newly created
         // unit of the same type, tag and position.
         yield return new WaitForSeconds(0.8f);
-        IEnumerator wyliczenie = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(ozywione);
-        while (wyliczenie.MoveNext())
+        foreach (Transform obiekt in ozywione)
         {
-            object biezacy = wyliczenie.Current;
-            if (!(biezacy is Transform))
-                biezacy = Boo.Lang.Runtime.RuntimeServices.Coerce(biezacy, typeof(Transform));
-            Transform obiekt = (Transform)biezacy;
             panel.TworzenieJednostka(panel.IdJednostka(obiekt.name), obiekt.tag, obiekt.position);
-            UnityScript.Lang.UnityRuntimeServices.Update(wyliczenie, obiekt);
             GameObject.Destroy(obiekt.gameObject);
-            UnityScript.Lang.UnityRuntimeServices.Update(wyliczenie, obiekt);
         }
         panel.misja.StartCoroutine("BohaterCzasCzar", 2);
         yield break;
     }
     public virtual void WzmocnieniePancerza(int i)
     {
-        Transform obiekt = ((GameObject)GameObject.Instantiate(wzmocnieniePancerza, this.transform.position, Quaternion.Euler(-90, 0, 0))).transform;
+        Transform obiekt = GameObject.Instantiate(wzmocnieniePancerza, this.transform.position, Quaternion.Euler(-90, 0, 0)).transform;
         obiekt.parent = this.transform;
         Dane dane = ((Dane)this.GetComponent(typeof(Dane)));
         dane.niesmiertelnosc = true;
@@ -259,8 +252,5 @@ public class Arcio : MonoBehaviour
 
         ai.obrazenia = (ai.obrazenia - wartosc);
         yield break;
-    }
-    public virtual void Main()
-    {
     }
 }

@@ -14,15 +14,15 @@ public class Budynek : MonoBehaviour
     public virtual IEnumerator Start()
     {
         // If the panel is not yet assigned, wait one frame so that Dane can set it first.
-        if (!((bool)((Dane)this.GetComponent(typeof(Dane))).panel))
+        if (!((Dane)this.GetComponent(typeof(Dane))).panel)
             yield return new WaitForEndOfFrame();
         if (this.tag != "Wlasne")
         {
-            if (((bool)((Farma)this.GetComponent(typeof(Farma)))))
+            if ((Farma)this.GetComponent(typeof(Farma)))
                 GameObject.Destroy(((Farma)this.GetComponent(typeof(Farma))));
-            if (((bool)((Ratusz)this.GetComponent(typeof(Ratusz)))))
+            if ((Ratusz)this.GetComponent(typeof(Ratusz)))
                 ((Ratusz)this.GetComponent(typeof(Ratusz))).wlasne = false;
-            if (((bool)((Tartak)this.GetComponent(typeof(Tartak)))))
+            if ((Tartak)this.GetComponent(typeof(Tartak)))
                 ((Tartak)this.GetComponent(typeof(Tartak))).wlasne = false;
         }
         else
@@ -44,7 +44,7 @@ public class Budynek : MonoBehaviour
     public virtual void Zniszczenie()
     {
         // Nothing is done once the match has ended or if the building has no panel.
-        if (!((bool)((Dane)this.GetComponent(typeof(Dane))).panel) || ((Dane)this.GetComponent(typeof(Dane))).panel.koniec)
+        if (!((Dane)this.GetComponent(typeof(Dane))).panel || ((Dane)this.GetComponent(typeof(Dane))).panel.koniec)
             return;
         ZmianaSiatka(false);
         ((Dane)this.GetComponent(typeof(Dane))).panel.misja.StartCoroutine("BudynekDestrukcja", this.transform);
@@ -53,19 +53,19 @@ public class Budynek : MonoBehaviour
     }
     public virtual void OnDisable()
     {
-        if (!((Dane)this.GetComponent(typeof(Dane))).zaglada && ((bool)plomienie))
+        if (!((Dane)this.GetComponent(typeof(Dane))).zaglada && plomienie)
             plomienie.gameObject.SetActive(false);
     }
     public virtual void ZmianaSiatka(bool wynik)
     {
-        Vector3 a = this.transform.position;
-        Siatka i = ((Siatka)((Dane)this.GetComponent(typeof(Dane))).panel.GetComponent(typeof(Siatka)));
+        Vector3 pozycja = this.transform.position;
+        Siatka siatka = ((Siatka)((Dane)this.GetComponent(typeof(Dane))).panel.GetComponent(typeof(Siatka)));
         // The same range is used for both axes, so the covered area is a square with offsets from
         // rozmiar.x to rozmiar.y. For example, with (-1, 1) it is a 3x3 block around the building.
         for (float m = rozmiar.x; m <= rozmiar.y; m += 1)
         {
             for (float q = rozmiar.x; q <= rozmiar.y; q += 1)
-                i.AktualizacjaSiatka(((int)(a.x + m)), ((int)(a.y + q)), wynik);
+                siatka.AktualizacjaSiatka(((int)(pozycja.x + m)), ((int)(pozycja.y + q)), wynik);
 
         }
     }
@@ -75,21 +75,18 @@ public class Budynek : MonoBehaviour
         // drops: at 0.2 the particle lifetime is 2.4 s. At one half or more, they are removed.
         if (!((zdrowie >= 0.5f)))
         {
-            if (!((bool)plomienie))
+            if (!plomienie)
             {
-                plomienie = ((ParticleSystem)((GameObject)GameObject.Instantiate(panel.plomienie, this.transform.position, Quaternion.Euler(180, 0, 0))).GetComponent(typeof(ParticleSystem)));
+                plomienie = ((ParticleSystem)GameObject.Instantiate(panel.plomienie, this.transform.position, Quaternion.Euler(180, 0, 0)).GetComponent(typeof(ParticleSystem)));
                 // The flames scale with the footprint, so with rozmiar.y = 1 the scale is 1.
-                float a = ((rozmiar.y + 1) / 2);
-                plomienie.transform.localScale = new Vector3(a, a, ((float)(1)));
+                float skala = ((rozmiar.y + 1) / 2);
+                plomienie.transform.localScale = new Vector3(skala, skala, 1);
                 plomienie.transform.position = this.transform.position;
             }
             plomienie.startLifetime = ((1 - zdrowie) * 3);
         }
         else
-            if (((bool)plomienie))
+            if (plomienie)
                 GameObject.Destroy(plomienie.gameObject);
-    }
-    public virtual void Main()
-    {
     }
 }

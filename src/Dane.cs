@@ -87,9 +87,9 @@ public class Dane : MonoBehaviour
 		if (!pasek)
 			return;
 
-		float temp = zdrowie / maksymalneZdrowie;
-		float z = temp * 0.6f + 0.2f;
-		float x = temp * pasekRozmiar;
+		float ulamek = zdrowie / maksymalneZdrowie;
+		float z = ulamek * 0.6f + 0.2f;
+		float x = ulamek * pasekRozmiar;
 
 		Vector2 rozmiar = pasek.rectTransform.sizeDelta;
 		rozmiar.x = x;

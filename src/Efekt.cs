@@ -22,11 +22,11 @@ public class Efekt : MonoBehaviour
     /// </summary>
     public virtual void NalozenieEfekt(Transform jednostka, string nazwa, Misja misja)
     {
-        Transform temp = Instantiate(efekt).transform;
-        temp.parent = jednostka;
-        temp.localPosition = efekt.transform.position + new Vector3(0, 0, jednostka.GetComponent<BoxCollider>().center.z * 0.75f);
-        temp.name = nazwa;
-        misja.StartCoroutine(nazwa, temp.gameObject);
+        Transform obiekt = Instantiate(efekt).transform;
+        obiekt.parent = jednostka;
+        obiekt.localPosition = efekt.transform.position + new Vector3(0, 0, jednostka.GetComponent<BoxCollider>().center.z * 0.75f);
+        obiekt.name = nazwa;
+        misja.StartCoroutine(nazwa, obiekt.gameObject);
     }
     public virtual IEnumerator RzucanieEfekt()
     {
@@ -61,12 +61,12 @@ public class Efekt : MonoBehaviour
     /// </summary>
     public virtual Transform Poszukiwanie(List<Transform> lista, string nazwa)
     {
-        Vector3 temp = transform.position;
-        foreach(Transform i in lista)
+        Vector3 pozycja = transform.position;
+        foreach(Transform jednostka in lista)
         {
-            if(i && i.gameObject.layer == 9 && !(Vector2.Distance(temp, i.position) >= 6) && !i.Find(nazwa))
+            if(jednostka && jednostka.gameObject.layer == 9 && !(Vector2.Distance(pozycja, jednostka.position) >= 6) && !jednostka.Find(nazwa))
             {
-                return i;
+                return jednostka;
             }
         }
         return null;

@@ -12,10 +12,10 @@ public class Garam : MonoBehaviour
     public GameObject kometaObiekt;
     bool roj;
     bool armia;
-    Transform rojPrefab;
+    Transform rojInstancja;
     Gracz gracz;
     Panel panel;
-    GameObject kometaPrefab;
+    GameObject kometaInstancja;
     bool kometa;
 
     /// <summary>
@@ -73,8 +73,8 @@ public class Garam : MonoBehaviour
     {
         // Releases the panel block if the hero dies while aiming.
         if (roj || armia || kometa) panel.blokada=false;
-        if (rojPrefab) Destroy(rojPrefab.gameObject);
-        if (kometaPrefab) Destroy(kometaPrefab);
+        if (rojInstancja) Destroy(rojInstancja.gameObject);
+        if (kometaInstancja) Destroy(kometaInstancja);
     }
     public virtual IEnumerator RzutRoju(Vector2 punkt)
     {
@@ -106,7 +106,7 @@ public class Garam : MonoBehaviour
         // At level 2 the damage is 140 + 2 * 40 = 220.
         int wartosc = 140 + (gracz.bohaterZaklecie[0] * 40);
         Transform efekt = Instantiate(rojObiekt).transform;
-        rojPrefab = efekt;
+        rojInstancja = efekt;
         Obrazenia obrazenia = efekt.GetComponent<Obrazenia>();
         obrazenia.wartosc = wartosc;
         obrazenia.panel = panel;
@@ -115,18 +115,18 @@ public class Garam : MonoBehaviour
     }
     public virtual IEnumerator RuchRoju(Vector2 start, Vector2 koniec)
     {
-        Destroy(rojPrefab.gameObject, 3);
+        Destroy(rojInstancja.gameObject, 3);
         // Always flies 5 units toward the target. Scaling by 100 before normalizing keeps a very
         // short offset from normalizing to zero.
         koniec = start + ((koniec - start) * 100).normalized * 5;
-        float poczatek = 0;
+        float postep = 0;
         while(true)
         {
             // Lerp reaches 1 after half a second.
-            poczatek += Time.deltaTime * 2;
-            rojPrefab.position = Vector2.Lerp(start, koniec, poczatek);
+            postep += Time.deltaTime * 2;
+            rojInstancja.position = Vector2.Lerp(start, koniec, postep);
             yield return new WaitForEndOfFrame();
-            if (poczatek >= 1f || !rojPrefab)
+            if (postep >= 1f || !rojInstancja)
             {
                 break;
             }
@@ -154,17 +154,17 @@ public class Garam : MonoBehaviour
         Vector3 cel = punkt;
         // The comet starts 5 left and 5 above the target at z -7 and falls for mnoznik seconds.
         punkt = new Vector3(punkt.x - 5, punkt.y + 5, -7);
-        kometaPrefab = Instantiate(kometaObiekt);
+        kometaInstancja = Instantiate(kometaObiekt);
         int mnoznik = 1;
         while (etap < mnoznik)
         {
-            kometaPrefab.transform.position = Vector3.Lerp(punkt, cel, etap / mnoznik);
+            kometaInstancja.transform.position = Vector3.Lerp(punkt, cel, etap / mnoznik);
             etap += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
         // Flipped into a hemisphere burst for the impact.
-        kometaPrefab.transform.rotation = Quaternion.Euler(180, 0, 0);
-        ParticleSystem.ShapeModule psm = kometaPrefab.GetComponent<ParticleSystem>().shape;
+        kometaInstancja.transform.rotation = Quaternion.Euler(180, 0, 0);
+        ParticleSystem.ShapeModule psm = kometaInstancja.GetComponent<ParticleSystem>().shape;
         psm.shapeType = ParticleSystemShapeType.Hemisphere;
         int wartosc = 150 + (gracz.bohaterZaklecie[2] * 50);
         foreach (Transform wrog in panel.wrogieJednostki)
@@ -175,7 +175,7 @@ public class Garam : MonoBehaviour
                 panel.Atak(wrog, wartosc, true);
             }
         }
-        Destroy(kometaPrefab, 3);
+        Destroy(kometaInstancja, 3);
     }
     public virtual IEnumerator Armia(bool wynik)
     {

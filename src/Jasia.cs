@@ -159,8 +159,8 @@ public class Jasia : MonoBehaviour {
 		
 		//Szuka w ponizszej odleglosci i dodaje do listy:
 		List<Transform> lista = new List<Transform>();
-		Collider[] wrogowie = Physics.OverlapSphere (transform.position, 5f, gracz.maskaJednostka);
-		for (int i = 0, q = wrogowie.Length; i < q; i++) if (!(wrogowie[i].GetComponent(typeof(Dane)) as Dane).wrogie) lista.Add(wrogowie[i].transform);
+		Collider[] jednostki = Physics.OverlapSphere (transform.position, 5f, gracz.maskaJednostka);
+		for (int i = 0, q = jednostki.Length; i < q; i++) if (!(jednostki[i].GetComponent(typeof(Dane)) as Dane).wrogie) lista.Add(jednostki[i].transform);
 		
 		// Duration is 4 seconds plus 3 per rank, so rank 2 lasts 10 seconds.
 		int czas = 4 + 3 * gracz.bohaterZaklecie[2];
@@ -190,9 +190,9 @@ public class Jasia : MonoBehaviour {
 	
 	//Sblokowanie Zywiolaka.
 	public void Zywiolak() {
-        Transform zywiolakGlobalna = panel.TworzenieJednostka(zywiolakId, tag, zywiolakMiejsce.position);
+        Transform nowyZywiolak = panel.TworzenieJednostka(zywiolakId, tag, zywiolakMiejsce.position);
         // The summoned elemental is set to die after 60.
-        panel.misja.UsmiercenieUstaw(zywiolakGlobalna.transform, 60);
+        panel.misja.UsmiercenieUstaw(nowyZywiolak.transform, 60);
         panel.misja.StartCoroutine("BohaterCzasCzar", 1);
 	}
 }

@@ -293,7 +293,7 @@ public class Liszu : MonoBehaviour {
 		for (int i = 0; i < 10; i = i + 1) {
 			yield return new WaitForSeconds (1);
 			//Ustaw maskę kolizji dla szukania obiektów i pobranie tablicy.
-			Collider[] hits = Physics.OverlapSphere (mrozowiskoObiekt.transform.position, 6, (int)gracz.maskaJednostka);
+			Collider[] hits = Physics.OverlapSphere (mrozowiskoObiekt.transform.position, 6, gracz.maskaJednostka);
 			//Zwróć obiekt z tablicy hitów.
 			foreach (Collider hit in hits) {
 			//Sprawdź typ jednostki.

@@ -19,10 +19,10 @@ public class Nekromanta : MonoBehaviour
 	{ Panel panel=GetComponent <AI>().panel;
 	  while(true)
 	  { yield return new WaitForSeconds(1);
-	   Collider2D ray=Physics2D.OverlapCircle(transform.position, 5);
-	   if(ray==null) continue;
-	   Destroy(ray.gameObject);
-	   Transform obiekt=panel.TworzenieJednostka(18, tag, ray.transform.position);
+	   Collider2D zwloki=Physics2D.OverlapCircle(transform.position, 5);
+	   if(zwloki==null) continue;
+	   Destroy(zwloki.gameObject);
+	   Transform obiekt=panel.TworzenieJednostka(18, tag, zwloki.transform.position);
 	   // Smierc and the destroy both fire after 40 seconds.
 	   obiekt.GetComponent <AI>().Invoke("Smierc", 40);
 	   Destroy(obiekt.gameObject, 40);

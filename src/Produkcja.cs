@@ -55,8 +55,8 @@ public class Produkcja : UnityEngine.MonoBehaviour {
 				yield return new UnityEngine.WaitForFixedUpdate();
 				// Fraction of the build time elapsed; with czas 10 and 4 seconds gone the bar is
 				// 0.4 of its full width.
-				float dzielnik = (UnityEngine.Time.time - poczatek) / czas;
-				pasek.rectTransform.sizeDelta = new UnityEngine.Vector2(dzielnik * rozmiar, pasek.rectTransform.sizeDelta.y);
+				float postep = (UnityEngine.Time.time - poczatek) / czas;
+				pasek.rectTransform.sizeDelta = new UnityEngine.Vector2(postep * rozmiar, pasek.rectTransform.sizeDelta.y);
 			} while((UnityEngine.Time.time - poczatek) / czas < 1);
 			ilosc[id[0]] -= 1;
 			if(rodzaj[0] == 0) { //jednostka
@@ -156,6 +156,4 @@ public class Produkcja : UnityEngine.MonoBehaviour {
 		// position is read.
 		pozycjaPasek = GetComponent<Dane>().pasek.transform.position - (UnityEngine.Vector3)new UnityEngine.Vector2(0, 0.15f);
 	}
-
-	public virtual void Main() {}
 }

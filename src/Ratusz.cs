@@ -69,6 +69,4 @@ public class Ratusz : UnityEngine.MonoBehaviour {
 		// When the mine is used up, searches again for the next free mine.
 		Poszukiwanie();
 	}
-	
-	public virtual void Main() {}
 }

@@ -44,9 +44,9 @@ public class SI : MonoBehaviour
 			}
 			else
 			{
-				Vector2[] ostroj = new Vector2[poczatek];
-				Array.Copy(trasaGracza, ostroj, poczatek); //kopiuje trase pierwszej jednostki
-				ai.RozpoczecieRuch(ostroj); //wysyla rozkaz ruchu
+				Vector2[] kopiaTrasy = new Vector2[poczatek];
+				Array.Copy(trasaGracza, kopiaTrasy, poczatek); //kopiuje trase pierwszej jednostki
+				ai.RozpoczecieRuch(kopiaTrasy); //wysyla rozkaz ruchu
 			}
 			// Moves each unit's end point to its own slot in the formation; formacja needs at
 			// least one entry per unit.
@@ -103,13 +103,13 @@ public class SI : MonoBehaviour
 		if (oddzial[0].tag == "Wrogie") wrogie = true;
 		while (ZajetyOddzial(oddzial)) yield return new WaitForSeconds(0.5f); //czeka az zatrzymaja sie jednostki w kazdym polu tablicy
 		int ilosc = oddzial.Count;
-		int warunek = 0;
+		int proba = 0;
 		Vector2 cel = Vector2.zero;
 		while (true)
 		{
-			warunek++;
+			proba++;
 			// Gives up after 1000 rounds so the coroutine cannot run forever.
-			if (warunek == 1000)
+			if (proba == 1000)
 			{
 				Debug.Log("Problem!");
 				yield break;

@@ -13,11 +13,6 @@ public class ZlyArcio : MonoBehaviour
 		private GameObject wysysanie;
 		private float wzmocnienieWartosc;
 		
-		public ZlyArcio ()
-		{
-				
-		}
-		
 		public virtual void Poczatek (Gracz skrypt)
 		{
 				gracz = skrypt;
@@ -136,17 +131,17 @@ public class ZlyArcio : MonoBehaviour
 				int wartosc = 65 + gracz.bohaterZaklecie [2] * 18;
 				for (int i = 0; i < 5; i++) {
 						yield return new WaitForSeconds (1);
-						int k = 0;
+						int trafione = 0;
 						Collider[] hits = Physics.OverlapSphere (transform.position, 6, gracz.maskaJednostka);
 						foreach (Collider w in hits) {
 								if (w.transform.tag == "Wrogie") {
 										panel.Atak (w.transform, wartosc, true);
-										k++;
+										trafione++;
 								}
 						}
 						// Heals half the drain per enemy hit, capped at missing health: with value
 						// 65 and 3 enemies hit, 97.5 is restored unless less health is missing.
-						float suma = wartosc * k * 0.5f;
+						float suma = wartosc * trafione * 0.5f;
 						if (suma > dane.maksymalneZdrowie - dane.zdrowie)
 								suma = dane.maksymalneZdrowie - dane.zdrowie;
 						((Dane)GetComponent (typeof(Dane))).Zaatakowano (-suma, true);
@@ -167,7 +162,7 @@ public class ZlyArcio : MonoBehaviour
 				else if (dane.transform == transform)
 						panel.Komunikat ("Can't cast on himself");
 				else {
-						GameObject particle = Instantiate (wzmocnienieObiekt) as GameObject;
+						GameObject particle = Instantiate (wzmocnienieObiekt);
 						particle.transform.parent = transform;
 						particle.transform.localPosition = Vector2.zero;
 						int czas = 10 + gracz.bohaterZaklecie [1] * 3;
@@ -205,10 +200,10 @@ public class ZlyArcio : MonoBehaviour
 				if (gracz.bohaterZaklecie [3] < 0)
 						return;
 				// Heals 25% of damage dealt, plus 5% per level, capped at missing health.
-				float szansa = 0.25f + gracz.bohaterZaklecie [3] * 0.05f;
+				float wspolczynnik = 0.25f + gracz.bohaterZaklecie [3] * 0.05f;
 				Dane dane = GetComponent<Dane> ();
 				//zaleczenie 25% o każdy zadany punkt obrażeń
-				obrazenia = obrazenia * szansa;
+				obrazenia = obrazenia * wspolczynnik;
 				if (dane.zdrowie + obrazenia > dane.maksymalneZdrowie)
 						obrazenia = dane.maksymalneZdrowie - dane.zdrowie;
 				dane.Zaatakowano (-obrazenia, true);
