@@ -248,7 +248,7 @@ public class Gracz : MonoBehaviour
 
 	public virtual Transform TworzeniePolCanvas(GameObject powielany, Transform rodzic)
 	{
-		Transform obiekt = ((GameObject)Instantiate(powielany)).transform;
+		Transform obiekt = Instantiate(powielany).transform;
 		obiekt.SetParent(rodzic);
 		obiekt.localRotation = Quaternion.identity;
 		obiekt.localScale = Vector2.one;
@@ -687,7 +687,7 @@ public class Gracz : MonoBehaviour
 		Transform obiekt = null;
 		for (int i = 0; i < ilosc; i++)
 		{
-			obiekt = ((GameObject)Instantiate(obrazek)).transform;
+			obiekt = Instantiate(obrazek).transform;
 			obiekt.SetParent(oznaczenieObraz);
 			obiekt.localScale = Vector3.one;
 			zaznaczanieObraz.Add(obiekt);
@@ -1027,7 +1027,7 @@ public class Gracz : MonoBehaviour
 		{
 			for (float wysokosc = budynekRozmiar.x; wysokosc <= budynekRozmiar.y; wysokosc += 1)
 			{
-				Transform wymaganie = ((GameObject)Instantiate(obiekt.gameObject)).transform;
+				Transform wymaganie = Instantiate(obiekt.gameObject).transform;
 				wymaganie.SetParent(budynekWymagania);
 				wymaganie.localPosition = new Vector2(szerokosc - 0.5f, wysokosc);
 			}
