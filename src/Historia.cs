@@ -25,5 +25,4 @@ public class Historia : MonoBehaviour
 	public virtual IEnumerator UI() { yield break; }
 	public virtual IEnumerator SledzenieKamera(Transform obiekt) { yield break; }
 	public virtual void UzupelnienieMana() {}
-	public virtual void Main() {}
 }

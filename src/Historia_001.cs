@@ -23,7 +23,7 @@ public class Historia_001 : UnityEngine.MonoBehaviour {
 		// Chapters are dispatched by name, so a chapter runs only if a method called "H_" followed
 		// by m.historiaId exists here. Renaming a chapter method breaks this lookup without any
 		// compile error.
-		StartCoroutine(Boo.Lang.Runtime.RuntimeServices.op_Addition("H_", m.historiaId));
+		StartCoroutine("H_" + m.historiaId);
 	}
 	public virtual IEnumerator H_0() {
 		m.kamera.position = new UnityEngine.Vector3(10.5f,	3.5f, -3.79f);
@@ -35,10 +35,10 @@ public class Historia_001 : UnityEngine.MonoBehaviour {
 		postac[0].GetComponent<AI>().KomendaRuch(new Vector2(postac[0].position.x+4,postac[0].position.y+4));
 		while(postac[0].GetComponent<AI>().ruch)
             yield return new UnityEngine.WaitForFixedUpdate();
-		postac[0].GetComponent<AI>().KomendaRuch(new Vector2( ((Vector2) postac[0].position).x-4, ((Vector2) postac[0].position).y-4));
+		postac[0].GetComponent<AI>().KomendaRuch(new Vector2( postac[0].position.x-4, postac[0].position.y-4));
 		while(postac[0].GetComponent<AI>().ruch)
 		    yield return new UnityEngine.WaitForFixedUpdate();
-		postac[0].GetComponent<AI>().KomendaRuch(new Vector2( ((Vector2) postac[0].position).x+2, ((Vector2) postac[0].position).y+2));
+		postac[0].GetComponent<AI>().KomendaRuch(new Vector2( postac[0].position.x+2, postac[0].position.y+2));
 		while(postac[0].GetComponent<AI>().ruch)
             yield return new UnityEngine.WaitForFixedUpdate();
 		// Tekst returns the time the line stays on screen. Waiting for that long keeps the
@@ -179,5 +179,4 @@ public class Historia_001 : UnityEngine.MonoBehaviour {
 		yield return new UnityEngine.WaitForSeconds(1);
 		m.Wygrana();
 	}
-	public virtual void Main() {}
 }

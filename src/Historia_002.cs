@@ -135,21 +135,11 @@ public class Historia_002 : MonoBehaviour
 		m.kamera.rotation = Quaternion.Euler(-37.5f, 26.5f, -39);
 		// Hides every own unit except the hero so that only the actors set up below appear in the
 		// scene.
-		System.Collections.IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(m.panel.wlasneJednostki);
-		while (enumerator.MoveNext())
+		foreach (Transform jednostka in m.panel.wlasneJednostki)
 		{
-			object obj = enumerator.Current;
-			// The list holds untyped entries; anything that is not a Transform is coerced before
-			// the cast.
-			if (!(obj is Transform))
-				obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Transform));
-			Transform transform = (Transform)obj;
-			if (transform != postac[0])
+			if (jednostka != postac[0])
 			{
-				transform.gameObject.SetActive(false);
-				// Writes the element back through the enumerator, as the collection enumeration
-				// here requires after a change.
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, transform);
+				jednostka.gameObject.SetActive(false);
 			}
 		}
 		// Places or re-creates the hero for this scene; postac[0] must exist here because H_1

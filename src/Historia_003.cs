@@ -131,8 +131,8 @@ public class Historia_003 : Historia {
 			for(int q=0;q<4;q++){
 				// Forms a 4-wide block: row 0 footmen at x 0..3, row 1 archers one unit lower.
 				punkt = new Vector2(1*q , -1*i);
-				AI zz = m.Nowa(rodzaj[i] , m.wrogie,new Vector2(29,34)+punkt).GetComponent<AI>();
-				zz.KomendaRuch(new Vector2(6,57)+punkt);
+				AI wrog = m.Nowa(rodzaj[i] , m.wrogie,new Vector2(29,34)+punkt).GetComponent<AI>();
+				wrog.KomendaRuch(new Vector2(6,57)+punkt);
 			}
 		//poczatek historyjki z nadjezdzajacym oddzialem
 		StartCoroutine("TworzenieOddzial");

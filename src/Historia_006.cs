@@ -126,9 +126,9 @@ public override IEnumerator H_0()
 	// back on layer 0 and applies maskaSwiatlo[1].
 	postac[0].GetComponentInChildren<Renderer>().gameObject.layer = 11;//Próba oświetlona tylko na osi Y - Prototyp
 	
-	Light swiatlo = GameObject.Find("Directional Light").GetComponent<Light>();
-	swiatlo.cullingMask = maskaSwiatlo[0];
-	swiatlo.intensity = 1.8f;
+	Light swiatloKierunkowe = GameObject.Find("Directional Light").GetComponent<Light>();
+	swiatloKierunkowe.cullingMask = maskaSwiatlo[0];
+	swiatloKierunkowe.intensity = 1.8f;
 	// The point light is parented to the hero. H_3 finds it with GetComponentInChildren<Light>,
 	// fades it and then destroys it.
 	Instantiate(this.swiatlo, postac[0].position-new Vector3(0, 0, 2.5f), Quaternion.identity).transform.parent = postac[0];//Nadanie światła do sceny i postaci
@@ -204,9 +204,9 @@ public override IEnumerator H_2()
 	m.panel.Obrot(postac[0], postac[1].position);
 	
 	//"Zastawiamy pułapkę" - Prototyp
-	Transform[] startowe = new Transform[4];
+	Transform[] szkielety = new Transform[4];
 	Vector2[] pozycja = new Vector2[]{new Vector2(28, 22), new Vector2(27, 24), new Vector2(27, 26), new Vector2(28, 28)};
-	for(int i=0; i<4; i++) startowe[i] = m.Nowa(m.szkielet, m.wrogie, pozycja[i]);
+	for(int i=0; i<4; i++) szkielety[i] = m.Nowa(m.szkielet, m.wrogie, pozycja[i]);
 	
 	m.panel.WyszukiwanieWrogowie();
 	
@@ -219,7 +219,7 @@ public override IEnumerator H_2()
 	StopCoroutine("SledzenieKamera");
 	
 	yield return new WaitForSeconds(m.Tekst(m.arcio, "Rise again my brothers!", postac[0]));
-	m.StartCoroutine("Wrogowie", startowe);
+	m.StartCoroutine("Wrogowie", szkielety);
 
 	m.KoniecHistoria();
 	
@@ -269,20 +269,20 @@ public override IEnumerator H_3()
 	yield return new WaitForSeconds(3);
 
 	Light swiatlo = postac[0].GetComponentInChildren<Light>();
-	Light komponent = GameObject.Find("Directional Light").GetComponent<Light>();
+	Light swiatloKierunkowe = GameObject.Find("Directional Light").GetComponent<Light>();
 	
 	// The step sizes are taken once, before the loop, so 120 equal steps bring both values to
 	// zero. For example, a range of 12 drops by 0.1 per fixed step, and an intensity of 1.8 drops
 	// by 0.015.
-	float wartosc = swiatlo.range/120;
-	float wartosc2 = komponent.intensity/120;
+	float krokZasieg = swiatlo.range/120;
+	float krokIntensywnosc = swiatloKierunkowe.intensity/120;
 	
 	// This fade is paced by fixed updates, not by time, so its length depends on the fixed
 	// timestep. At 50 Hz, 120 steps take 2.4 s.
 	for(int i=0; i<120; i++)
 	{
-		swiatlo.range = swiatlo.range - wartosc;
-		komponent.intensity = komponent.intensity - wartosc2;
+		swiatlo.range = swiatlo.range - krokZasieg;
+		swiatloKierunkowe.intensity = swiatloKierunkowe.intensity - krokIntensywnosc;
 		yield return new WaitForFixedUpdate();
 	}
 	
@@ -302,8 +302,8 @@ public override IEnumerator H_3()
 	RenderSettings.ambientMode = UnityEngine.Rendering.AmbientMode.Skybox;
 	RenderSettings.ambientLight = Color.white;
 	postac[0].GetComponentInChildren<Renderer>().gameObject.layer = 0;
-	komponent.cullingMask = maskaSwiatlo[1];
-	komponent.intensity = 1;
+	swiatloKierunkowe.cullingMask = maskaSwiatlo[1];
+	swiatloKierunkowe.intensity = 1;
 	
 	postac[1] = m.Nowa(m.kapitan, m.wlasne, new Vector2(35, 25));
 	postac[1].GetComponent<AI>().KomendaRuch(new Vector2(29, 25));
@@ -321,9 +321,9 @@ public override IEnumerator H_3()
 public override void UzupelnienieMana()
 {
 	//Uzupełnienie many - Prototyp
-	Gracz panel = m.panel.GetComponent<Gracz>();
+	Gracz gracz = m.panel.GetComponent<Gracz>();
 	// Element 1 is copied into element 0. H_2 calls this both before and after the scene ends.
-	panel.bohaterMana[0] = panel.bohaterMana[1];
+	gracz.bohaterMana[0] = gracz.bohaterMana[1];
 }
 
 public override IEnumerator UI()
@@ -352,5 +352,4 @@ public override IEnumerator SledzenieKamera(Transform obiekt)
 		yield return new WaitForFixedUpdate();
 	}
 }
-public override void Main () {}
 }

@@ -259,21 +259,21 @@ public class Historia_007 : EventyHistoria
 
 	public override IEnumerator SprawdzanieChlopi(Transform[] oddzial, Vector2[] punkt)
 	{
-		bool[] tablica = new bool[3];
+		bool[] rozliczone = new bool[3];
 		int ilosc = 0;
 		// Each of the three civilians is resolved once, either killed or arrived. The flags in
-		// tablica keep a dead slot from being counted again every physics step.
+		// rozliczone keep a dead slot from being counted again every physics step.
 		while(ilosc < 3)
 		{
 			for(int i=0; i<3; i++)
 			{
 				if(!oddzial[i])
 				{
-					if(!tablica[i])
+					if(!rozliczone[i])
 					{
 						ilosc++;
 						licznik++;
-						tablica[i] = true;
+						rozliczone[i] = true;
 						// Uses the cel field (10), and Przegrana is called on every new death once
 						// the limit is reached.
 						if(licznik >= cel) m.Przegrana();
@@ -285,10 +285,10 @@ public class Historia_007 : EventyHistoria
 					// Arrival within 0.5 units removes the civilian. The flag is set first, so the
 					// later null check does not count it as killed, nor a later step of the same
 					// frame, before the removal, as arrived again.
-					if(!tablica[i] && Vector2.Distance(oddzial[i].position, punkt[i]) < 0.5f )
+					if(!rozliczone[i] && Vector2.Distance(oddzial[i].position, punkt[i]) < 0.5f )
 					{
 						ilosc++;
-						tablica[i] = true;
+						rozliczone[i] = true;
 						Destroy(oddzial[i].gameObject);				
 					}
 				}

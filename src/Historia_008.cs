@@ -1,9 +1,7 @@
 using System;
-using Boo.Lang.Runtime;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 [AddComponentMenu("Historia/008")]
@@ -29,7 +27,7 @@ public class Historia_008 : MonoBehaviour
 	public virtual void Przygotowanie()
 	{
 		m = (Misja) GetComponent(typeof(Misja));
-		((Gracz) ((Component)m.panel).GetComponent(typeof(Gracz))).dostepnosc = new string[15]
+		((Gracz) m.panel.GetComponent(typeof(Gracz))).dostepnosc = new string[15]
 		{
 			"Zloto",
 			"Piechur",
@@ -53,7 +51,7 @@ public class Historia_008 : MonoBehaviour
 	{
 		// Picks the scene coroutine by name, so every historiaId value needs a matching H_<id>
 		// method on this class, such as H_0 or H_1.
-		StartCoroutine(RuntimeServices.op_Addition("H_", m.historiaId));
+		StartCoroutine("H_" + m.historiaId);
 	}
 
 	/// <summary>
@@ -62,10 +60,10 @@ public class Historia_008 : MonoBehaviour
 	/// </summary>
 	public virtual void BohaterZywot(Vector2 pozycja)
 	{
-		if (!((Gracz) ((Component)m.panel).GetComponent(typeof(Gracz))).bohater)
+		if (!((Gracz) m.panel.GetComponent(typeof(Gracz))).bohater)
 		{
-			StartCoroutine(((Gracz) ((Component)m.panel).GetComponent(typeof(Gracz))).TworzenieBohater(pozycja));
-			postac[0] = ((Gracz) ((Component)m.panel).GetComponent(typeof(Gracz))).bohater;
+			StartCoroutine(((Gracz) m.panel.GetComponent(typeof(Gracz))).TworzenieBohater(pozycja));
+			postac[0] = ((Gracz) m.panel.GetComponent(typeof(Gracz))).bohater;
 		}
 		else
 		{
@@ -73,9 +71,9 @@ public class Historia_008 : MonoBehaviour
 			// again from Gracz before it is moved.
 			if (!postac[0])
 			{
-				postac[0] = ((Gracz) ((Component)m.panel).GetComponent(typeof(Gracz))).bohater;
+				postac[0] = ((Gracz) m.panel.GetComponent(typeof(Gracz))).bohater;
 			}
-			postac[0].position = (Vector3)pozycja;
+			postac[0].position = pozycja;
 		}
 	}
 
@@ -83,7 +81,7 @@ public class Historia_008 : MonoBehaviour
 	{
 		m.kamera.position = new Vector3(41.5f, 10.5f, -3.79f);
 		m.kamera.rotation = Quaternion.Euler(-40f, -26f, 40f);
-		((Component)m.panel).transform.position = new Vector2(83.5f, 2.5f);
+		m.panel.transform.position = new Vector2(83.5f, 2.5f);
 		// Slot order matters later: 0 is the hero, 1 the captain, and 2 to 4 the knights.
 		postac.Add(m.gracz.bohater);
 		postac[0].position = new Vector2(38f, 13.5f);
@@ -118,7 +116,7 @@ public class Historia_008 : MonoBehaviour
 		m.panel.Obrot(postac[0], postac[2].position);
 		yield return new WaitForSeconds(m.Tekst(m.knight, "My Prince we came her to help you.", postac[2]));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Brilliant! Could you tell me who sent you?", postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.knight, RuntimeServices.op_Addition(m.uber, ", My Prince."), postac[2]));
+		yield return new WaitForSeconds(m.Tekst(m.knight, m.uber + ", My Prince.", postac[2]));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Then go away. I don't want his help.", postac[0]));
 		m.panel.Obrot(postac[1], postac[0].position);
 		m.panel.Obrot(postac[0], postac[1].position);
@@ -153,21 +151,15 @@ public class Historia_008 : MonoBehaviour
 		m.kamera.position = new Vector3(17.5f, 34.5f, -3.79f);
 		m.kamera.rotation = Quaternion.Euler(-40f, -26f, 40f);
 		// All enemy units are hidden for the closing scene, so waves and crypts stay out of view.
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(m.panel.wrogieJednostki);
-		while (enumerator.MoveNext())
+		foreach (Transform jednostka in m.panel.wrogieJednostki)
 		{
-			Transform jednostka = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 			jednostka.gameObject.SetActive(false);
-			UnityRuntimeServices.Update(enumerator, jednostka);
 		}
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(m.panel.wlasneJednostki);
-		while (enumerator2.MoveNext())
+		foreach (Transform jednostka in m.panel.wlasneJednostki)
 		{
-			Transform jednostka2 = (Transform)RuntimeServices.Coerce(enumerator2.Current, typeof(Transform));
-			if (jednostka2 != postac[0])
+			if (jednostka != postac[0])
 			{
-				jednostka2.gameObject.SetActive(false);
-				UnityRuntimeServices.Update(enumerator2, jednostka2);
+				jednostka.gameObject.SetActive(false);
 			}
 		}
 		// Slots 1 and 2 are overwritten here, which relies on H_0 having already filled them.
@@ -184,8 +176,8 @@ public class Historia_008 : MonoBehaviour
 		}
 		m.panel.Obrot(postac[2], postac[0].position);
 		m.panel.Obrot(postac[0], postac[2].position);
-		yield return new WaitForSeconds(m.Tekst(m.jasia, RuntimeServices.op_Addition(m.arcio, "! Finally I found you. Are you alright?"), postac[2]));
-		yield return new WaitForSeconds(m.Tekst(m.arcio, RuntimeServices.op_Addition(m.jasia, ", I too want to ask you a lot of questions but now, please, let me rest."), postac[0]));
+		yield return new WaitForSeconds(m.Tekst(m.jasia, m.arcio + "! Finally I found you. Are you alright?", postac[2]));
+		yield return new WaitForSeconds(m.Tekst(m.arcio, m.jasia + ", I too want to ask you a lot of questions but now, please, let me rest.", postac[0]));
 		yield return new WaitForSeconds(m.Tekst(m.jasia, "Of course, we will talk later.", postac[2]));
 		StartCoroutine(SledzenieKamera(postac[0]));
 		postac[0].GetComponent<AI>().KomendaRuch(new Vector2(13f, 19f));
@@ -211,7 +203,7 @@ public class Historia_008 : MonoBehaviour
 	public virtual IEnumerator SledzenieKamera(Transform obiekt)
 	{
 		// The camera stops following when the object is destroyed or the story scene ends.
-		while ((bool)obiekt && m.panel.historia)
+		while (obiekt && m.panel.historia)
 		{
 			m.kamera.position = obiekt.position + new Vector3(2.5f, -4.5f, -3.79f);
 			yield return new WaitForFixedUpdate();
@@ -270,7 +262,7 @@ public class Historia_008 : MonoBehaviour
 				{
 					// Units in a row are spread diagonally along (1,1), and the rows are shifted
 					// by (-1,1). For example, i=1 and q=2 gives (2,2)+(-1,1)=(1,3).
-					kierunek = new Vector2(1f, 1f) * (float)q + new Vector2(-1f, 1f) * (float)i;
+					kierunek = new Vector2(1f, 1f) * q + new Vector2(-1f, 1f) * i;
 					oddzial[id] = m.Nowa(rodzaj[i][q], m.wrogie, pozycja + kierunek);
 					oddzial[id].GetComponent<AI>().KomendaRuch(new Vector2(81f, 9f) + kierunek);
 					id++;
@@ -283,7 +275,7 @@ public class Historia_008 : MonoBehaviour
 
 	public virtual IEnumerator RatuszTest()
 	{
-		while ((bool)UnityEngine.Object.FindObjectOfType(typeof(Ratusz)))
+		while (UnityEngine.Object.FindObjectOfType(typeof(Ratusz)))
 		{
 			yield return new WaitForSeconds(1f);
 		}
@@ -297,14 +289,11 @@ public class Historia_008 : MonoBehaviour
 	public virtual IEnumerator TworzenieKrypta()
 	{
 		List<Transform> lista = new List<Transform>();
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(m.panel.wrogieJednostki);
-		while (enumerator.MoveNext())
+		foreach (Transform jednostka in m.panel.wrogieJednostki)
 		{
-			Transform jednostka = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 			if (jednostka.name == "Krypta")
 			{
 				lista.Add(jednostka);
-				UnityRuntimeServices.Update(enumerator, jednostka);
 			}
 		}
 		// There is one spawn counter per crypt, counted in 1 s ticks. A crypt spawns once its
@@ -332,11 +321,10 @@ public class Historia_008 : MonoBehaviour
 					// is spawned.
 					if (dane != -Vector2.one)
 					{
-						Vector2 vector = new Vector2(dane.x, dane.y);
 						// The spawn lies 2 units from the crypt, toward -dane. For example, a
 						// crypt at (10,10) with dane (-20,-10) gives a direction of (10,0) and a
 						// spawn point of (12,10).
-						Vector2 roznica = -vector - (Vector2)lista[i].position;
+						Vector2 roznica = -dane - (Vector2)lista[i].position;
 						Vector2 pozycja = (Vector2)lista[i].position + roznica.normalized * 2f;
 						m.Nowa(m.bies, m.wrogie, pozycja);
 						ladunki[i] = 0;
@@ -347,10 +335,6 @@ public class Historia_008 : MonoBehaviour
 		}
 		// Once every crypt is gone, the next story scene starts.
 		m.PoczatekHistoria();
-	}
-
-	public virtual void Main()
-	{
 	}
 
 	public Historia_008()

@@ -1,7 +1,5 @@
-using Boo.Lang.Runtime;
 using System.Collections;
 using System.Collections.Generic;
-using UnityScript.Lang;
 using UnityEngine;
 
 [AddComponentMenu("Historia/009")]
@@ -32,7 +30,7 @@ public class Historia_009 : MonoBehaviour
 	{
 		// Builds the coroutine name from historiaId, so a historiaId of 0 runs H_0 and 1 runs H_1.
 		// Any other id names a method that does not exist.
-		base.StartCoroutine(RuntimeServices.op_Addition("H_", this.m.historiaId));
+		base.StartCoroutine("H_" + this.m.historiaId);
 	}
 
 	public virtual IEnumerator H_0()
@@ -40,13 +38,13 @@ public class Historia_009 : MonoBehaviour
 		this.m.kamera.position = new Vector3(37.5f, 56.5f, -3.79f);
 		this.m.kamera.rotation = Quaternion.Euler(-40f, -26f, 40f);
 		this.m.panel.transform.position = new Vector2(33.5f, 57.5f);
-		this.postac.Add((Transform)this.m.gracz.bohater);
+		this.postac.Add(this.m.gracz.bohater);
 		this.postac[0].position = new Vector2(35f, 59f);
 		this.postac.Add(this.m.Nowa(this.m.kapitan, this.m.wlasne, new Vector2(35.5f, 60.5f)));
 		this.postac.Add(this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa[0], this.jednostkaMaterial[0], this.m.wlasne, new Vector2(37f, 60.5f)));
-		this.m.panel.Obrot((Transform)this.postac[1], this.postac[2].position);
-		this.m.panel.Obrot((Transform)this.postac[0], this.postac[2].position);
-		this.m.panel.Obrot((Transform)this.postac[2], this.postac[0].position);
+		this.m.panel.Obrot(this.postac[1], this.postac[2].position);
+		this.m.panel.Obrot(this.postac[0], this.postac[2].position);
+		this.m.panel.Obrot(this.postac[2], this.postac[0].position);
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "How did you find me?", this.postac[2]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.jasia, "Are you sure that you want to talk about it right now? Your soldiers are wainting for you.", this.postac[0]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Don't worry about them. So?", this.postac[2]));
@@ -54,8 +52,8 @@ public class Historia_009 : MonoBehaviour
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Are you angry that I didn't come to our meeting? I wanted to but...", this.postac[2]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.jasia, "Yea, I know but you could just try to apprize me about your plans!", this.postac[0]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Sorry I interrupted you. You can continue your story...", this.postac[2]));
-		yield return new WaitForSeconds(this.m.Tekst(this.m.jasia, RuntimeServices.op_Addition(RuntimeServices.op_Addition("What? *Irritation* After I ended talking with your oldest brother I headed out to meet you but I only found ", this.m.uber), ". He told me..."), this.postac[0]));
-		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, RuntimeServices.op_Addition(RuntimeServices.op_Addition("Wait a second. Did you spoke with ", this.m.najstarszyBrat), "?"), this.postac[2]));
+		yield return new WaitForSeconds(this.m.Tekst(this.m.jasia, "What? *Irritation* After I ended talking with your oldest brother I headed out to meet you but I only found " + this.m.uber + ". He told me...", this.postac[0]));
+		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Wait a second. Did you spoke with " + this.m.najstarszyBrat + "?", this.postac[2]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.jasia, "Yes... but it looks like he lost his mind...", this.postac[0]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "I must meet with him as well...", this.postac[2]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.unknown, "It... it... is coming...", null));
@@ -66,8 +64,8 @@ public class Historia_009 : MonoBehaviour
 		this.postac.Add(this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa[1], this.jednostkaMaterial[1], this.m.wlasne, new Vector2(8f, 87f)));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.garam, "Stupid people. You walk straight into my trap. It's time to active our small present.", this.postac[3]));
 		this.m.kamera.position = new Vector3(37.5f, 56.5f, -3.79f);
-		this.m.panel.Obrot((Transform)this.postac[0], this.postac[1].position);
-		this.m.panel.Obrot((Transform)this.postac[1], this.postac[0].position);
+		this.m.panel.Obrot(this.postac[0], this.postac[1].position);
+		this.m.panel.Obrot(this.postac[1], this.postac[0].position);
 		yield return new WaitForSeconds(this.m.Tekst(this.m.lizusKapitan, "Undead has return!", this.postac[1]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.jasia, "Take him to safe place. I will handle them.", this.postac[0]));
 		// Removes indices 1 to 3 from the scene but keeps them in the list, so postac[4] is the
@@ -93,24 +91,16 @@ public class Historia_009 : MonoBehaviour
 		// Picks the second matching unit for each name: numer starts at 1, so the first match is
 		// skipped and the next one is taken. If fewer than two units share a name, obiekt keeps
 		// the unit found on an earlier pass, or stays null on the first pass.
-		for (int i2 = 0; i2 < 5; i2++)
+		for (int i = 0; i < 5; i++)
 		{
 			int numer = 1;
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(this.m.panel.wlasneJednostki);
-			while (enumerator.MoveNext())
+			foreach (Transform jednostka in this.m.panel.wlasneJednostki)
 			{
-				object i3 = enumerator.Current;
-				if (!(i3 is Transform))
-				{
-					i3 = RuntimeServices.Coerce(i3, typeof(Transform));
-				}
-				Transform jednostka = (Transform)i3;
-				if (jednostka.name == nazwa[i2])
+				if (jednostka.name == nazwa[i])
 				{
 					if (numer <= 0)
 					{
 						obiekt = jednostka;
-						UnityRuntimeServices.Update(enumerator, jednostka);
 						break;
 					}
 					numer--;
@@ -138,24 +128,16 @@ public class Historia_009 : MonoBehaviour
 		this.BohaterZywot(new Vector2(5f, 92f));
 		this.m.kamera.position = new Vector3(6.5f, 88.5f, -3.79f);
 		this.m.kamera.rotation = Quaternion.Euler(-40f, -26f, 40f);
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(this.m.panel.wlasneJednostki);
-		while (enumerator.MoveNext())
+		foreach (Transform jednostka in this.m.panel.wlasneJednostki)
 		{
-			object i = enumerator.Current;
-			if (!(i is Transform))
-			{
-				i = RuntimeServices.Coerce(i, typeof(Transform));
-			}
-			Transform jednostka = (Transform)i;
 			if (jednostka != this.postac[0])
 			{
 				jednostka.gameObject.SetActive(false);
-				UnityRuntimeServices.Update(enumerator, jednostka);
 			}
 		}
 		this.postac[1] = this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa[1], this.jednostkaMaterial[1], this.m.wrogie, new Vector2(1.5f, 90.5f));
-		this.m.panel.Obrot((Transform)this.postac[0], this.postac[1].position);
-		this.m.panel.Obrot((Transform)this.postac[1], this.postac[0].position);
+		this.m.panel.Obrot(this.postac[0], this.postac[1].position);
+		this.m.panel.Obrot(this.postac[1], this.postac[0].position);
 		yield return new WaitForSeconds(this.m.Tekst(this.m.garam, "Hmmm... Something went wrong. Who are you?", this.postac[1]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.jasia, "I'm...", this.postac[0]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.garam, "No, please, don't trouble yourself. I won't remember you anyway. So where is your leader?", this.postac[1]));
@@ -176,8 +158,8 @@ public class Historia_009 : MonoBehaviour
 		{
 			yield return new WaitForFixedUpdate();
 		}
-		this.m.panel.Obrot((Transform)this.postac[0], this.postac[2].position);
-		this.m.panel.Obrot((Transform)this.postac[2], this.postac[0].position);
+		this.m.panel.Obrot(this.postac[0], this.postac[2].position);
+		this.m.panel.Obrot(this.postac[2], this.postac[0].position);
 		yield return new WaitForSeconds(this.m.Tekst(this.m.jasia, "Are you okay?", this.postac[0]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Why you didn't stop him?!", this.postac[2]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, " ... It doesn't matter now ... We should hurry up if we want to catch him. Follow me!", this.postac[2]));
@@ -239,7 +221,7 @@ public class Historia_009 : MonoBehaviour
 				{
 					// Lays out units diagonally: q steps along (1,1) and the row i shifts by
 					// (-1,1). For example i=1, q=2 gives an offset of (1,3).
-					Vector2 kierunek = new Vector2(1f, 1f) * (float)q + new Vector2(-1f, 1f) * (float)i;
+					Vector2 kierunek = new Vector2(1f, 1f) * q + new Vector2(-1f, 1f) * i;
 					oddzial[id] = this.m.Nowa(rodzaj[i][q], this.m.wrogie, pozycja + kierunek);
 					// Every unit marches to the same target with its own spawn offset added, so
 					// the wave keeps its shape.
@@ -321,7 +303,7 @@ public class Historia_009 : MonoBehaviour
 				// Range with int bounds excludes the maximum, so the index is always valid unless
 				// the list is empty, and an empty list makes the indexing fail.
 				int losowa = UnityEngine.Random.Range(0, this.m.panel.wlasneJednostki.Count);
-				obiekt = (Transform)this.m.panel.wlasneJednostki[losowa];
+				obiekt = this.m.panel.wlasneJednostki[losowa];
 				warunek++;
 				if (warunek > 1000)
 				{
