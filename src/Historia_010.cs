@@ -142,7 +142,7 @@ public class Historia_010 : MonoBehaviour {
 ;
 		var czas = 50;
 		// The first wave comes after 10 s, then one every czas (50 s).
-		yield return new WaitForSeconds(10);;
+		yield return new WaitForSeconds(10);
 		var p = 0;
 		while (!m.panel.historia) {
 			var rodzaj = new string[][] {
@@ -182,7 +182,7 @@ public class Historia_010 : MonoBehaviour {
 					id++;
 				}
 			}
-			yield return new WaitForSeconds(czas);;
+			yield return new WaitForSeconds(czas);
 			// Growth applies after wave p has been sent, so it shows from wave p+1. Row 0 reaches
 			// 4, row 1 reaches 4 and row 2 reaches 2. Rows 0 and 1 hit the full length of their
 			// rodzaj row, so any extra increase would index past it.
@@ -201,7 +201,7 @@ public class Historia_010 : MonoBehaviour {
 		}
 ;
 		var czas = 50;
-		yield return new WaitForSeconds(10);;
+		yield return new WaitForSeconds(10);
 		var p = 0;
 		while (!m.panel.historia) {
 			var rodzaj = new string[][] {
@@ -242,7 +242,7 @@ public class Historia_010 : MonoBehaviour {
 					id++;
 				}
 			}
-			yield return new WaitForSeconds(czas);;
+			yield return new WaitForSeconds(czas);
 			// Here the caps are 4, 3 and 1, so all indices stay within rodzaj's rows of four.
 			if (p == 6) warunek[0]++;
 			if (p == 4 || p == 7) warunek[1]++;
@@ -252,12 +252,12 @@ public class Historia_010 : MonoBehaviour {
 	}
 	
 	public virtual IEnumerator Przegrana() {
-		while (m.panel.sojuszniczeJednostki.Count > 0) yield return new WaitForSeconds(1);;
+		while (m.panel.sojuszniczeJednostki.Count > 0) yield return new WaitForSeconds(1);
 		m.Przegrana();
 	}
 	
 	public virtual IEnumerator Wygrana() {
-		while (m.panel.wrogieJednostki.Count > 0) yield return new WaitForSeconds(1);;
+		while (m.panel.wrogieJednostki.Count > 0) yield return new WaitForSeconds(1);
 		m.PoczatekHistoria();
 	}
 }

@@ -52,7 +52,7 @@ public class Historia_011 : UnityEngine.MonoBehaviour
 	{
 		// The scene coroutine is picked by name, so historiaId 0 runs H_0 and 1 runs H_1. Any
 		// other id names a coroutine this class lacks.
-		StartCoroutine(((System.String)Boo.Lang.Runtime.RuntimeServices.Coerce(("H_" + m.historiaId), typeof(System.String))));
+		StartCoroutine("H_" + m.historiaId);
 	}
 
 	public virtual void BohaterZywot(UnityEngine.Vector2 pozycja)
@@ -130,14 +130,14 @@ public class Historia_011 : UnityEngine.MonoBehaviour
 		{
 			// Corpses are tagged as enemies and named as ghouls, which presumably lets them rise
 			// later. The random Z rotation varies how they lie.
-			UnityEngine.GameObject trup = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(m.panel.zwloki, punkt + roznica[i], UnityEngine.Quaternion.Euler(0, 0, UnityEngine.Random.value * 360)));
+			UnityEngine.GameObject trup = UnityEngine.Object.Instantiate(m.panel.zwloki, punkt + roznica[i], UnityEngine.Quaternion.Euler(0, 0, UnityEngine.Random.value * 360));
 			trup.tag = m.wrogie;
 			trup.name = m.ghul;
 		}
 		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.jasia, "Because of your stupid decision only more men will die! Do what you want, I\'m taking back my soldiers, they won\'t risk their lives anymore. Goodbye \'Your Majesty\'.", postac[1]));
 		punkt = new UnityEngine.Vector2(76, 4);
 		postac[1].GetComponent<AI>().KomendaRuch(punkt + roznica[0]);
-		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.arcio, ((System.String)Boo.Lang.Runtime.RuntimeServices.Coerce((m.jasia + "! Wait!"), typeof(System.String))), postac[0]));
+		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.arcio, m.jasia + "! Wait!", postac[0]));
 		// The companion is destroyed only after her exit line, while she is still walking off.
 		UnityEngine.Object.Destroy(postac[1].gameObject);
 		m.panel.Obrot(postac[0], postac[2].position);
@@ -200,18 +200,18 @@ public class Historia_011 : UnityEngine.MonoBehaviour
 		postac[1] = m.Nowa(m.kapitan, m.wlasne, new UnityEngine.Vector2(43, 65.5f));
 		m.panel.Obrot(postac[1], postac[0].position);
 		m.panel.Obrot(postac[0], postac[1].position);
-		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.arcio, ((System.String)Boo.Lang.Runtime.RuntimeServices.Coerce((m.zlyWampir + "! Is that everything what you\'ve got?"), typeof(System.String))), postac[0]));
+		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.arcio, m.zlyWampir + "! Is that everything what you\'ve got?", postac[0]));
 		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.lizusKapitan, "What do we do now, Your Highness.", postac[1]));
-		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.arcio, ((System.String)Boo.Lang.Runtime.RuntimeServices.Coerce((((System.String)Boo.Lang.Runtime.RuntimeServices.Coerce("Now we will find ", typeof(System.String))) + m.zlyWampir + " and we will drag him out from his lodge! After that..."), typeof(System.String))), postac[0]));
+		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.arcio, "Now we will find " + m.zlyWampir + " and we will drag him out from his lodge! After that...", postac[0]));
 		// The captain is killed and the vampire appears at the same spot under a fire effect,
 		// replacing him in slot 1.
 		m.Usmiercenie(postac[1]);
-		((UnityEngine.GameObject)UnityEngine.Object.Instantiate(efektOgnia)).transform.position = new UnityEngine.Vector2(44, 65.5f);
+		UnityEngine.Object.Instantiate(efektOgnia).transform.position = new UnityEngine.Vector2(44, 65.5f);
 		postac[1] = m.JednostkaNiestandardowa(jednostkaNiestandardowa[2], jednostkaMaterial[2], m.wrogie, new UnityEngine.Vector2(44, 65.5f));
 		m.panel.Obrot(postac[1], postac[0].position);
 		m.panel.Obrot(postac[0], postac[1].position);
 		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.zlyWampir, "Stupid people.", postac[1]));
-		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.arcio, ((System.String)Boo.Lang.Runtime.RuntimeServices.Coerce((m.lizusKapitan + "! No!"), typeof(System.String))), postac[0]));
+		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.arcio, m.lizusKapitan + "! No!", postac[0]));
 		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.zlyWampir, "Your arrogance is just funny. You think that you can control this world. He will never belong to you. You\'re to weak for it.", postac[1]));
 		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.arcio, "You will regret that!", postac[0]));
 		yield return new UnityEngine.WaitForSeconds(m.Tekst(m.zlyWampir, "And this is the best example to this what I were talking about. What can you do?", postac[1]));
@@ -335,9 +335,5 @@ public class Historia_011 : UnityEngine.MonoBehaviour
 		// This is reached only once every recorded crypt and slaughterhouse is gone. It starts the
 		// next scene, which is H_1 if historiaId is advanced elsewhere.
 		m.PoczatekHistoria();
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -18,14 +18,10 @@ public class Historia_012 : Historia
     private List<Transform> postac = new List<Transform>();
     private Transform[] startowe;
 
-    public Historia_012()
-    {
-    }
-
     public override void Przygotowanie()
     {
         this.m = (Misja) this.GetComponent(typeof (Misja));
-        ((Gracz) ((Component) this.m.panel).GetComponent(typeof (Gracz))).dostepnosc = new string[]
+        ((Gracz) this.m.panel.GetComponent(typeof (Gracz))).dostepnosc = new string[]
         {
             "Zloto", "Piechur", "Strzelec", "Ozywianie", "Czarodziejka", "Atak1", "Obrona1", "Atak2",
             "Obrona2", "Atak3", "Obrona3", "Kanonier", "Twierdza", "WiezaStrzala", "Rycerz", "Helikopter"
@@ -34,24 +30,24 @@ public class Historia_012 : Historia
 
     public override void Rozruch()
     {
-        StartCoroutine((Boo.Lang.Runtime.RuntimeServices.op_Addition("H_", this.m.historiaId)));
+        StartCoroutine("H_" + this.m.historiaId);
     }
 
     public override void BohaterZywot(Vector2 pozycja)
     {
         // With no living hero, one is created; the result is read right after starting the
         // coroutine, so the slot holds whatever bohater is at that moment.
-        if (!((Gracz) ((Component) this.m.panel).GetComponent(typeof (Gracz))).bohater)
+        if (!((Gracz) this.m.panel.GetComponent(typeof (Gracz))).bohater)
         {
-            this.StartCoroutine((((Gracz) ((Component) this.m.panel).GetComponent(typeof (Gracz))).TworzenieBohater(pozycja)));
-            this.postac[0] = ((Gracz) ((Component) this.m.panel).GetComponent(typeof (Gracz))).bohater;
+            this.StartCoroutine((((Gracz) this.m.panel.GetComponent(typeof (Gracz))).TworzenieBohater(pozycja)));
+            this.postac[0] = ((Gracz) this.m.panel.GetComponent(typeof (Gracz))).bohater;
         }
         else
         {
             // Refreshes slot 0 when the stored Transform was destroyed, so the hero moved below is
             // the current one.
             if (!this.postac[0])
-                this.postac[0] = ((Gracz) ((Component) this.m.panel).GetComponent(typeof (Gracz))).bohater;
+                this.postac[0] = ((Gracz) this.m.panel.GetComponent(typeof (Gracz))).bohater;
             this.postac[0].position = pozycja;
         }
     }
@@ -77,22 +73,22 @@ public class Historia_012 : Historia
         this.m.panel.Obrot(this.postac[1], this.postac[0].position);
         yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "You probably had right. I can\'t defeat him alone.", this.postac[0]));
         this.m.panel.Obrot(this.postac[0], this.postac[2].position);
-        yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, (Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Go find ", this.m.jasia), ". Tell her that we need her help.")), this.postac[0]));
+        yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Go find " + this.m.jasia + ". Tell her that we need her help.", this.postac[0]));
         yield return new WaitForSeconds(this.m.Tekst(this.m.footman, "Yes Sir!", this.postac[2]));
-        ((Component) this.postac[2]).GetComponent<AI>().KomendaRuch(new Vector2(77, 1));
+        this.postac[2].GetComponent<AI>().KomendaRuch(new Vector2(77, 1));
         this.m.panel.Obrot(this.postac[0], this.postac[1].position);
         yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "And what should I do with you?", this.postac[0]));
         yield return new WaitForSeconds(this.m.Tekst(this.m.unknown, "He will help you.", null));
         yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "It\'s last chance. Don\'t waste it.", this.postac[0]));
         this.postac[2].position = new Vector2(61, 10);
-        ((Component) this.postac[2]).GetComponent<AI>().KomendaRuch(new Vector2(66, 9));
+        this.postac[2].GetComponent<AI>().KomendaRuch(new Vector2(66, 9));
         yield return new WaitForSeconds(this.m.Tekst(this.m.footman, "We\'re under attack!", this.postac[2]));
         yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Then show me what you\'ve got.", this.postac[0]));
         yield return new WaitForSeconds(this.m.Tekst(this.m.garam, "With pleasure.", this.postac[1]));
         // Empty text clears the dialogue box before the units move out.
         this.m.Tekst(string.Empty, string.Empty, null);
         for (int index = 0; index < 3; ++index)
-            ((Component) this.postac[index]).GetComponent<AI>().KomendaRuch(new Vector2(41, 31));
+            this.postac[index].GetComponent<AI>().KomendaRuch(new Vector2(41, 31));
         Vector3 punkt = new Vector3(49.5f, 26.5f, -3.79f);
         // Moves the camera 0.075 units per physics step until it is within 0.05 of the target,
         // then gameplay starts along with the three background routines.
@@ -113,28 +109,16 @@ public class Historia_012 : Historia
         this.m.kamera.position = new Vector3(75.5f, 39.5f, -3.79f);
         this.m.kamera.rotation = Quaternion.Euler(-40, -26, 40);
         // Hides every enemy unit so only the scripted characters stay visible in the final scene.
-        IEnumerator wrogie = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.m.panel.wrogieJednostki);
-        while (wrogie.MoveNext())
+        foreach (Transform jednostka in this.m.panel.wrogieJednostki)
         {
-            object obj = wrogie.Current;
-            if (!(obj is Transform))
-                obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof (Transform));
-            Transform jednostka = (Transform) obj;
-            ((Component) jednostka).gameObject.SetActive(false);
-            UnityScript.Lang.UnityRuntimeServices.Update(wrogie, jednostka);
+            jednostka.gameObject.SetActive(false);
         }
-        IEnumerator wlasne = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.m.panel.wlasneJednostki);
-        while (wlasne.MoveNext())
+        foreach (Transform jednostka in this.m.panel.wlasneJednostki)
         {
-            object obj = wlasne.Current;
-            if (!(obj is Transform))
-                obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof (Transform));
-            Transform jednostka = (Transform) obj;
             // The hero in slot 0 is the only own unit left active.
             if (jednostka != this.postac[0])
             {
-                ((Component) jednostka).gameObject.SetActive(false);
-                UnityScript.Lang.UnityRuntimeServices.Update(wlasne, jednostka);
+                jednostka.gameObject.SetActive(false);
             }
         }
         // Slot 1 is reused; the ally from the first cutscene is no longer referenced.
@@ -143,17 +127,17 @@ public class Historia_012 : Historia
         this.m.panel.Obrot(this.postac[0], this.postac[1].position);
         yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Tell to my men that they can rest for now but they have to be prepared for another fight.", this.postac[0]));
         yield return new WaitForSeconds(this.m.Tekst(this.m.footman, "As you wish.", this.postac[1]));
-        ((Component) this.postac[1]).GetComponent<AI>().KomendaRuch(new Vector2(65, 37));
+        this.postac[1].GetComponent<AI>().KomendaRuch(new Vector2(65, 37));
         yield return new WaitForSeconds(1.2f);
-        ((Component) this.postac[1]).GetComponent<AI>().ruch = false;
+        this.postac[1].GetComponent<AI>().ruch = false;
         this.m.panel.Obrot(this.postac[1], this.postac[0].position);
         this.m.panel.Obrot(this.postac[0], this.postac[1].position);
-        yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, (Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Wait! Some news from ", this.m.jasia), "?")), this.postac[0]));
+        yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Wait! Some news from " + this.m.jasia + "?", this.postac[0]));
         yield return new WaitForSeconds(this.m.Tekst(this.m.footman, "Nothing Sir.", this.postac[1]));
-        ((Component) this.postac[1]).GetComponent<AI>().KomendaRuch(new Vector2(65, 37));
-        yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, (Boo.Lang.Runtime.RuntimeServices.op_Addition(this.m.jasia, ", where are you?")), this.postac[0]));
+        this.postac[1].GetComponent<AI>().KomendaRuch(new Vector2(65, 37));
+        yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, this.m.jasia + ", where are you?", this.postac[0]));
         this.postac[1] = this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa[1], this.jednostkaMaterial[1], this.m.wrogie, new Vector2(71, 43));
-        ((GameObject) Instantiate((UnityEngine.Object) this.efektOgnia, this.postac[1].position, this.efektOgnia.transform.rotation)).transform.parent = this.postac[1];
+        Instantiate(this.efektOgnia, this.postac[1].position, this.efektOgnia.transform.rotation).transform.parent = this.postac[1];
         this.m.panel.Obrot(this.postac[1], this.postac[0].position);
         this.m.panel.Obrot(this.postac[0], this.postac[1].position);
         yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "It\'s you again.", this.postac[0]));
@@ -161,14 +145,14 @@ public class Historia_012 : Historia
         // Gives units a fresh enemy search so the new hostile unit is noticed and the fight
         // starts.
         this.m.panel.WyszukiwanieWrogowie();
-        yield return new WaitForSeconds((float) 3);
-        AI ai = ((Component) this.postac[0]).GetComponent<AI>();
+        yield return new WaitForSeconds(3);
+        AI ai = this.postac[0].GetComponent<AI>();
         // The hero's AI is disabled and both targets cleared so the scripted death is not
         // interrupted by further combat.
         ai.anime.Play("Death");
-        ((Behaviour) ai).enabled = false;
+        ai.enabled = false;
         ai.wrog = null;
-        ai = ((Component) this.postac[1]).GetComponent<AI>();
+        ai = this.postac[1].GetComponent<AI>();
         ai.wrog = null;
         ai.anime.Play("Stand");
         yield return new WaitForSeconds(this.m.Tekst(this.m.zlyWampir, "Weak, to weak.", this.postac[1]));
@@ -181,7 +165,7 @@ public class Historia_012 : Historia
         // Polled once per second; PoczatekHistoria runs once the enemy list is empty, which leads
         // into the final scene.
         while ((this.m.panel.wrogieJednostki.Count > 0))
-            yield return new WaitForSeconds((float) 1);
+            yield return new WaitForSeconds(1);
         this.m.PoczatekHistoria();
     }
 
@@ -190,7 +174,7 @@ public class Historia_012 : Historia
         int[] warunek = new int[]{4, 4, 1};
         int czas = 170;
         string[][] rodzaj = new string[][]{new string[]{this.m.ghul, this.m.plugastwo, this.m.plugastwo, this.m.ghul}, new string[]{this.m.bies, this.m.nekromanta, this.m.nekromanta, this.m.bies}, new string[]{this.m.wozMiesa, this.m.wozMiesa, this.m.wozMiesa, this.m.wozMiesa}};
-        Vector2 pozycja = new Vector2((float) 16, (float) 64);
+        Vector2 pozycja = new Vector2(16, 64);
         // Squad size is the sum of warunek, here 4 + 4 + 1 = 9; each row i of rodzaj must have at
         // least warunek[i] entries.
         int ilosc = warunek[0] + warunek[1] + warunek[2];
@@ -219,13 +203,8 @@ public class Historia_012 : Historia
     {
         List<Transform> lista = new List<Transform>();
         List<string> wrog = new List<string>();
-        IEnumerator enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.m.panel.wrogieJednostki);
-        while (enumerator.MoveNext())
+        foreach (Transform jednostka in this.m.panel.wrogieJednostki)
         {
-            object obj = enumerator.Current;
-            if (!(obj is Transform))
-                obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof (Transform));
-            Transform jednostka = (Transform) obj;
             string nazwa = string.Empty;
             // Only buildings named "Krypta" or "Rzeznia" spawn monsters; every other enemy unit is
             // skipped, and lista and wrog stay parallel because both are added to together.
@@ -236,7 +215,6 @@ public class Historia_012 : Historia
             if (nazwa == string.Empty)
                 continue;
             lista.Add(jednostka);
-            UnityScript.Lang.UnityRuntimeServices.Update(enumerator, jednostka);
             wrog.Add(nazwa);
         }
         // One counter per building, indexed in step with lista and wrog; removals shift lista and
@@ -276,11 +254,7 @@ public class Historia_012 : Historia
                         ladunki[i] = 0;
                     }
                 }
-            yield return new WaitForSeconds((float) 1);
+            yield return new WaitForSeconds(1);
         }
-    }
-
-    public override void Main()
-    {
     }
 }

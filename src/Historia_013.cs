@@ -46,7 +46,7 @@ public class Historia_013 : MonoBehaviour{
 		postac[0].position = new Vector2(14, 9.5f);
 		postac[0].rotation = Quaternion.Euler(0, 0, -45);
 		postac.Add(m.JednostkaNiestandardowa(jednostkaNiestandardowa[0], jednostkaMaterial[0], m.wlasne, new Vector2(-20, 0)));
-		((AI)postac[1].GetComponent<AI>()).enabled = false;
+		postac[1].GetComponent<AI>().enabled = false;
 		Animation anime = postac[1].GetComponent<AI>().anime;
 		anime.Play("Death");
 		// Jumping to the end of Death shows the hero already lying dead.
@@ -116,7 +116,7 @@ public class Historia_013 : MonoBehaviour{
 				// this attacker.
 				if(dane.zdrowie < 400){
 					Destroy(dane.gameObject);
-					GameObject particle = Instantiate(efektOgnia, dane.transform.position, efektOgnia.transform.rotation) as GameObject;
+					GameObject particle = Instantiate(efektOgnia, dane.transform.position, efektOgnia.transform.rotation);
 					yield return new WaitForSeconds(2);
 					particle.GetComponent<ParticleSystem>().Stop();
 					// Stopping first and destroying 4 seconds later lets the emitted particles
@@ -157,9 +157,6 @@ public class Historia_013 : MonoBehaviour{
 			// On the last step the mine's resource is set to 1 for the final five minutes.
 			if(wygrana == 0) ((Surowiec)GameObject.Find("Kopalnia").GetComponent(typeof(Surowiec))).surowiec = 1;
 		}
-	}
-	
-	public virtual void Main(){
 	}
 	//eof
 }

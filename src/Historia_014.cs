@@ -1,7 +1,5 @@
-using Boo.Lang.Runtime;
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 [AddComponentMenu("Historia/014")]
@@ -38,7 +36,7 @@ public class Historia_014 : MonoBehaviour
     {
         // Builds the method name from the mission's story step, e.g. step 2 starts coroutine
         // "H_2"; a step with no matching H_ method is not started.
-        StartCoroutine(RuntimeServices.op_Addition("H_", m.historiaId));
+        StartCoroutine("H_" + m.historiaId);
     }
 
     /// <summary>
@@ -100,32 +98,25 @@ public class Historia_014 : MonoBehaviour
         m.kamera.rotation = Quaternion.Euler(-10f, -45f, 80f);
         // Hides every enemy and every ally except the hero so the cutscene shows only the scripted
         // characters.
-        System.Collections.IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(m.panel.wrogieJednostki);
-        while (enumerator.MoveNext())
+        foreach (Transform jednostka in m.panel.wrogieJednostki)
         {
-            Transform jednostka = RuntimeServices.Coerce(enumerator.Current, typeof(Transform)) as Transform;
             jednostka.gameObject.SetActive(false);
-            UnityRuntimeServices.Update(enumerator, jednostka);
         }
 
-        System.Collections.IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(m.panel.wlasneJednostki);
-        while (enumerator2.MoveNext())
+        foreach (Transform jednostka in m.panel.wlasneJednostki)
         {
-            Transform jednostka2 = RuntimeServices.Coerce(enumerator2.Current, typeof(Transform)) as Transform;
-            // Only units that are hidden are written back through Update; the hero is left as is.
-            if (!(jednostka2 == postac[0]))
+            if (!(jednostka == postac[0]))
             {
-                jednostka2.gameObject.SetActive(false);
-                UnityRuntimeServices.Update(enumerator2, jednostka2);
+                jednostka.gameObject.SetActive(false);
             }
         }
 
         // Runs by name so the string StopCoroutine below can end it once the walk is done.
         StartCoroutine("SledzenieKamera", postac[0]);
-        AI aI = (postac[0].GetComponent(typeof(AI)) as AI);
-        aI.KomendaRuch(new Vector2(8f, 92f));
+        AI ai = (postac[0].GetComponent(typeof(AI)) as AI);
+        ai.KomendaRuch(new Vector2(8f, 92f));
         // Waits until the AI reports the move has finished, checking once per physics step.
-        while (aI.ruch)
+        while (ai.ruch)
         {
             yield return new WaitForFixedUpdate();
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityScript.Lang;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using System.Collections;
 using Object = UnityEngine.Object;
-using Boo.Lang.Runtime;
 
 [System.Serializable]
 [AddComponentMenu("Historia/016")]
@@ -166,12 +164,12 @@ postac[0].position = pozycja;
   yield return new WaitForSeconds(0.2f);
   for(var i=0; i< ilosc; i++)
   {
-   var ai = oddzial[i];
-   if(ai)
-   if(ai.position.x<=149)
+   var jednostka = oddzial[i];
+   if(jednostka)
+   if(jednostka.position.x<=149)
    continue;
-   if(ai)
-   Object.Destroy(ai.gameObject);
+   if(jednostka)
+   Object.Destroy(jednostka.gameObject);
    oddzial.RemoveAt(i);
    ilosc--;
   }
@@ -231,6 +229,4 @@ postac[0].position = pozycja;
   (this.GetComponent(typeof (SI)) as SI).StartCoroutine("ZarzadzanieOddzial", oddzial.ToList());
   }
  }
-
-  public virtual void Main () {}
 }

@@ -185,23 +185,19 @@ public class Historia_017 : MonoBehaviour {
 	{
 		int[] ilosc = new int[]{2,1};
 		string[] nazwa = new string[]{m.piechur,m.strzelec};	
-		var k = ilosc[0]+ilosc[1];
-		var obiekt=new Transform[k];	
-		var f=0;
+		var liczba = ilosc[0]+ilosc[1];
+		var obiekt=new Transform[liczba];	
+		var id=0;
 		for(int i=0;i<2;i++){
 			for(int j=0;j<ilosc[i];j++){
 				// Row i along the direction, column j along the side: two infantry side by side,
 				// one archer behind.
 				var wektor=bok*j+kierunek*i;
-				obiekt[f]=m.Nowa(nazwa[i],m.wrogie,pozycja+wektor);
-				f++;
+				obiekt[id]=m.Nowa(nazwa[i],m.wrogie,pozycja+wektor);
+				id++;
 			}
 		}
 		GetComponent<SI>().StartCoroutine("ZarzadzanieOddzial",obiekt.ToList());			
-	}
-
-	public virtual void Main ()
-	{
 	}
 
 	public Historia_017 ()

@@ -4,19 +4,19 @@ using System.Linq;
 using System.Collections.Generic;
 
 [System.Serializable]
-[AddComponentMenu("Historia/017")]
+[AddComponentMenu("Historia/018")]
 public class Historia_018 : MonoBehaviour
 {
 
 	public GameObject[] jednostkaNiestandardowa;
 	public Material[] jednostkaMaterial;
-	private int @czas = 210;
-	private Misja @m;
-	private List<Transform> @postac = new List<Transform>();
+	private int czas = 210;
+	private Misja m;
+	private List<Transform> postac = new List<Transform>();
 	public virtual void Przygotowanie()
 	{
-		@m = (Misja) GetComponent(typeof(Misja));
-		((Gracz) ((Component) m.panel).GetComponent(typeof(Gracz))).dostepnosc = new string[] {
+		m = (Misja) GetComponent(typeof(Misja));
+		((Gracz) m.panel.GetComponent(typeof(Gracz))).dostepnosc = new string[] {
 			"Zloto",
 			"Ghul",
 			"Bies",
@@ -41,21 +41,21 @@ public class Historia_018 : MonoBehaviour
 	/// Writes by index, so postac must already hold an entry at index 0. If the hero is gone, a new
 	/// one is created. Otherwise the existing hero is moved.
 	/// </summary>
-	public virtual void BohaterZywot(Vector2 @pozycja)
+	public virtual void BohaterZywot(Vector2 pozycja)
 	{
-		if (!((bool) ((Gracz) ((Component) m.panel).GetComponent(typeof(Gracz))).bohater))
+		if (!((Gracz) m.panel.GetComponent(typeof(Gracz))).bohater)
 		{
-			StartCoroutine(((Gracz) ((Component) m.panel).GetComponent(typeof(Gracz))).TworzenieBohater(pozycja));
+			StartCoroutine(((Gracz) m.panel.GetComponent(typeof(Gracz))).TworzenieBohater(pozycja));
 			// TworzenieBohater runs as a coroutine, so bohater may not be set yet at this point.
-			@postac[0] = ((Gracz) ((Component) m.panel).GetComponent(typeof(Gracz))).bohater;
+			postac[0] = ((Gracz) m.panel.GetComponent(typeof(Gracz))).bohater;
 		}
 		else
 		{
-			if (!((bool) postac[0]))
+			if (!postac[0])
 			{
-				@postac[0] = ((Gracz) ((Component) m.panel).GetComponent(typeof(Gracz))).bohater;
+				postac[0] = ((Gracz) m.panel.GetComponent(typeof(Gracz))).bohater;
 			}
-			@postac[0].position = pozycja;
+			postac[0].position = pozycja;
 		}
 	}
 
@@ -63,14 +63,14 @@ public class Historia_018 : MonoBehaviour
 	{
 		m.kamera.position = new Vector3(28.5f, 73.5f, -3.79f);
 		m.kamera.rotation = Quaternion.Euler(-40.0f, -26.0f, 40.0f);
-		((Component) m.panel).transform.position = new Vector2(38.0f, 7.5f);
+		m.panel.transform.position = new Vector2(38.0f, 7.5f);
 		// Index 0 is the hero and index 1 is the ally. H_1 and BohaterZywot rely on these
 		// positions.
-		@postac.Add(m.gracz.bohater);
-		@postac[0].position = new Vector2(36.0f, 10.5f);
-		@postac[0].rotation = Quaternion.Euler(0.0f, 0.0f, -45.0f);
-		@postac.Add(m.JednostkaNiestandardowa(jednostkaNiestandardowa[0], jednostkaMaterial[0], m.sojusznicze, new Vector2(37.0f, 9.5f)));
-		@postac[1].rotation = Quaternion.Euler(0.0f, 0.0f, 135.0f);
+		postac.Add(m.gracz.bohater);
+		postac[0].position = new Vector2(36.0f, 10.5f);
+		postac[0].rotation = Quaternion.Euler(0.0f, 0.0f, -45.0f);
+		postac.Add(m.JednostkaNiestandardowa(jednostkaNiestandardowa[0], jednostkaMaterial[0], m.sojusznicze, new Vector2(37.0f, 9.5f)));
+		postac[1].rotation = Quaternion.Euler(0.0f, 0.0f, 135.0f);
 		// The three enemy commanders. Killing all of them wins the mission.
 		Transform[] tablica = new Transform[3];
 		tablica[0] = m.JednostkaNiestandardowa(jednostkaNiestandardowa[1], jednostkaMaterial[1], m.wrogie, new Vector2(26.0f, 75.5f));
@@ -80,17 +80,17 @@ public class Historia_018 : MonoBehaviour
 		{
 			tablica[i].rotation = Quaternion.Euler(0.0f, 0.0f, -90.0f);
 		}
-		m.Nowa(m.bies, m.wlasne, new Vector2(36.0f, 11.5f)).rotation = @postac[0].rotation;
-		m.Nowa(m.bies, m.wlasne, new Vector2(35.0f, 10.5f)).rotation = @postac[0].rotation;
-		yield return new WaitForSeconds(m.Tekst(m.garam, "Expect me, there are another three leaders that want to take control of undead army.", @postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.arcio, "I guess that we are standing in front of their gates, aren't we?", @postac[1]));
-		yield return new WaitForSeconds(m.Tekst(m.garam, "Yes, you're right.", @postac[0]));
+		m.Nowa(m.bies, m.wlasne, new Vector2(36.0f, 11.5f)).rotation = postac[0].rotation;
+		m.Nowa(m.bies, m.wlasne, new Vector2(35.0f, 10.5f)).rotation = postac[0].rotation;
+		yield return new WaitForSeconds(m.Tekst(m.garam, "Expect me, there are another three leaders that want to take control of undead army.", postac[0]));
+		yield return new WaitForSeconds(m.Tekst(m.arcio, "I guess that we are standing in front of their gates, aren't we?", postac[1]));
+		yield return new WaitForSeconds(m.Tekst(m.garam, "Yes, you're right.", postac[0]));
 		m.kamera.position = new Vector3(38.5f, 6.5f, -3.79f);
-		yield return new WaitForSeconds(m.Tekst(m.arcio, "Okay, now you will get your chance to show me your battle skills. Defeat them and then you will become one of my commanders.", @postac[1]));
-		yield return new WaitForSeconds(m.Tekst(m.garam, "As you wish.", @postac[0]));
+		yield return new WaitForSeconds(m.Tekst(m.arcio, "Okay, now you will get your chance to show me your battle skills. Defeat them and then you will become one of my commanders.", postac[1]));
+		yield return new WaitForSeconds(m.Tekst(m.garam, "As you wish.", postac[0]));
 		// The list entry stays in place after the object is destroyed. H_1 overwrites it at index
 		// 1.
-		Destroy(((Component) @postac[1]).gameObject);
+		Destroy(postac[1].gameObject);
 		m.KoniecHistoria();
 		m.panel.Komunikat("Kill enemy commanders");
 		Przypisywanie();
@@ -105,28 +105,28 @@ public class Historia_018 : MonoBehaviour
 		// Hides every unit except the hero so the closing dialogue plays on a clear map.
 		foreach (Transform jednostka in m.panel.wlasneJednostki)
 		{
-			if (jednostka != @postac[0])
+			if (jednostka != postac[0])
 			{
-				((Component) jednostka).gameObject.SetActive(false);
+				jednostka.gameObject.SetActive(false);
 			}
 		}
 		foreach (Transform jednostka in m.panel.wrogieJednostki)
 		{
-			((Component) jednostka).gameObject.SetActive(false);
+			jednostka.gameObject.SetActive(false);
 		}
-		@postac[1] = m.JednostkaNiestandardowa(jednostkaNiestandardowa[0], jednostkaMaterial[0], m.sojusznicze, new Vector2(18.0f, 72.5f));
-		m.panel.Obrot(@postac[1], @postac[0].position);
-		m.panel.Obrot(@postac[0], @postac[1].position);
-		yield return new WaitForSeconds(m.Tekst(m.garam, "After such a big victory, nobody will challenge my authority. Undead army is on my command...", @postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.arcio, "What?", @postac[1]));
-		yield return new WaitForSeconds(m.Tekst(m.garam, "And of course I'm your servant but I have to be their leader because they won't accept someone like you as their commander.", @postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.arcio, "Someone like me?", @postac[1]));
-		yield return new WaitForSeconds(m.Tekst(m.garam, "Don't be mad. I'm not creator of my culture. We vampires just don't like demons...", @postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.arcio, "Demon? Me? And who exactly are you?", @postac[1]));
-		yield return new WaitForSeconds(m.Tekst(m.garam, "We're nobly creatures...", @postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.garam, "...of course in their opinion. I'm just want to see how undeads army is growing bigger and bigger.", @postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.arcio, "So you had chosen wrong ally because I'm gonna destroy you after I will gain my throne.", @postac[1]));
-		yield return new WaitForSeconds(m.Tekst(m.garam, "Let's say that I believe you.", @postac[0]));
+		postac[1] = m.JednostkaNiestandardowa(jednostkaNiestandardowa[0], jednostkaMaterial[0], m.sojusznicze, new Vector2(18.0f, 72.5f));
+		m.panel.Obrot(postac[1], postac[0].position);
+		m.panel.Obrot(postac[0], postac[1].position);
+		yield return new WaitForSeconds(m.Tekst(m.garam, "After such a big victory, nobody will challenge my authority. Undead army is on my command...", postac[0]));
+		yield return new WaitForSeconds(m.Tekst(m.arcio, "What?", postac[1]));
+		yield return new WaitForSeconds(m.Tekst(m.garam, "And of course I'm your servant but I have to be their leader because they won't accept someone like you as their commander.", postac[0]));
+		yield return new WaitForSeconds(m.Tekst(m.arcio, "Someone like me?", postac[1]));
+		yield return new WaitForSeconds(m.Tekst(m.garam, "Don't be mad. I'm not creator of my culture. We vampires just don't like demons...", postac[0]));
+		yield return new WaitForSeconds(m.Tekst(m.arcio, "Demon? Me? And who exactly are you?", postac[1]));
+		yield return new WaitForSeconds(m.Tekst(m.garam, "We're nobly creatures...", postac[0]));
+		yield return new WaitForSeconds(m.Tekst(m.garam, "...of course in their opinion. I'm just want to see how undeads army is growing bigger and bigger.", postac[0]));
+		yield return new WaitForSeconds(m.Tekst(m.arcio, "So you had chosen wrong ally because I'm gonna destroy you after I will gain my throne.", postac[1]));
+		yield return new WaitForSeconds(m.Tekst(m.garam, "Let's say that I believe you.", postac[0]));
 		m.Wygrana();
 	}
 
@@ -140,7 +140,7 @@ public class Historia_018 : MonoBehaviour
 		{
 			// Only these two building names produce squads. Slots left empty stay null, and
 			// Produkcja skips them.
-			if (((Object) jednostka).name == "Krypta" || ((Object) jednostka).name == "Rzeznia")
+			if (jednostka.name == "Krypta" || jednostka.name == "Rzeznia")
 			{
 				tablicaJednostka[indeks++] = jednostka;
 			}
@@ -167,13 +167,13 @@ public class Historia_018 : MonoBehaviour
 			Transform obiekt = null;
 			foreach (Transform jednostka in tablica)
 			{
-				if ((bool) jednostka)
+				if (jednostka)
 				{
 					obiekt = jednostka;
 					break;
 				}
 			}
-			if (!((bool) obiekt) || m.panel.historia)
+			if (!obiekt || m.panel.historia)
 			{
 				break;
 			}
@@ -213,7 +213,7 @@ public class Historia_018 : MonoBehaviour
 	{
 		foreach (Transform jednostka in tablica)
 		{
-			if ((bool) jednostka)
+			if (jednostka)
 			{
 				return false;
 			}
@@ -221,7 +221,7 @@ public class Historia_018 : MonoBehaviour
 		return true;
 	}
 
-	public virtual void TworzenieOddzial(Vector2 @pozycja, Vector2 @kierunek, Vector2 @bok, int[] @warunek)
+	public virtual void TworzenieOddzial(Vector2 pozycja, Vector2 kierunek, Vector2 bok, int[] warunek)
 	{
 		string[] rodzaj = new string[] {
 			m.plugastwo,
@@ -245,10 +245,6 @@ public class Historia_018 : MonoBehaviour
 				indeks++;
 			}
 		}
-		((SI) ((Component) this).GetComponent(typeof(SI))).StartCoroutine("ZarzadzanieOddzial", (object) oddzial.ToList());
-	}
-
-	public virtual void Main()
-	{
+		((SI) GetComponent(typeof(SI))).StartCoroutine("ZarzadzanieOddzial", oddzial.ToList());
 	}
 }

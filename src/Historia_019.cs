@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityScript.Lang;
-using Boo.Lang.Runtime;
 
 [Serializable]
-[AddComponentMenu("Historia/017")]
+[AddComponentMenu("Historia/019")]
 public class Historia_019 : Historia
 {
 	public GameObject jednostkaNiestandardowa;
@@ -48,12 +46,12 @@ public class Historia_019 : Historia
 	{
 		// Runs the scene coroutine named "H_" plus the scene id, so H_0 and H_1 must keep these
 		// names.
-		StartCoroutine(RuntimeServices.op_Addition("H_", m.historiaId));
+		StartCoroutine("H_" + m.historiaId);
 	}
 
 	public override void BohaterZywot(Vector2 pozycja)
 	{
-		if (!(bool)((Gracz)m.panel.GetComponent(typeof(Gracz))).bohater)
+		if (!((Gracz)m.panel.GetComponent(typeof(Gracz))).bohater)
 		{
 			StartCoroutine(((Gracz)m.panel.GetComponent(typeof(Gracz))).TworzenieBohater(pozycja));
 			// The hero slot is filled here right after creation is started; a null check below
@@ -84,8 +82,8 @@ public class Historia_019 : Historia
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Finally! After six months I came back to my homeland...", postac[0]));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Even my father for my arrival prepared a huge welcoming committee. I'm really grateful but I would be even happier when he wouldn't want to use this army to kill me...", postac[0]));
 		m.panel.Obrot(obiekt, postac[0].position);
-		((AI)postac[1].GetComponent<AI>()).KomendaRuch(new Vector2(29f, 19.5f));
-		yield return new WaitForSeconds(m.Tekst(m.necromancer, RuntimeServices.op_Addition(RuntimeServices.op_Addition("My Lord, ", m.garam), " returned."), obiekt));
+		postac[1].GetComponent<AI>().KomendaRuch(new Vector2(29f, 19.5f));
+		yield return new WaitForSeconds(m.Tekst(m.necromancer, "My Lord, " + m.garam + " returned.", obiekt));
 		m.panel.Obrot(postac[1], postac[0].position);
 		m.panel.Obrot(postac[0], postac[1].position);
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Did you tell him about my arrival?", postac[0]));
@@ -95,11 +93,11 @@ public class Historia_019 : Historia
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "And they didn't kill you?!", postac[0]));
 		yield return new WaitForSeconds(m.Tekst(m.garam, "No... They were speaking something about knightly code or something like that...", postac[1]));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "I understand. Who will be their commander?", postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.garam, RuntimeServices.op_Addition(m.uber, ", Your Highness."), postac[1]));
+		yield return new WaitForSeconds(m.Tekst(m.garam, m.uber + ", Your Highness.", postac[1]));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Nice. I will kill him with pleasure. Did he want to tell me something?", postac[0]));
 		yield return new WaitForSeconds(m.Tekst(m.garam, "No, he told me that he is gonna speak with you in jail.", postac[1]));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "We will see...", postac[0]));
-		((AI)postac[1].GetComponent<AI>()).KomendaRuch(new Vector2(42f, 16f));
+		postac[1].GetComponent<AI>().KomendaRuch(new Vector2(42f, 16f));
 		m.KoniecHistoria();
 		m.panel.Komunikat("Kill 260 enemy's soldiers");
 		// Reinforcements and waves start only after the dialogue ends with KoniecHistoria.
@@ -117,39 +115,23 @@ public class Historia_019 : Historia
 		BohaterZywot(new Vector2(72f, 18.5f));
 		m.kamera.position = new Vector3(74.5f, 16.5f, -3.79f);
 		m.kamera.rotation = Quaternion.Euler(-40f, -26f, 40f);
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(m.panel.wlasneJednostki);
-		while (enumerator.MoveNext())
+		foreach (Transform jednostka in m.panel.wlasneJednostki)
 		{
-			object current = enumerator.Current;
-			if (!(current is Transform))
-			{
-				current = RuntimeServices.Coerce(current, typeof(Transform));
-			}
-			Transform jednostka = (Transform)current;
 			// Hide every own unit except the hero, and every allied unit below, so only the two
 			// speakers remain for the closing scene.
 			if (jednostka != postac[0])
 			{
 				jednostka.gameObject.SetActive(false);
-				UnityRuntimeServices.Update(enumerator, jednostka);
 			}
 		}
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(m.panel.sojuszniczeJednostki);
-		while (enumerator2.MoveNext())
+		foreach (Transform jednostka in m.panel.sojuszniczeJednostki)
 		{
-			object current2 = enumerator2.Current;
-			if (!(current2 is Transform))
-			{
-				current2 = RuntimeServices.Coerce(current2, typeof(Transform));
-			}
-			Transform jednostka = (Transform)current2;
 			jednostka.gameObject.SetActive(false);
-			UnityRuntimeServices.Update(enumerator2, jednostka);
 		}
 		postac[1] = m.JednostkaNiestandardowa(jednostkaNiestandardowa, jednostkaMaterial, m.sojusznicze, new Vector2(72f, 20.5f));
 		postac[0].rotation = Quaternion.identity;
 		postac[1].rotation = Quaternion.identity;
-		yield return new WaitForSeconds(m.Tekst(m.arcio, RuntimeServices.op_Addition(m.uber, ", is it all you've got? I'm little disappointed..."), postac[0]));
+		yield return new WaitForSeconds(m.Tekst(m.arcio, m.uber + ", is it all you've got? I'm little disappointed...", postac[0]));
 		m.panel.Obrot(postac[1], postac[0].position);
 		yield return new WaitForSeconds(m.Tekst(m.garam, "No, it isn't. I heard that was only diversion. When we were fighting, our enemy's cavalry surrounded us.", postac[1]));
 		m.panel.Obrot(postac[0], postac[1].position);
@@ -166,7 +148,7 @@ public class Historia_019 : Historia
 	{
 		// At most three living units per building; a destroyed unit frees its slot.
 		Transform[] tablica = new Transform[3];
-		while ((bool)budynek)
+		while (budynek)
 		{
 			// At most one unit per 30 seconds per building.
 			yield return new WaitForSeconds(30f);
@@ -197,7 +179,7 @@ public class Historia_019 : Historia
 				}
 			}
 			tablica[i] = m.Nowa(nazwa, m.sojusznicze, pozycja);
-			((AI)tablica[i].GetComponent<AI>()).KomendaRuch(cel);
+			tablica[i].GetComponent<AI>().KomendaRuch(cel);
 		}
 	}
 
@@ -205,10 +187,10 @@ public class Historia_019 : Historia
 	{
 		// Starts from the companion placed in the opening scene, so his first replacement only
 		// comes after he dies.
-		Transform postac = this.postac[1];
-		while ((bool)budynek)
+		Transform towarzysz = postac[1];
+		while (budynek)
 		{
-			while ((bool)postac)
+			while (towarzysz)
 			{
 				yield return new WaitForSeconds(1f);
 			}
@@ -219,8 +201,8 @@ public class Historia_019 : Historia
 			{
 				break;
 			}
-			postac = m.JednostkaNiestandardowa(jednostkaNiestandardowa, jednostkaMaterial, m.sojusznicze, pozycja);
-			((AI)postac.GetComponent<AI>()).KomendaRuch(cel);
+			towarzysz = m.JednostkaNiestandardowa(jednostkaNiestandardowa, jednostkaMaterial, m.sojusznicze, pozycja);
+			towarzysz.GetComponent<AI>().KomendaRuch(cel);
 		}
 	}
 
@@ -279,11 +261,11 @@ public class Historia_019 : Historia
 		int powtorzenia = 0;
 		// Wave sizes run 3 for waves 0-4, then one more every 5 waves up to 10:
 		// 15+20+25+30+35+40+45+50 = 260, matching this counter and the goal message.
-		int toto = 260;
+		int pozostalo = 260;
 		for (int p = 0; p < 40; p++)
 		{
 			yield return new WaitForSeconds(20f);
-			m.panel.Komunikat(RuntimeServices.op_Addition("Left soldiers: ", toto));
+			m.panel.Komunikat("Left soldiers: " + pozostalo);
 			Transform[] oddzial = new Transform[ilosc];
 			int id = 0;
 			for (int i = 0; i < 3; i++)
@@ -294,8 +276,8 @@ public class Historia_019 : Historia
 					// type forms its own column.
 					Vector2 kierunek = Vector2.up * (float)j + Vector2.right * (float)i;
 					oddzial[id] = m.Nowa(rodzaj[i][j], m.wrogie, pozycja + kierunek);
-					--toto;
-					((AI)oddzial[id].GetComponent<AI>()).KomendaRuch(pozycja2);
+					--pozostalo;
+					oddzial[id].GetComponent<AI>().KomendaRuch(pozycja2);
 					++id;
 				}
 			}
@@ -320,9 +302,5 @@ public class Historia_019 : Historia
 			yield return new WaitForSeconds(1f);
 		}
 		m.PoczatekHistoria();
-	}
-
-	public override void Main()
-	{
 	}
 }
