@@ -1,9 +1,8 @@
 using UnityEngine;
 using System;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 [Serializable]
 [AddComponentMenu("Historia/020")]
@@ -24,7 +23,7 @@ public class Historia_020 : MonoBehaviour
 	{
 		// Starts the scene coroutine by name, "H_" plus historiaId, so H_0 and H_1 must keep these
 		// exact names and stay IEnumerator members of this class.
-		StartCoroutine(RuntimeServices.op_Addition("H_", m.historiaId));
+		StartCoroutine("H_" + m.historiaId);
 	}
 	
 	public virtual void BohaterZywot(Vector2 pozycja)
@@ -128,9 +127,9 @@ public class Historia_020 : MonoBehaviour
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "What do you mean?", postac[0]));
 		yield return new WaitForSeconds(m.Tekst(m.zlyDemon, "You have to find body for my soul.", null));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Where should I search?", postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.zlyDemon, RuntimeServices.op_Addition("In the city named ", m.miastoCzarodzieji), null));
+		yield return new WaitForSeconds(m.Tekst(m.zlyDemon, "In the city named " + m.miastoCzarodzieji, null));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "And what about my invasion?", postac[0]));
-		yield return new WaitForSeconds(m.Tekst(m.zlyDemon, RuntimeServices.op_Addition(m.garam, " will march your army. It won't take long."), null));
+		yield return new WaitForSeconds(m.Tekst(m.zlyDemon, m.garam + " will march your army. It won't take long.", null));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "I don't like this idea...", postac[0]));
 		m.Wygrana();
 	}
@@ -204,8 +203,8 @@ public class Historia_020 : MonoBehaviour
 	{
 		// The threshold is 30% of the health the base has when this starts, for example 1000 gives
 		// 300.
-		float polowa = dane.zdrowie*0.3f;
-		while (dane.zdrowie > polowa)
+		float prog = dane.zdrowie*0.3f;
+		while (dane.zdrowie > prog)
 		{
 			yield return new WaitForSeconds(1);
 		}
@@ -261,12 +260,12 @@ public class Historia_020 : MonoBehaviour
 		}
 	}
 	
-	public virtual void TworzenieOddzial2(Vector2 pozycja, int[] warunek, object ilosc)
+	public virtual void TworzenieOddzial2(Vector2 pozycja, int[] warunek, int ilosc)
 	{
 		string[] rodzaj = new string[]{m.piechur, m.strzelec, m.kanonier};
-		// ilosc must be a boxed int equal to the sum of warunek, or the array will be too small or
+		// ilosc must equal the sum of warunek, or the array will be too small or
 		// leave empty slots.
-		Transform[] jednostki = new Transform[RuntimeServices.UnboxInt32(ilosc)];
+		Transform[] jednostki = new Transform[ilosc];
 		int iterator = 0;
 		for (int i = 0; i < 3; i++)
 		{
@@ -277,6 +276,6 @@ public class Historia_020 : MonoBehaviour
 				iterator++;
 			}
 		}
-		((SI)GetComponent(typeof(SI))).StartCoroutine("ZarzadzanieOddzial", System.Linq.Enumerable.ToList<Transform>(jednostki));
+		((SI)GetComponent(typeof(SI))).StartCoroutine("ZarzadzanieOddzial", jednostki.ToList());
 	}
 }

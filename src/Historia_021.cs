@@ -161,7 +161,7 @@ public class Historia_021 : Historia
         // The damage is fixed at the start as a tenth of current health, so a unit dies after
         // about ten ticks, roughly one second, whatever its health.
         float wartosc = dane.zdrowie * 0.1f;
-        GameObject obiekt = (GameObject)Instantiate(spalanie, dane.transform.position, Quaternion.Euler(180, 0, 0));
+        GameObject obiekt = Instantiate(spalanie, dane.transform.position, Quaternion.Euler(180, 0, 0));
         // The flame is parented to the first child so it moves with the unit and is destroyed
         // along with it.
         obiekt.transform.parent = dane.transform.GetChild(0);
@@ -211,9 +211,5 @@ public class Historia_021 : Historia
             // ... 50, 40, then 40 from then on.
             if (czas > 40) czas -= 10;
         }
-    }
-    
-    public override void Main()
-    {
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-[AddComponentMenu("Historia/020")]
+[AddComponentMenu("Historia/022")]
 public class Historia_022 : Historia {
 	public GameObject jednostkaNiestandardowa;
 	public Material jednostkaMaterial;

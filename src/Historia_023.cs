@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-[AddComponentMenu("Historia/020")]
+[AddComponentMenu("Historia/023")]
 [System.Serializable]
 public class Historia_023 : MonoBehaviour
 {
@@ -84,9 +84,9 @@ public class Historia_023 : MonoBehaviour
         yield return new WaitForSeconds(m.Tekst(m.jasia, "No it isn't. Just tell me one word and we will leave this lands forever...", postac[1]));
         yield return new WaitForSeconds(m.Tekst(m.arcio, "I can't...", postac[0]));
         yield return new WaitForSeconds(m.Tekst(m.jasia, "I will have to kill you...", postac[1]));
-        ((AI) postac[1].GetComponent<AI>()).KomendaRuch(postac[1].position - (Vector3)(Vector2.up * 5));
+        postac[1].GetComponent<AI>().KomendaRuch(postac[1].position - (Vector3)(Vector2.up * 5));
         // Empty text clears the dialogue box before the ally walks off.
-        m.Tekst("", "", (Transform)null);
+        m.Tekst("", "", null);
         yield return new WaitForSeconds(2);
         Destroy(postac[1].gameObject);
         // The cutscene is ended before squads and the win check start, since TworzenieOddzial
@@ -112,47 +112,47 @@ public class Historia_023 : MonoBehaviour
         }   
 
         yield return new WaitForSeconds(m.Tekst(m.arcio, "I'm here. What's now?", postac[0]));
-        yield return new WaitForSeconds(m.Tekst(m.zlyDemon, "Step into artifact.", (Transform)null));
+        yield return new WaitForSeconds(m.Tekst(m.zlyDemon, "Step into artifact.", null));
 
         // Reuses slot 1; the ally from H_0 was destroyed, so the slot holds a dead reference.
         postac[1] = m.JednostkaNiestandardowa(jednostkaNiestandardowa, jednostkaMaterial, m.sojusznicze, new Vector2(7, 4));
         m.Tekst(m.jasia, "No! Stop it!", postac[1]);
-        ((AI) postac[1].GetComponent<AI>()).KomendaRuch(new Vector2(10, 7));
+        postac[1].GetComponent<AI>().KomendaRuch(new Vector2(10, 7));
         yield return new WaitForSeconds(2);
 
-        yield return new WaitForSeconds(m.Tekst(m.zlyDemon, "She again?! Kill her!", (Transform)null));
+        yield return new WaitForSeconds(m.Tekst(m.zlyDemon, "She again?! Kill her!", null));
         m.panel.Obrot(postac[1], postac[0].position);
         m.panel.Obrot(postac[0], postac[1].position);
 
         yield return new WaitForSeconds(m.Tekst(m.arcio, "NO!!!", postac[0]));
         yield return new WaitForSeconds(m.Tekst(m.jasia, "You don't leave me any choice, sorry...", postac[1]));
 
-        ((AI)postac[1].GetComponent<AI>()).AtakUstawienia(postac[0]);
-        StartCoroutine(((AI)postac[1].GetComponent<AI>()).KomendaAtak());
+        postac[1].GetComponent<AI>().AtakUstawienia(postac[0]);
+        StartCoroutine(postac[1].GetComponent<AI>().KomendaAtak());
         yield return new WaitForSeconds(1);
 
-        AI ai = (AI) postac[0].GetComponent<AI>();
+        AI ai = postac[0].GetComponent<AI>();
         ai.KomendaRuch(new Vector2(10, 8.5f));
         while (ai.ruch) yield return new WaitForFixedUpdate();
 
-        ((AI)postac[1].GetComponent<AI>()).wrog = null;
+        postac[1].GetComponent<AI>().wrog = null;
 
-        m.Tekst(m.zlyDemon, "YES! FINALLY!", (Transform)null);
+        m.Tekst(m.zlyDemon, "YES! FINALLY!", null);
 
         ParticleSystem.EmissionModule emisja = kostka.GetComponent<ParticleSystem>().emission;
         // Scale and particle rate rise with time from 1 to 6, about five seconds; the shrink below
         // runs three times faster, about two seconds.
-        float i = 1;
-        while (i < 6)
+        float skala = 1;
+        while (skala < 6)
         {
-            kostka.localScale = Vector3.one * i;
-            emisja.rateOverTime = 20 * i;
+            kostka.localScale = Vector3.one * skala;
+            emisja.rateOverTime = 20 * skala;
             Vector3 v = kostka.GetChild(0).position;
             // Keeps the glow child in front of the scene on z = -1 while the parent scales.
             v.z = -1;
             kostka.GetChild(0).position = v;
             yield return new WaitForEndOfFrame();
-            i += Time.deltaTime;
+            skala += Time.deltaTime;
         }
 
         // Units are placed through their Rigidbody so physics does not push them back during the
@@ -164,16 +164,16 @@ public class Historia_023 : MonoBehaviour
         m.panel.Obrot(postac[1], postac[0].position);
         m.panel.Obrot(postac[0], postac[1].position);
 
-        i = 6;
-        while (i > 0)
+        skala = 6;
+        while (skala > 0)
         {
-            kostka.localScale = Vector3.one * i;
-            emisja.rateOverTime = 20 * i;
+            kostka.localScale = Vector3.one * skala;
+            emisja.rateOverTime = 20 * skala;
             Vector3 v = kostka.GetChild(0).position;
             v.z = -1;
             kostka.GetChild(0).position = v;
             yield return new WaitForEndOfFrame();
-            i -= Time.deltaTime * 3;
+            skala -= Time.deltaTime * 3;
         }
 
         m.panel.Obrot(postac[1], postac[0].position);
@@ -186,7 +186,7 @@ public class Historia_023 : MonoBehaviour
 
 
         m.panel.Obrot(postac[2], postac[1].position);
-        ((AI)postac[1].GetComponent<AI>()).KomendaRuch(new Vector2(10, 1.5f));
+        postac[1].GetComponent<AI>().KomendaRuch(new Vector2(10, 1.5f));
         yield return new WaitForSeconds(m.Tekst(m.zlyDemon, "I'm afraid that you won't be able to do that...", postac[2]));
         m.panel.Obrot(postac[0], postac[2].position);
 

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [Serializable]
-[AddComponentMenu("Historia/017")]
+[AddComponentMenu("Historia/024")]
 public class Historia_024 : MonoBehaviour
 {
 	public GameObject jednostkaNiestandardowa;
@@ -32,29 +30,29 @@ public class Historia_024 : MonoBehaviour
 	{
 		// Only the names in this list are offered to the player in this chapter.
 		this.m = (Misja)this.GetComponent(typeof(Misja));
-		((Gracz)((Panel)this.m.panel).GetComponent(typeof(Gracz))).dostepnosc = new string[] { "Zloto", "Ghul", "Bies", "Ozywianie", "WozMiesa", "Nekromanta", "Atak1", "Obrona1", "Atak2", "Obrona2", "Atak3", "Obrona3", "SaleUmarlych", "Plugastwo", "WiezaDuchow", "Zmij" };
+		((Gracz)this.m.panel.GetComponent(typeof(Gracz))).dostepnosc = new string[] { "Zloto", "Ghul", "Bies", "Ozywianie", "WozMiesa", "Nekromanta", "Atak1", "Obrona1", "Atak2", "Obrona2", "Atak3", "Obrona3", "SaleUmarlych", "Plugastwo", "WiezaDuchow", "Zmij" };
 	}
 
 	public virtual void Rozruch()
 	{
 	    // The story coroutine is started by name, so a step id n needs a method named H_n here.
-	    StartCoroutine(RuntimeServices.op_Addition("H_", this.m.historiaId));
+	    StartCoroutine("H_" + this.m.historiaId);
 	}
 
 	public virtual void BohaterZywot(Vector2 pozycja)
 	{
-		if (!((bool)((Gracz)((Panel)this.m.panel).GetComponent(typeof(Gracz))).bohater))
+		if (!((Gracz)this.m.panel.GetComponent(typeof(Gracz))).bohater)
 		{
-			this.StartCoroutine(((Gracz)((Panel)this.m.panel).GetComponent(typeof(Gracz))).TworzenieBohater(pozycja));
+			this.StartCoroutine(((Gracz)this.m.panel.GetComponent(typeof(Gracz))).TworzenieBohater(pozycja));
 			// postac must already hold an element at index 0, which H_0 adds; the indexer does not
 			// grow the list.
-			this.postac[0] = ((Gracz)((Panel)this.m.panel).GetComponent(typeof(Gracz))).bohater;
+			this.postac[0] = ((Gracz)this.m.panel.GetComponent(typeof(Gracz))).bohater;
 		}
 		else
 		{
-			if (!(bool)this.postac[0])
+			if (!this.postac[0])
 			{
-				this.postac[0] = ((Gracz)((Panel)this.m.panel).GetComponent(typeof(Gracz))).bohater;
+				this.postac[0] = ((Gracz)this.m.panel.GetComponent(typeof(Gracz))).bohater;
 			}
 			this.postac[0].position = (Vector3)pozycja;
 		}
@@ -63,31 +61,31 @@ public class Historia_024 : MonoBehaviour
 	public virtual IEnumerator H_0()
 	{
 		this.m.kamera.position = new Vector3(75.5f, 9.5f, -3.79f);
-		this.m.kamera.rotation = Quaternion.Euler(-40, -26, (float)40);
-		((Component)this.m.panel).transform.position = new Vector2((float)92, (float)19);
+		this.m.kamera.rotation = Quaternion.Euler(-40, -26, 40);
+		this.m.panel.transform.position = new Vector2(92, 19);
 		// postac[0] is the hero and postac[1] the allied speaker. The speaker is destroyed after
 		// this scene but its slot stays, and H_1 reuses it.
 		this.postac.Add(this.m.gracz.bohater);
-		this.postac[0].position = new Vector2((float)72, 12.5f);
-		this.postac.Add(this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa, this.jednostkaMaterial, this.m.sojusznicze, new Vector2((float)75, 12.5f)));
-		Transform obiekt1 = this.m.JednostkaNiestandardowa(this.lisz, this.liszMaterial, this.m.sojusznicze, new Vector2(73.5f, (float)14));
-		this.m.panel.Obrot(this.postac[0], obiekt1.position);
-		this.m.panel.Obrot(this.postac[1], obiekt1.position);
-		this.m.panel.Obrot(obiekt1, this.postac[1].position);
+		this.postac[0].position = new Vector2(72, 12.5f);
+		this.postac.Add(this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa, this.jednostkaMaterial, this.m.sojusznicze, new Vector2(75, 12.5f)));
+		Transform obiekt = this.m.JednostkaNiestandardowa(this.lisz, this.liszMaterial, this.m.sojusznicze, new Vector2(73.5f, 14));
+		this.m.panel.Obrot(this.postac[0], obiekt.position);
+		this.m.panel.Obrot(this.postac[1], obiekt.position);
+		this.m.panel.Obrot(obiekt, this.postac[1].position);
 		yield return new WaitForSeconds(this.m.Tekst(this.m.garam, "I see that everything went well. You're alive... again...", this.postac[1]));
-		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "Stop wasting our time. Is our army ready for attack?", obiekt1));
+		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "Stop wasting our time. Is our army ready for attack?", obiekt));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.garam, "Yes. I...", this.postac[1]));
-		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "That's good.", obiekt1));
-		this.m.panel.Obrot(obiekt1, this.postac[0].position);
-		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "Now it's your time, go and conquer your city!", obiekt1));
+		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "That's good.", obiekt));
+		this.m.panel.Obrot(obiekt, this.postac[0].position);
+		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "Now it's your time, go and conquer your city!", obiekt));
 		this.m.panel.Obrot(this.postac[1], this.postac[0].position);
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "I will.", this.postac[0]));
-		GameObject.Destroy((UnityEngine.Object)((Component)obiekt1).gameObject);
-		GameObject.Destroy((UnityEngine.Object)((Component)this.postac[1]).gameObject);
+		GameObject.Destroy(obiekt.gameObject);
+		GameObject.Destroy(this.postac[1].gameObject);
 		this.m.KoniecHistoria();
-		this.StartCoroutine(this.BudowlaSojusznik(this.m.bies, this.m.panel.sojuszniczeJednostki[1], new Vector2((float)91, (float)11), new Vector2((float)6, (float)12)));
-		this.StartCoroutine(this.BudowlaSojusznik(this.m.plugastwo, this.m.panel.sojuszniczeJednostki[3], new Vector2((float)78, (float)10), new Vector2((float)6, (float)12)));
-		this.StartCoroutine(this.BudowlaSojusznikBohater(this.m.panel.sojuszniczeJednostki[0], new Vector2((float)84, 7.5f), new Vector2((float)6, (float)12)));
+		this.StartCoroutine(this.BudowlaSojusznik(this.m.bies, this.m.panel.sojuszniczeJednostki[1], new Vector2(91, 11), new Vector2(6, 12)));
+		this.StartCoroutine(this.BudowlaSojusznik(this.m.plugastwo, this.m.panel.sojuszniczeJednostki[3], new Vector2(78, 10), new Vector2(6, 12)));
+		this.StartCoroutine(this.BudowlaSojusznikBohater(this.m.panel.sojuszniczeJednostki[0], new Vector2(84, 7.5f), new Vector2(6, 12)));
 		this.StartCoroutine(this.TworzenieOddzial());
 		this.StartCoroutine(this.Wygrana());
 	}
@@ -95,37 +93,37 @@ public class Historia_024 : MonoBehaviour
 	public virtual IEnumerator H_1()
 	{
 
-		this.BohaterZywot(new Vector2((float)8, 20.5f));
+		this.BohaterZywot(new Vector2(8, 20.5f));
 		this.m.kamera.position = new Vector3(11.5f, 17.5f, -3.79f);
-		this.m.kamera.rotation = Quaternion.Euler(-40, -26, (float)40);
+		this.m.kamera.rotation = Quaternion.Euler(-40, -26, 40);
 		// Everything but the hero is hidden so only the speakers are on screen during the scene.
-		foreach (Transform jednostka0 in this.m.panel.wlasneJednostki)
+		foreach (Transform jednostka in this.m.panel.wlasneJednostki)
 		{
-			if ((UnityEngine.Object) jednostka0 != (UnityEngine.Object) this.postac[0])
+			if (jednostka != this.postac[0])
 			{
-				((Component)jednostka0).gameObject.SetActive(false);
+				jednostka.gameObject.SetActive(false);
 			}
 		}
-		foreach (Transform jednostka1 in this.m.panel.sojuszniczeJednostki)
+		foreach (Transform jednostka in this.m.panel.sojuszniczeJednostki)
 		{
-			((Component)jednostka1).gameObject.SetActive(false);
+			jednostka.gameObject.SetActive(false);
 		}
-		this.postac[1] = this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa, this.jednostkaMaterial, this.m.sojusznicze, new Vector2(9.5f, (float)22));
-		Transform obiekt1 = this.m.JednostkaNiestandardowa(this.lisz, this.liszMaterial, this.m.sojusznicze, new Vector2((float)11, 20.5f));
+		this.postac[1] = this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa, this.jednostkaMaterial, this.m.sojusznicze, new Vector2(9.5f, 22));
+		Transform obiekt = this.m.JednostkaNiestandardowa(this.lisz, this.liszMaterial, this.m.sojusznicze, new Vector2(11, 20.5f));
 		this.m.panel.Obrot(this.postac[0], this.postac[1].position);
 		this.m.panel.Obrot(this.postac[1], this.postac[0].position);
-		this.m.panel.Obrot(obiekt1, this.postac[1].position);
+		this.m.panel.Obrot(obiekt, this.postac[1].position);
 		yield return new WaitForSeconds(this.m.Tekst(this.m.garam, "Another easy...", this.postac[1]));
-		this.m.panel.Obrot(this.postac[0], obiekt1.position);
-		this.m.panel.Obrot(this.postac[1], obiekt1.position);
-		this.m.panel.Obrot(obiekt1, this.postac[0].position);
-		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "Why it took you so long? At this rate, it will take all eternity!", obiekt1));
-		this.m.panel.Obrot(obiekt1, this.postac[1].position);
-		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "And you! Your so weak!", obiekt1));
-		this.m.panel.Obrot(obiekt1, this.postac[0].position);
-		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "I think that we should kill him now. He is useless and he can betray you in any time.", obiekt1));
+		this.m.panel.Obrot(this.postac[0], obiekt.position);
+		this.m.panel.Obrot(this.postac[1], obiekt.position);
+		this.m.panel.Obrot(obiekt, this.postac[0].position);
+		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "Why it took you so long? At this rate, it will take all eternity!", obiekt));
+		this.m.panel.Obrot(obiekt, this.postac[1].position);
+		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "And you! Your so weak!", obiekt));
+		this.m.panel.Obrot(obiekt, this.postac[0].position);
+		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "I think that we should kill him now. He is useless and he can betray you in any time.", obiekt));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "But you're the one, who told me that I should...", this.postac[0]));
-		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "I know but times changes. Should I make execution?", obiekt1));
+		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "I know but times changes. Should I make execution?", obiekt));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "No! I need him!", this.postac[0]));
 		this.m.Wygrana();
 	}
@@ -135,7 +133,7 @@ public class Historia_024 : MonoBehaviour
 		Transform[] tablica = new Transform[3];
 		// Spawning ends once the building is destroyed. At most three spawned units are alive at a
 		// time, one per slot in tablica.
-		while ((bool)budynek)
+		while (budynek)
 		{
 			yield return new WaitForSeconds(85f);
 			int i;
@@ -145,11 +143,11 @@ public class Historia_024 : MonoBehaviour
 			{
 				i = 0;
 				for (; i < tablica.Length; i++)
-					if (!(bool) (tablica[i]))
+					if (!tablica[i])
 					{
 						break;
 					}
-				if (!(bool)budynek) yield break;
+				if (!budynek) yield break;
 				if (i == tablica.Length)
 				{
 					yield return new WaitForSeconds(1f);
@@ -160,7 +158,7 @@ public class Historia_024 : MonoBehaviour
 				}
 			}
 			tablica[i] = this.m.Nowa(nazwa, this.m.sojusznicze, pozycja);
-			((Component)tablica[i]).GetComponent<AI>().KomendaRuch(cel);
+			tablica[i].GetComponent<AI>().KomendaRuch(cel);
 		}
 	}
 
@@ -170,14 +168,14 @@ public class Historia_024 : MonoBehaviour
 		// The extra wait delays the first hero-like ally until 170 seconds; while one is alive,
 		// whole 85 second periods pass without a spawn.
 		yield return new WaitForSeconds(85f);
-		while ((bool)budynek)
+		while (budynek)
 		{
 			yield return new WaitForSeconds(85f);
-			if ((bool)obiekt) continue;
-			if (!(bool)budynek)
+			if (obiekt) continue;
+			if (!budynek)
 				break;
 			obiekt = this.m.JednostkaNiestandardowa(this.jednostkaNiestandardowa, this.jednostkaMaterial, this.m.sojusznicze, pozycja);
-			((Component) obiekt).GetComponent<AI>().KomendaRuch(cel);
+			obiekt.GetComponent<AI>().KomendaRuch(cel);
 		}
 	}
 	/// <summary>
@@ -203,7 +201,7 @@ public class Historia_024 : MonoBehaviour
 			// begun.
 			if (this.m.panel.historia) break;
 			string[] rodzaj = new string[] {this.m.piechur, this.m.strzelec, this.m.kanonier};
-			Vector2 pozycja = new Vector2((float)5, 11.5f);
+			Vector2 pozycja = new Vector2(5, 11.5f);
 			// The array is sized to the current squad, so every slot is filled by the loop below.
 			Transform[] oddzial = new Transform[warunek[0] + warunek[1] + warunek[2]];
 			int id = 0;
@@ -212,9 +210,9 @@ public class Historia_024 : MonoBehaviour
 				{
 					// Each unit is shifted q steps down and i steps left, and the same shift is
 					// added to its target, so the squad keeps this layout on the march.
-					Vector2 kierunek = -Vector2.up * (float) q - Vector2.right * (float) i;
+					Vector2 kierunek = -Vector2.up * q - Vector2.right * i;
 					oddzial[id] = this.m.Nowa(rodzaj[i], this.m.wrogie, pozycja + kierunek);
-					oddzial[id].GetComponent<AI>().KomendaRuch(new Vector2((float)76, (float)11.5f) + kierunek);
+					oddzial[id].GetComponent<AI>().KomendaRuch(new Vector2(76, 11.5f) + kierunek);
 				}
 			((SI)this.GetComponent(typeof(SI))).StartCoroutine("ZarzadzanieOddzial", oddzial.ToList());
 			// Growth rotates through the three unit types, one per wave, so each type is checked
@@ -222,7 +220,7 @@ public class Historia_024 : MonoBehaviour
 			id = p % 3;
 			// Caps on growth: foot units grow while at most 4 (so up to 5), ranged while at most
 			// 2.5 (up to 3), cannons while at most 1 (up to 2).
-			if (!(warunek[id] <= 4 - (float) id * 1.5f))
+			if (!(warunek[id] <= 4 - id * 1.5f))
 			{
 				continue;
 			}
@@ -236,9 +234,5 @@ public class Historia_024 : MonoBehaviour
 				warunek[id] = warunek[id] + 1;
 			}
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-[AddComponentMenu("Historia/017"), System.Serializable]
+[AddComponentMenu("Historia/025"), System.Serializable]
 public class Historia_025 : Historia { 
 
 public GameObject jednostkaNiestandardowa;
@@ -153,7 +153,5 @@ private List<Transform> postac;
 			yield return new WaitForSeconds(1);
 		m.PoczatekHistoria();
 	}
-
-	public override void Main(){}
 
 }

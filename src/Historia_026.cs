@@ -1,10 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityScript; 
 
 [System.Serializable]
-[AddComponentMenu("Historia/017")]
+[AddComponentMenu("Historia/026")]
 public class Historia_026 : MonoBehaviour {
 	public GameObject jednostkaNiestandardowa;
 	public Material jednostkaMaterial;
@@ -23,7 +22,7 @@ public class Historia_026 : MonoBehaviour {
 	/// </summary>
 	public virtual void Przygotowanie () {
 		m = ((Misja)(GetComponent(typeof(Misja))));
-		((Gracz)(((Component)(m.panel)).GetComponent(typeof(Gracz)))).dostepnosc = new string[] {
+		((Gracz)m.panel.GetComponent(typeof(Gracz))).dostepnosc = new string[] {
 			"Zloto",
 			"Ghul",
 			"Bies",
@@ -52,14 +51,14 @@ public class Historia_026 : MonoBehaviour {
 	/// hold an entry, because slot 0 is assigned rather than added.
 	/// </summary>
 	public virtual void BohaterZywot (Vector2 pozycja) {
-		if (!((Gracz)(((Component)(m.panel)).GetComponent(typeof(Gracz)))).bohater) {
-			StartCoroutine(((Gracz)(((Component)(m.panel)).GetComponent(typeof(Gracz)))).TworzenieBohater(pozycja));
-			postac[0] = ((Gracz)(((Component)(m.panel)).GetComponent(typeof(Gracz)))).bohater;
+		if (!((Gracz)m.panel.GetComponent(typeof(Gracz))).bohater) {
+			StartCoroutine(((Gracz)m.panel.GetComponent(typeof(Gracz))).TworzenieBohater(pozycja));
+			postac[0] = ((Gracz)m.panel.GetComponent(typeof(Gracz))).bohater;
 		}
 		else {
 			// Refreshes the cached hero when the stored Transform has been destroyed.
-			if (!(bool)postac[0]) {
-				postac[0] = ((Gracz)(((Component)(m.panel)).GetComponent(typeof(Gracz)))).bohater;
+			if (!postac[0]) {
+				postac[0] = ((Gracz)m.panel.GetComponent(typeof(Gracz))).bohater;
 			}
 			postac[0].position = pozycja;
 		}
@@ -71,7 +70,7 @@ public class Historia_026 : MonoBehaviour {
 	public virtual IEnumerator H_0 () {
 		m.kamera.position = new Vector3(137.5f, 7.5f, -3.79f);
 		m.kamera.rotation = Quaternion.Euler(-40, -26, 40);
-		((Component)(m.panel)).transform.position = new Vector2(136, 6.5f);
+		m.panel.transform.position = new Vector2(136, 6.5f);
 		// The hero must be added before BohaterZywot or H_1 index postac[0].
 		postac.Add(m.gracz.bohater);
 		postac[0].position = new Vector2(134, 10);
@@ -100,7 +99,7 @@ public class Historia_026 : MonoBehaviour {
 		yield return new WaitForSeconds(m.Tekst(m.zlyDemon, "I will tell you when we capture city.", postac[0]));
 		// The speaker is removed before control returns to the player. The squad spawners and the
 		// win check start only after the scene ends.
-		Destroy(((Component)obiekt).gameObject);
+		Destroy(obiekt.gameObject);
 		m.KoniecHistoria();
 		StartCoroutine(TworzenieOddzial());
 		StartCoroutine(TworzenieOddzial2());
@@ -111,15 +110,8 @@ public class Historia_026 : MonoBehaviour {
 		m.kamera.position = new Vector3(11.5f, 7.5f, -3.79f);
 		m.kamera.rotation = Quaternion.Euler(-40, -26, 40);
 		// Hides every allied unit so only the scripted speakers are in the scene.
-		var enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(m.panel.sojuszniczeJednostki);
-		while (enumerator.MoveNext()) {
-			object element = enumerator.Current;
-			if (!(element is Transform)) {
-				element = Boo.Lang.Runtime.RuntimeServices.Coerce(element, typeof(Transform));
-			}
-			Transform jednostka = ((Transform)(element));
-			((Component)(jednostka)).gameObject.SetActive(false);
-			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, jednostka);
+		foreach (Transform jednostka in m.panel.sojuszniczeJednostki) {
+			jednostka.gameObject.SetActive(false);
 		}
 		var obiekt = m.JednostkaNiestandardowa(jednostkaNiestandardowa,jednostkaMaterial,m.sojusznicze, new Vector2(12, 11.5f));
 		var ubcio = m.JednostkaNiestandardowa(uber,uberMaterial,m.wrogie, new Vector2(10, 9.5f));
@@ -131,7 +123,7 @@ public class Historia_026 : MonoBehaviour {
 		yield return new WaitForSeconds(m.Tekst(m.uber, "Why you couldn\'t just die there?! Why you have to destroy everything what your ancestry had created?!", ubcio));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Spare me this! Let\'s fight like men!", obiekt));
 		yield return new WaitForSeconds(m.Tekst(m.uber, "Like men? With traitor? You don\'t know what honor is... but don\'t be disappointed, I will catch you and kill you with my own hands. Just wait a couple of days.", ubcio));
-		((Component)(ubcio)).GetComponent<AI>().KomendaRuch(new Vector2(10, 6.5f));
+		ubcio.GetComponent<AI>().KomendaRuch(new Vector2(10, 6.5f));
 		yield return new WaitForSeconds(m.Tekst(m.arcio, "Coward!", obiekt));
 		m.Wygrana();
 	}
@@ -180,7 +172,7 @@ public class Historia_026 : MonoBehaviour {
 				}
 			};
 			var pozycja = new Vector2(12, 8);
-			var oddzial = new Transform[(((warunek[0] + warunek[1]) + warunek[2]) + 0)];
+			var oddzial = new Transform[warunek[0] + warunek[1] + warunek[2]];
 			int id = 0;
 			for (int i = 0; i < 3; i++) {
 				for (int q = 0; q < warunek[i]; q++) {
@@ -195,7 +187,7 @@ public class Historia_026 : MonoBehaviour {
 					else {
 						oddzial[id] = m.Nowa(rodzaj[i][q],m.wrogie, (pozycja + kierunek));
 					}
-					((Component)(oddzial[id])).GetComponent<AI>().KomendaRuch(new Vector2(138, 8) + kierunek);
+					oddzial[id].GetComponent<AI>().KomendaRuch(new Vector2(138, 8) + kierunek);
 					++id;
 				}
 			}
@@ -255,14 +247,14 @@ public class Historia_026 : MonoBehaviour {
 				}
 			};
 			var pozycja = new Vector2(138, 8);
-			var oddzial = new Transform[(((warunek[0] + warunek[1]) + warunek[2]) + 0)];
+			var oddzial = new Transform[warunek[0] + warunek[1] + warunek[2]];
 			int id = 0;
 			for (int i = 0; i < 3; i++) {
 				for (int q = 0; q < warunek[i]; q++ , id++) {
 					// Offsets go toward positive x here, away from the enemy side.
 					var kierunek = ((Vector2.up * q) + (Vector2.right * i));
 					oddzial[id] = m.Nowa(rodzaj[i][q],m.sojusznicze, (pozycja + kierunek));
-					((Component)(oddzial[id])).GetComponent<AI>().KomendaRuch(new Vector2(12, 8) + kierunek);
+					oddzial[id].GetComponent<AI>().KomendaRuch(new Vector2(12, 8) + kierunek);
 				}
 			}
 			id = (p % 3);
@@ -285,7 +277,5 @@ public class Historia_026 : MonoBehaviour {
 			yield return new WaitForSeconds(1);
 		}
 		m.PoczatekHistoria();
-	}
-	public virtual void Main () {
 	}
 }

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-[AddComponentMenu("Historia/017")]
+[AddComponentMenu("Historia/027")]
 [Serializable]
 public class Historia_027 : MonoBehaviour{
 	public GameObject jednostkaNiestandardowa;
@@ -15,7 +15,6 @@ public class Historia_027 : MonoBehaviour{
 	private List<Transform> postac;
 	public Historia_027(){
 		this.postac = new List<Transform>();
-		return;
 	}
 	public virtual void Przygotowanie(){
 		this.m = this.GetComponent(typeof(Misja)) as Misja;
@@ -36,11 +35,9 @@ public class Historia_027 : MonoBehaviour{
 			"Plugastwo", 
 			"WiezaDuchow", 
 			"Zmij"};
-		return;
 	}
 	public virtual void Rozruch(){
 		StartCoroutine("H_" + this.m.historiaId);
-		return;
 	}
 	public virtual void BohaterZywot(Vector2 pozycja){
 		// If the hero is missing, it is created at the given point. Otherwise the hero is moved
@@ -54,7 +51,6 @@ public class Historia_027 : MonoBehaviour{
 			}
 			this.postac[0].position = pozycja;
 		}
-        return;
 	}
 	public virtual IEnumerator H_0(){
 		this.m.kamera.position = new Vector3(6.5f, 4.5f, -3.79f);
@@ -71,7 +67,6 @@ public class Historia_027 : MonoBehaviour{
 		// These start only after KoniecHistoria, once control is back with the player.
 		StartCoroutine(this.Ubcio(obiekt.GetComponent<Dane>()));
 		StartCoroutine(this.TworzenieOddzial());
-		yield break;
 	}
 	public virtual IEnumerator H_1(){
 		// Reserves slot 0 so that BohaterZywot can write the hero into it.
@@ -81,10 +76,7 @@ public class Historia_027 : MonoBehaviour{
 		this.BohaterZywot(this.m.gracz.bohater ? (Vector2)this.m.gracz.bohater.position : new Vector2(6f, 7.5f));
 		this.m.kamera.position = this.postac[0].position + new Vector3(0.5f, -3f, -3.79f);
 		this.m.kamera.rotation = Quaternion.Euler(-40f, -26f, 40f);
-		var jednostka = null as Transform;
-		var enumerator = this.m.panel.wrogieJednostki.GetEnumerator();
-		while(enumerator.MoveNext()){
-			jednostka = enumerator.Current as Transform;
+		foreach(var jednostka in this.m.panel.wrogieJednostki){
 			jednostka.gameObject.SetActive(false);
 		}
 		var obiekt = this.m.JednostkaNiestandardowa(this.lisz, this.liszMaterial, this.m.sojusznicze, (Vector2)this.postac[0].position + new Vector2(-2f, 2f));
@@ -99,7 +91,6 @@ public class Historia_027 : MonoBehaviour{
 		yield return new WaitForSeconds(this.m.Tekst(this.m.arcio, "Okay but after that I\'m taking back control over my army.", this.postac[0]));
 		yield return new WaitForSeconds(this.m.Tekst(this.m.zlyDemon, "Of course...", obiekt));
 		this.m.Wygrana();
-		yield break;
 	}
 	public virtual IEnumerator TworzenieOddzial(){
 		var warunek = new int[] {1, 2, 1};
@@ -139,11 +130,10 @@ public class Historia_027 : MonoBehaviour{
 			}
 			yield return new WaitForSeconds(35f);
 		}
-		yield break;
 	}
 	public virtual IEnumerator Ubcio(Dane dane){
 		// On top of its stats, the champion gets 40 armour and 15 extra damage.
-		var zdrowie = 1350;
+		var prog = 1350;
 		dane.pancerz = 40;
 		dane.GetComponent<AI>().obrazenia += 15;
 		// The loop polls every 0.1 s until the champion's object is destroyed, and only then does
@@ -152,17 +142,13 @@ public class Historia_027 : MonoBehaviour{
 			// Healing triggers each time health drops below a threshold that falls by 30 after
 			// every heal. It starts at 1350, so the champion heals about 45 times before the
 			// threshold reaches zero.
-			if(dane.zdrowie < zdrowie){
+			if(dane.zdrowie < prog){
 				dane.Zaatakowano(-400f, true);
-				zdrowie -= 30;
+				prog -= 30;
 				Destroy(Instantiate(this.leczenie, dane.transform.position, Quaternion.Euler(-90f, 0f, 0f)), 1.2f);
 			}
 			yield return new WaitForSeconds(0.1f);
 		}
 		this.m.PoczatekHistoria();
-		yield break;
 	}
-	public virtual void Main(){
-	}
-
 }

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-[AddComponentMenu("Historia/017")]
+[AddComponentMenu("Historia/028")]
 [System.Serializable]
 public class Historia_028 : MonoBehaviour {
 	public GameObject lisz;
