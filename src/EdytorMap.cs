@@ -40,19 +40,19 @@ public class EdytorMap : MonoBehaviour
 	{
 		WczytDane();
 
-		float temp = rozmiarMapy.x;
-		Vector3 temp2 = Instantiate(GameObject.Find("Cube")).transform.position;
+		float granica = rozmiarMapy.x;
+		Vector3 pozycjaKostka = Instantiate(GameObject.Find("Cube")).transform.position;
 
-		temp2.x = temp;
+		pozycjaKostka.x = granica;
 
-		Instantiate(GameObject.Find("Cube")).transform.position = temp2;
+		Instantiate(GameObject.Find("Cube")).transform.position = pozycjaKostka;
 
-		temp = rozmiarMapy.y;
-		temp2 = Instantiate(GameObject.Find("Cube (1)")).transform.position;
+		granica = rozmiarMapy.y;
+		pozycjaKostka = Instantiate(GameObject.Find("Cube (1)")).transform.position;
 
-		temp2.y = temp;
+		pozycjaKostka.y = granica;
 
-		Instantiate(GameObject.Find("Cube (1)")).transform.position = temp2;
+		Instantiate(GameObject.Find("Cube (1)")).transform.position = pozycjaKostka;
 
 		rodzic = new GameObject().transform;
 
@@ -121,9 +121,9 @@ public class EdytorMap : MonoBehaviour
 
 		StreamReader reader = File.OpenText(nazwaMapy + ".txt");
 
-		Vector3 tempv3 = Wczyt(reader.ReadToEnd(), true);
+		Vector3 rozmiar = Wczyt(reader.ReadToEnd(), true);
 
-		rozmiarMapy = new Vector2(tempv3.x, tempv3.y);
+		rozmiarMapy = new Vector2(rozmiar.x, rozmiar.y);
 
 		reader.Close();
 	}
