@@ -2,9 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Base of the story scripts that share one shape. Misja sends Przygotowanie and Rozruch by name and a
-/// mission starts its parts as "H_" + historiaId, so each story overrides what it plays; what it leaves
-/// alone does nothing.
+/// Base of the story scripts that share one shape. Inicjalizator sends Przygotowanie and Misja sends
+/// Rozruch by name, and a mission starts its parts as "H_" + historiaId, so each story overrides what it
+/// plays; what it leaves alone does nothing.
 /// </summary>
 [System.Serializable]
 public class Historia : MonoBehaviour
